@@ -1,0 +1,53 @@
+namespace GridEditor
+{
+	public class FTK_dungeonMiniEncounterDB : GEDataArray<FTK_dungeonMiniEncounter>
+	{
+		public override int GetIntFromID(string _id)
+		{
+			// Case-insensitive name match; an unknown or empty name returns -1 instead of
+			// throwing.
+			try
+			{
+				return (int)System.Enum.Parse(typeof(FTK_dungeonMiniEncounter.ID), _id, true);
+			}
+			catch (System.ArgumentException)
+			{
+				return -1;
+			}
+		}
+
+		public bool IsContain(FTK_dungeonMiniEncounter.ID _enumID)
+		{
+			return IsContainInt((int)_enumID);
+		}
+
+		public FTK_dungeonMiniEncounter GetEntry(FTK_dungeonMiniEncounter.ID _enumID)
+		{
+			try
+			{
+				// A missing ID logs a warning and yields null, so callers must check the result.
+				return GetEntryByInt((int)_enumID);
+			}
+			catch (System.ArgumentException)
+			{
+				UnityEngine.Debug.LogWarning(_enumID.ToString() + " - not found in FTK_dungeonMiniEncounterDB");
+				return null;
+			}
+		}
+
+		public static FTK_dungeonMiniEncounter Get(FTK_dungeonMiniEncounter.ID _id)
+		{
+			return TableManager.Instance.Get<FTK_dungeonMiniEncounterDB>().GetEntry(_id);
+		}
+
+		public static FTK_dungeonMiniEncounter Get(string _s)
+		{
+			return TableManager.Instance.Get<FTK_dungeonMiniEncounterDB>().GetEntry(FTK_dungeonMiniEncounter.GetEnum(_s));
+		}
+
+		public static FTK_dungeonMiniEncounterDB GetDB()
+		{
+			return TableManager.Instance.Get<FTK_dungeonMiniEncounterDB>();
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public abstract class SingletonBehaviour<T> : MonoBehaviour where T: class
+{
+    /// <summary>
+    /// Each closed type T has its own cached instance.
+    /// </summary>
+    static T gInstance = null;
+    
+    protected SingletonBehaviour()
+    {
+    }
+    
+    public static T Instance 
+    {
+        get 
+        {
+            // Since T is only constrained to class, this is a plain reference check, so a
+            // destroyed object stays cached.
+            if (gInstance == null)
+            {
+                gInstance = GameObject.FindObjectOfType(typeof(T)) as T;
+            }    
+
+            return gInstance;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class uiScreenStartGameMode : uiScreen
+{
+    /// <summary>
+    /// Focusing this screen only logs its name.
+    /// </summary>
+    public override void OnSetFocus()
+    {
+        Debug.LogError("uiScreenStartGameMode");
+    }
+}

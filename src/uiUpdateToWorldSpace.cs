@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class uiUpdateToWorldSpace : MonoBehaviour {
+
+	void OnEnable () {
+	}
+}
