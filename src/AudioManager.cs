@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using FullInspector;
 using GridEditor;
-using Wwise;
-using ChatSystemMC;
 
 /// <summary>
 /// Scene-wide sound controller. It drives Wwise states, RTPCs and events for music, combat score,

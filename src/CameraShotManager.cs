@@ -1,5 +1,4 @@
 using FullInspector;
-using I2.Loc;
 using UnityEngine;
 
 public class CameraShotManager : BaseBehavior<FullSerializerSerializer>

@@ -5,7 +5,6 @@ using System.Linq;
 using GridEditor;
 using FTKHelp;
 using Google2u;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -3,10 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using FMODUnity;
 using GridEditor;
 using System.IO;
-using FMOD.Studio;
 using System.Linq;
 
 /// <summary>

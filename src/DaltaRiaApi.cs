@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using IO;
 using ZENNERIA;
 using ZENNERIA.Response;
-using ZENNERIA.Request;
 using VELRALIA;
 
 /// <summary>

@@ -1,9 +1,7 @@
-using I2.Loc;
 using UnityEngine;
 using System.Collections;
 using GridEditor;
 using System.Collections.Generic;
-using FTK.Online;
 using StatsAchievements;
 
 using ExitGames.Client.Photon;

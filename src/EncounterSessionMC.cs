@@ -8,7 +8,6 @@ using HutongGames.PlayMaker;
 using GameCache;
 using GridEditor;
 using Newtonsoft.Json;
-using Game;
 
 
 public class EncounterSessionMC : FTKNetworkMC

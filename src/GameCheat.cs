@@ -1,6 +1,5 @@
 using FullInspector;
 using GridEditor;
-using RDG;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Google2u;
-using GameLogic;
+using GameMode = GameLogic.GameMode;
 using UnityEngine;
 using UnityEngine.UI;
 using QuestMaker.Attributes;

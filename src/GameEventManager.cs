@@ -4,10 +4,8 @@ using GridEditor;
 using Newtonsoft.Json;
 using UnityEngine;
 using HutongGames.PlayMaker;
-using Com.LuisPedroFonseca.ProCamera2D;
 using FTKHelp;
 using FTK;
-using QuestUtilities;
 using Google2u;
 
 public class GameEventManager : GameLogicManagerBase

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GameFlowStateType = System.Collections.Generic.Dictionary<string, object>;
 using GridEditor;
 using FullInspector;
-using FullSerializer;
 
 public class GameSerialize
 {

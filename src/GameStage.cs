@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using QuestMaker.Attributes;
 using StatsAchievements;
 using UnityEngine;
-using StoryEvent;
 
 public class GameStage
 {

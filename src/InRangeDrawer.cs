@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameLogic;
 
 /// <summary>
 /// Drives in-range highlighting for combat and pickup; callers are expected to call every frame so

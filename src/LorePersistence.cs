@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 
-using OriginSDK;
 using FullInspector;
-using FullSerializer;
 using Newtonsoft.Json;
 using GridEditor;
 using VELRALIA;

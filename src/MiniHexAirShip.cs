@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FTKHub_Internal.Net;
-using FTK_achievement;
-using FTK_stats;
 using GridEditor;
 using Google2u;
-using PlayerData;
 using Rewired;
 using StatsAchievements;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using RDG;
 using UnityEngine;
 
 public class MiniHexDeadAdventurer : MiniHexInfo

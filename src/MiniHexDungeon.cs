@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameFlow;
+using CombatType = GameFlow.CombatType;
 using GridEditor;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DBDef;
 using Google2u;
 using GridEditor;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using GridEditor;
 using System.Linq;
-using StoryEvent;
 
 public abstract class MiniHexInfo : FTKNetworkNonMC, ISeller
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GridEditor;
-using HedgehogTeam.EasyTouch;
 
 public class ProficiencyBase : FullInspector.BaseBehavior
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using FTK;
 using Google2u;
 
 [Serializable]

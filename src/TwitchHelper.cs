@@ -1,5 +1,4 @@
 using ExitGames.Client.Photon;
-using Heathen;
 using System;
 using UnityEngine;
 

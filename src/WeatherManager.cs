@@ -4,12 +4,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using State_tree;
 using GridEditor;
-using GameModeCommand;
-using ModeCommand;
-using Quest;
-using GameModeStats;
 
 public class WeatherManager : GameLogicManagerBase 
 {

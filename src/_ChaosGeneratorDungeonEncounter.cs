@@ -1,4 +1,3 @@
-using PathologicalGames;
 using UnityEngine;
 
 public class ChaosGeneratorDungeonEncounter : DungeonEncounterBase

@@ -1,5 +1,4 @@
 using FTKHelp;
-using FTKPlayer;
 using Google2u;
 using GridEditor;
 using System;

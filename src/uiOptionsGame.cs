@@ -1,8 +1,6 @@
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using FTKHelp;
-using FTKPvP;
 using GridEditor;
 using Photon;
 using Rewired;

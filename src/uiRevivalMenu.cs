@@ -1,4 +1,3 @@
-using DBDef;
 using Google2u;
 using UnityEngine;
 

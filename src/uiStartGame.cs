@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using Rewired;
-using SelectScreenCamera_namespace;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
 using System;
-using FTK_Global;
-using LogicAndTrick;
 using UnityEngine;
 
 // ----------------------------------------------------------------------------

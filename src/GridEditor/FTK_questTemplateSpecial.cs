@@ -1,5 +1,4 @@
 using System;
-using FTK_Global;
 using Google2u;
 using UnityEngine;
 

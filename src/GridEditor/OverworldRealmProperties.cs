@@ -1,4 +1,3 @@
-using RDG;
 using System;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using io.newgrounds;
-using GameDataEditor;
 
 namespace GridEditor
 {

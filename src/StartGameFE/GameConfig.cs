@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using GridEditor;
 using VELRALIA;
 using StatsAchievements;
-using TimeOfDayProperties;
+using TimeOfDay = TimeOfDayProperties.TimeOfDay;
 
 namespace StartGameFE
 {

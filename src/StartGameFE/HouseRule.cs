@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameLogic;
 using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Assets._Root.Scripts;
 using GridEditor;
 using QuestMaker.Attributes;
 using System;

@@ -1,4 +1,3 @@
-using FTKTools.DD;
 using VELRALIA;
 using Mono.Data.Sqlite;
 using StatsAchievements;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FTKTools.DD;
 using VELRALIA;
 using StatsAchievements;
 using UnityEngine;
