@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using UnityEngine.Rendering;
 using GridEditor;
 
 public class OverworldCamera : MonoBehaviour, OnOffManager.ISingleton

@@ -1,4 +1,3 @@
-using RewiredConsts;
 using Google2u;
 using System.Collections.Generic;
 using UnityEngine;

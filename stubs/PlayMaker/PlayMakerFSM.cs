@@ -1,0 +1,19 @@
+// Stand-in for PlayMaker's PlayMakerFSM component.
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+public class PlayMakerFSM : MonoBehaviour
+{
+	[SerializeField]
+	Fsm fsm = new Fsm();
+
+	public Fsm Fsm => fsm;
+	public string FsmName { get => fsm.Name; set => fsm.Name = value; }
+	public FsmVariables FsmVariables => fsm.Variables;
+	public string ActiveStateName => fsm.ActiveStateName;
+
+	public void SendEvent(string eventName)
+	{
+		fsm.Event(eventName);
+	}
+}

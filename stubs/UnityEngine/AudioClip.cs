@@ -1,0 +1,5 @@
+// Stand-in for the engine's AudioClip: an asset placeholder.
+namespace UnityEngine
+{
+	public class AudioClip : Object { }
+}

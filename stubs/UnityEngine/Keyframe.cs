@@ -1,0 +1,8 @@
+// Stand-in for the engine's Keyframe.
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time, value, inTangent, outTangent;
+	}
+}

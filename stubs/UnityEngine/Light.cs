@@ -1,0 +1,12 @@
+// Stand-in for the engine's Light: keeps its values; lights nothing.
+namespace UnityEngine
+{
+	public enum LightShadows { None, Hard, Soft }
+
+	public class Light : Behaviour
+	{
+		public float intensity { get; set; } = 1f;
+		public float bounceIntensity { get; set; } = 1f;
+		public LightShadows shadows { get; set; }
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for the engine's MeshRenderer.
+namespace UnityEngine
+{
+	public class MeshRenderer : Renderer { }
+}

@@ -1,0 +1,42 @@
+// Stand-in for the engine's MonoBehaviour: the base of scripts, with lifecycle state and coroutines.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool m_Awoken;
+		[NonSerialized] internal bool m_Started;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (!gameObject.IsLive)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			Coroutine c = new Coroutine(this, routine);
+			Engine.s_Coroutines.Add(c);
+			Engine.Resume(c);
+			return c;
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in Engine.s_Coroutines)
+				if (c.m_Owner == this && c.m_Root == routine) c.m_Done = true;
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null && routine.m_Owner == this) routine.m_Done = true;
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in Engine.s_Coroutines)
+				if (c.m_Owner == this) c.m_Done = true;
+		}
+	}
+}

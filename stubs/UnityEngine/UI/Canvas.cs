@@ -1,0 +1,18 @@
+// Stand-in for the engine's Canvas and CanvasGroup: a group keeps alpha and interaction flags for its Selectables.
+namespace UnityEngine
+{
+	public sealed class Canvas : Behaviour { }
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		private float m_Alpha = 1f;
+		private bool m_Interactable = true;
+		private bool m_BlocksRaycasts = true;
+		private bool m_IgnoreParentGroups;
+
+		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
+		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
+		public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
+	}
+}
