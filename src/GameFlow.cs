@@ -598,7 +598,7 @@ public class GameFlow : FTKNetworkNonMC
                 List<HexLand> combatHexes = new List<HexLand>();
                 List<HexLand> outerHexes = new List<HexLand>();
                 miniHexInfo.m_HexLand.GetCombatRange(currentCOW, combatRadius, true, combatHexes, outerHexes);
-                MiniHexEnemy miniHexEnemy = (MiniHexEnemy)currentCOW._HexLand.m_POI;
+                MiniHexEnemy miniHexEnemy = (MiniHexEnemy)currentCOW.m_HexLand.m_POI;
                 GameLogic.DebugLog(FTKLog.LogGroup.Combat, string.Format("{0} encounter enemy {1}, Hex {2}-{3}", new object[]
                 {
                     currentCOW.m_CharacterStats.m_CharacterName,

@@ -3310,8 +3310,7 @@ public class GameLogic : FTKNetworkMC
 
     public override void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
-        // Forwards to the create-room-failed base handler.
-        base.OnPhotonCreateRoomFailed(codeAndMsg);
+        base.OnPhotonJoinRoomFailed(codeAndMsg);
         if (!uiStartGame.Instance.m_GameStarted)
         {
             return;

@@ -20,7 +20,7 @@ public class HazardHexManager : GameLogicManagerBase{
 	/// The list is rebuilt on every init. Realms with a null hazard list are skipped. Each
 	/// definition receives its realm, stage index and load flag.
 	/// </summary>
-	public override void InitializeMC(GridEditor.GameDefinition _gameDef, bool _isLoadGame){
+	public override void InitializeMC(GameDefinition _gameDef, bool _isLoadGame){
 		_allHazardDefs = new List<RealmHazardDefinition>();
 		for (int i = 0; i < _gameDef.m_Stages.Count; i++) {
 			foreach (GridEditor.FTK_realm.ID realmID in _gameDef.m_Stages[i].m_RealmStages.Keys) 
@@ -38,7 +38,7 @@ public class HazardHexManager : GameLogicManagerBase{
 	/// <summary>
 	/// Requires InitializeMC to have run first, since the list is created there.
 	/// </summary>
-	public override void UpdateTurnMC(GridEditor.GameDefinition _gameDef, bool _isNewRound){
+	public override void UpdateTurnMC(GameDefinition _gameDef, bool _isNewRound){
 		for (int i = 0; i < _allHazardDefs.Count; i++) {
 			_allHazardDefs[i].UpdateHazardHexState(_isNewRound);
 		}

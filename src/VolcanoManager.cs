@@ -21,12 +21,12 @@ public class VolcanoManager : GameLogicManagerBase {
 
 	#region Overrides
 
-	public override void InitializeMC(GridEditor.GameDefinition _gameDef, bool _isLoadGame)
+	public override void InitializeMC(GameDefinition _gameDef, bool _isLoadGame)
 	{
 		
 	}
 
-	public override void UpdateTurnMC (GridEditor.GameDefinition _gameDef, bool _isNewRound)
+	public override void UpdateTurnMC (GameDefinition _gameDef, bool _isNewRound)
 	{
 		MiniHexHaunt lHex = HauntManager.GetHaunt(GridEditor.FTK_enemyCombat.ID.scourgeH);
 

@@ -764,8 +764,8 @@ namespace Google2u
 			static NestedTextInfo(){}
 
 			/// <summary>
-			/// This creates an empty table. Rows stays null until something outside this class
-			/// fills it, and every lookup below dereferences Rows.
+			/// This creates the table; its constructor fills Rows, which every lookup below
+			/// dereferences.
 			/// </summary>
 			internal static readonly TextInfo instance = new TextInfo();
 		}

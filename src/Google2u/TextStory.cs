@@ -13,7 +13,7 @@ namespace Google2u
 /// Singleton table of story text rows, where each rowIds value is used directly as an index into
 /// Rows.
 /// </summary>
-public sealed class TextStory : IGoogle2uDB
+public sealed partial class TextStory : IGoogle2uDB
 {
     /// <summary>
     /// The explicit static constructor stops the runtime from creating the instance early, so

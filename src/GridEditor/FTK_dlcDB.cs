@@ -60,7 +60,7 @@ namespace GridEditor
             if (!String.IsNullOrEmpty(pSaveFileName))
             {
                 GEDataArray<FTK_dlc> dataInfo = (GEDataArray<FTK_dlc>)GetDB();
-                List<FTK_dlc> dataInfoList = dataInfo.m_Array;
+                FTK_dlc[] dataInfoList = dataInfo.m_Array;
 
                 foreach (FTK_dlc dlc in dataInfoList)
                 {
@@ -88,8 +88,8 @@ namespace GridEditor
 
         private static bool _isObtainable(FTK_dlc.ID pDlc)
         {
-            // These three IDs can never be obtained, whatever their release time.
-            if (pDlc == FTK_dlc.ID.None || pDlc == FTK_dlc.ID.Unknown || pDlc == FTK_dlc.ID.BackersPlus)
+            // These two IDs can never be obtained, whatever their release time.
+            if (pDlc == FTK_dlc.ID.None || pDlc == FTK_dlc.ID.BackersPlus)
             {
                 return false;
             }

@@ -1,7 +1,6 @@
 namespace GridEditor
 {
   using UnityEngine;
-  using FTK_AssetsImpact;
 
   [System.Serializable]
   public class FTK_dungeonEncounter : GEDataBase

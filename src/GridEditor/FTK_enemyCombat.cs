@@ -102,7 +102,7 @@ namespace GridEditor
             Magic
         }
 
-        [PropertyPage("Info", "Stats", "Drops"), IntValFilter]
+        [PropertyPage("Info"), PropertyPage("Stats"), PropertyPage("Drops"), IntValFilter]
         public int m_EnemyLevel;
         [PropertyPage("Info")]
         public CharacterEventListener m_EnemyAsset;
@@ -110,7 +110,7 @@ namespace GridEditor
         public RuntimeAnimatorController m_OverworldController;
         [PropertyPage("Info")]
         public EnemyRace[] m_RaceTypes;
-        [PropertyPage("Info", "Crew"), EnumFilter]
+        [PropertyPage("Info"), PropertyPage("Crew"), EnumFilter]
         public EnemyGroup m_Group;
         [PropertyPage("Info"), EnumFilter]
         public EnemyArchType m_ArchType;// 原型
@@ -126,7 +126,7 @@ namespace GridEditor
         public bool m_SpawnWater;
         [PropertyPage("Spawning")]
         public bool m_SpawnDungeon;
-        [PropertyPage("Info", "Spawning", "Crew")]
+        [PropertyPage("Info"), PropertyPage("Spawning"), PropertyPage("Crew")]
         public EnemyCampType m_Camp;
         [PropertyPage("Stats")]
         public FTK_hexDecayTime.ID m_DecayTime = FTK_hexDecayTime.ID.Average;
@@ -134,11 +134,11 @@ namespace GridEditor
         public bool m_SpawnDay = true;
         [PropertyPage("Spawning")]
         public bool m_SpawnLand = true;
-        [PropertyPage("Info", "Spawning", "Crew")]
+        [PropertyPage("Info"), PropertyPage("Spawning"), PropertyPage("Crew")]
         public FTKDict_EnemyBoats.EnemyBoats m_Boat = FTKDict_EnemyBoats.EnemyBoats.None;
         [PropertyPage("Spawning")]
         public DestroyHex m_DestroyHex = DestroyHex.HalfDay;
-        [PropertyPage("Crew", "Info", "Spawning")]
+        [PropertyPage("Crew"), PropertyPage("Info"), PropertyPage("Spawning")]
         public bool m_DontUseCampName;
         [PropertyPage("Spawning")]
         public FTK_realm.ID[] m_RealmInclude;// 可生成的区域

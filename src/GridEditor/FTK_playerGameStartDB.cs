@@ -50,7 +50,7 @@ namespace GridEditor {
         //For Profiles, it will check if the player has purchased it..for others it will check sharing with Origin
         public bool IsUnlock(FTK_playerGameStart.ID _id, bool _bypassIsShare = false) {
             foreach (FTK_loreItem item in FTK_loreItemDB.GetDB().m_Array) {
-                if (item.m_Category == FTK_loreItem.Category.Profiles && item.m_UnlockID == (int)_id) {
+                if (item.m_Category == FTK_loreCategory.ID.Profiles && item.m_UnlockID == (int)_id) {
                     return _bypassIsShare ? item.IsPurchased() : item.IsPurchasedShared();
                 }
             }
@@ -61,7 +61,7 @@ namespace GridEditor {
         //For Profiles, it will check if the player has revealed it..for others it will check sharing with Origin
         public bool IsReveal(FTK_playerGameStart.ID _id, bool _bypassIsShare = false) {
             foreach (FTK_loreItem item in FTK_loreItemDB.GetDB().m_Array) {
-                if (item.m_Category == FTK_loreItem.Category.Profiles && item.m_UnlockID == (int)_id) {
+                if (item.m_Category == FTK_loreCategory.ID.Profiles && item.m_UnlockID == (int)_id) {
                     return _bypassIsShare ? item.IsRevealed() : item.IsRevealShared();
                 }
             }

@@ -78,11 +78,16 @@ namespace FullSerializer
 				return c;
 			}
 
-			// Full Serializer builds an object without a default constructor uninitialized.
+			// Structs carry no reference id; an object without a default constructor is built
+			// uninitialized, as Full Serializer does.
 			protected override JsonObjectContract CreateObjectContract(Type t)
 			{
 				JsonObjectContract c = base.CreateObjectContract(t);
-				if (!t.IsAbstract && !t.IsValueType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				if (t.IsValueType)
+				{
+					c.IsReference = false;
+				}
+				else if (!t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				{
 					c.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(t);
 				}

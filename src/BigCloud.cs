@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// The cloud cover of one hex; it drifts gently up and down around where it was placed.
+/// </summary>
+public class BigCloud : MonoBehaviour
+{
+	[System.NonSerialized] public Vector3 m_StartPos;
+	public float m_DriftHeight = 0.1f;
+	public float m_DriftSpeed = 0.5f;
+
+	void Update()
+	{
+		transform.position = m_StartPos + Vector3.up * (Mathf.Sin(Time.time * m_DriftSpeed) * m_DriftHeight);
+	}
+}

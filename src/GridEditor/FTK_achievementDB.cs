@@ -1,0 +1,6 @@
+namespace GridEditor
+{
+	public class FTK_achievementDB : GEDataArrayEnum<FTK_achievementDB, FTK_achievement, FTK_achievement.ID>
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace GridEditor
+{
+	public class FTK_chooseRewardDB : GEDataArrayEnum<FTK_chooseRewardDB, FTK_chooseReward, FTK_chooseReward.ID>
+	{
+	}
+}

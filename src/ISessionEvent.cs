@@ -1,0 +1,4 @@
+public interface ISessionEvent
+{
+	void Call();
+}

@@ -1,0 +1,7 @@
+public enum ModType
+{
+	StatMod,
+	SkillOrImmunity,
+	DefendAttackOther,
+	Proficiency,
+}

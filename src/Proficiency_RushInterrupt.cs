@@ -1,0 +1,6 @@
+public enum Proficiency_RushInterrupt
+{
+	None,
+	Rush,
+	Interrupt,
+}

@@ -1,0 +1,10 @@
+public class RoomDef
+{
+	public abstract class Base
+	{
+	}
+
+	public class RoomsSoFar
+	{
+	}
+}
