@@ -1,5 +1,6 @@
 using UnityEngine;
 
+// The airship model carried by an airship site.
 public class AirShip : MonoBehaviour
 {
 }

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The cloud cover of one hex; it drifts gently up and down around where it was placed.
-/// </summary>
+// The cloud cover of one hex; it drifts gently up and down around where it was placed.
 public class BigCloud : MonoBehaviour
 {
 	[System.NonSerialized] public Vector3 m_StartPos;
@@ -11,6 +9,6 @@ public class BigCloud : MonoBehaviour
 
 	void Update()
 	{
-		transform.position = m_StartPos + Vector3.up * (Mathf.Sin(Time.time * m_DriftSpeed) * m_DriftHeight);
+		transform.position = m_StartPos + Vector3.up * (System.MathF.Sin(Time.time * m_DriftSpeed) * m_DriftHeight);
 	}
 }

@@ -1,3 +1,23 @@
 public enum ChooseType
 {
+	Life,
+	Chaos,
+	Alignment,
+	Scourge,
+	Lore,
+	Item,
+	EquipItemCombat,
+	LaunchBoatItem,
+	ModArmor,
+	ModResist,
+	ModEvade,
+	ModMaxHealth,
+	ModMaxFocus,
+	ModToughness,
+	ModFortitude,
+	ModTalent,
+	ModVitality,
+	ModAwareness,
+	ModQuickness,
+	ModLuck,
 }

@@ -189,7 +189,7 @@ public class Diorama : BaseBehavior
 		m_PlayerCountChanged = !(_dioramaPlayerCount == _playerCount);
 
 		if( this is DioramaDungeon && DungeonScroller.Instance.m_SectionCurrent ) {
-			DungeonSection _section = DungeonScroller.Instance.m_SectionCurrent;
+			DioramaDungeon _section = DungeonScroller.Instance.m_SectionCurrent;
 			_section._dioramaPlayerCount = _playerCount;
 			_section._dioramaEnemyCount	 = _enemyCount;
 		}
@@ -441,7 +441,7 @@ public class Diorama : BaseBehavior
         // The weather effects are shared through the manager, so every one is turned off here. The
         // rain loop is stopped only if this diorama started it.
         if( FTKHub.Instance && FTKHub.Instance.m_DioramaManager ) {
-            FTKDioramaManager _dioramaManager = FTKHub.Instance.m_DioramaManager;
+            DioramaManager _dioramaManager = FTKHub.Instance.m_DioramaManager;
             
             _dioramaManager.m_DioramaRainFX.gameObject.SetActive(false);
             _dioramaManager.m_DioramaSnowFX.gameObject.SetActive(false);

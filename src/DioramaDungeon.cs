@@ -197,7 +197,7 @@ public class DioramaDungeon : DioramaIndoor {
         break;
       case MiniHexDungeon.EncounterType.Door:
         //store which door we should be bashing
-        if (_room.m_Context == FTK_dungeonMiniRoom.RoomType.bossDoor) {
+        if (_room.m_Context == (int)GridEditor.FTK_dungeonMiniRoom.RoomType.bossDoor) {
           m_DoorToBash = m_BossDoor;
         } else {
           m_DoorToBash = m_Door;

@@ -181,7 +181,7 @@ public class EnemyManager : GameLogicManagerBase
         {
             foreach (FTK_realm.ID realmID in FTKHex.Instance.m_HexInfoInRealmStage[pStageIndex].Keys)
             {
-                int overworldLevel = GameLogic.Instance.GetOverworldDifficultyLevel(realmID, pStageIndex);
+                int overworldLevel = GameLogic.Instance.GetOverworldDifficultyLevel(realmID, pStageIndex, false);
 
                 //Get current stage enemies
                 int desiredCount = GameLogic.Instance.GetGameDef().GetRealmProperties(realmID, pStageIndex).m_BaseEnemyAmount;
@@ -286,7 +286,7 @@ public class EnemyManager : GameLogicManagerBase
                                         isCamp = true;
                                     }
                                 }
-                                else if(eDB.m_Camp != FTK_enemyCombat.EnemyCamp.None)
+                                else if(eDB.m_Camp != FTK_enemyCombat.EnemyCampType.None)
                                 {                                  
                                     if (UnityEngine.Random.value < hl.GetRealmProperties().m_EnemyCampChance)
                                     {

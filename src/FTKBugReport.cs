@@ -93,13 +93,13 @@ public class FTKBugReport
         // in place.
         try
         {
-            this.m_GameDefinition = GameLogic.GameLogic.Instance.GetGameDef().m_DisplayName;
+            this.m_GameDefinition = GameLogic.Instance.GetGameDef().m_DisplayName;
         }
         catch (Exception e){ }
 
         try
         {
-            this.m_GameMode = GameLogic.GameLogic.Instance.m_GameMode;
+            this.m_GameMode = GameLogic.Instance.m_GameMode;
         }
         catch (Exception e){ }
 

@@ -343,6 +343,7 @@ public class FTKHub : MonoBehaviour
 		FTKUtil.SetFSMGlobalObject("compAudioManager", AudioManager.Instance);
 		FTKUtil.SetFSMGlobalObject("compVisualParams", VisualParams.Instance);
 		FTKUtil.SetFSMGlobalObject("compuiStartGame", uiStartGame.Instance);
+		MonoWebServer.Start();
 		m_OverlayCamera.gameObject.SetActive(false);
 		// The overlay camera renders only the three overlay layers that SetOverlayLayer assigns
 		// (flags 0, 1 and other).
@@ -977,7 +978,7 @@ public class FTKHub : MonoBehaviour
 		NetworkInstantisateMiniHex(_prefab.name, _hexland, _additionalParams);
 	}
 
-	public void NetworkInstantisateMiniHex(string _prefabName, GameObject _hexland, object[] _additionalParams = null)
+	public void NetworkInstantisateMiniHex(string _prefabName, GameObject _hexland, params object[] _additionalParams)
 	{
 		HexLand component = _hexland.GetComponent<HexLand>();
 		// Instantiation data starts with false, then the hex's parent index and index, followed by
@@ -1144,6 +1145,23 @@ public class FTKHub : MonoBehaviour
 
 	public void Update()
 	{
+		lock (_webserverActions)
+		{
+			_currentWebserverActions.AddRange(_webserverActions);
+			_webserverActions.Clear();
+		}
+		foreach (Action action in _currentWebserverActions)
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+		_currentWebserverActions.Clear();
 	}
 
 	/// <summary>

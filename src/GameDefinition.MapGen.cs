@@ -259,7 +259,7 @@ public partial class GameDefinition
                             Vector2Int lookup = new Vector2Int(i, j);
                             if (!_pregenHexInfos.ContainsKey(lookup))
                             {
-                                _registerPreGenHexInfo(lookup, _hexTargets[lookup], kvp.Key, stageIndex, _rand.GetRandomElementFromList<GridEditor.HexInfo>(_min).name);
+                                _registerPreGenHexInfo(lookup, _hexTargets[lookup], kvp.Key, stageIndex, _rand.GetRandomElementFromList<HexInfo>(_min).name);
                             }
                         }
                     }

@@ -224,7 +224,7 @@ public class GameEventManager : GameLogicManagerBase
 								GameFlow.Instance.SetChaosSaves (0);
 
 							} else {
-								GameLogic.Instance.QueueEvent (GameFlow.Instance.ChaosType, beltSize);
+								GameLogic.Instance.QueueEvent (GameFlow.Instance.ChaosType, beltSize, HexLandID.NullHexLandID);
 							}
 						}
 					}
@@ -272,7 +272,7 @@ public class GameEventManager : GameLogicManagerBase
 			// queued past the end of the belt.
 			if (eventStartPos >= 0 && eventStartPos <= beltSize) 
 			{
-				GameLogic.Instance.QueueEvent (_eventType, eventStartPos);
+				GameLogic.Instance.QueueEvent (_eventType, eventStartPos, HexLandID.NullHexLandID);
 			}
 		}
 	}
@@ -576,7 +576,7 @@ public class GameEventManager : GameLogicManagerBase
 								FTKPlayerID[] teamMC = FTKUtil.ListToArray<FTKPlayerID>(team);
 			{
 					int lore = 0;
-					if (_quest.HasQuestDefID() && _quest.m_QuestDef.m_LoreReward != FTK_loreType.ID.None)
+					if (_quest.HasQuestDefID() && _quest.m_QuestDef.m_LoreReward != GameStage.LoreTier.None)
 					{
 						var glore = GameLogic.Instance.GetGameDef().GetGameStage().GetLoreAmount(_quest.m_QuestDef.m_LoreReward, FTK_progressionTier.ID.None);
 						lore = glore;
@@ -1079,7 +1079,7 @@ public class GameEventManager : GameLogicManagerBase
 	{
 		// any statistcs/achievement remains?
 
-		if (GameLogic.Instance.GetGameDef().m_PlayersRankBy != GameDefinition.PlayersRank.NoScore)
+		if (GameLogic.Instance.GetGameDef().m_PlayersRankBy != GameDefinition.RankBy.None)
 		{
 			// on multiplayer, we track player name and score (gold/silver and not stone, assumed by default doing a save, reload or quit game)
 			Dictionary<CharacterOverworld, MiniHexStoneHero.StoneHeroType> playersRanking = GameLogic.Instance.GetGameDef().GetPlayersRanking();
@@ -1527,7 +1527,7 @@ public class GameEventManager : GameLogicManagerBase
 			if (townIndex == 0)
 				wc = new WaitOrClick(_initialWait, false);
 			else
-				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitBlack);
+				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitBlack, false);
 
 			yield return wc;
 
@@ -1546,7 +1546,7 @@ public class GameEventManager : GameLogicManagerBase
 				{
 					fadeInfos = new FTKUI.ScreenFadeInfo[]
 					{ 
-						new FTKUI.ScreenFadeInfo(1f, 0f, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate{ waitFade = false; }, ContinueFSM.WaitClients.Self))
+						new FTKUI.ScreenFadeInfo(1f, 0f, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate(){ waitFade = false; }, ContinueFSM.WaitClients.Self))
 					};
 					waitFade = true;
 					FTKHelp.CreditScreen.Instance.ScreenFade(Color.black, fadeInfos);
@@ -1558,7 +1558,7 @@ public class GameEventManager : GameLogicManagerBase
 					}
 				}
 
-				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitVisible);
+				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitVisible, false);
 				yield return wc;
 
 				// fade from black, wait a small amount, continue
@@ -1568,7 +1568,7 @@ public class GameEventManager : GameLogicManagerBase
 				{
 					fadeInfos = new FTKUI.ScreenFadeInfo[] 
 					{ 
-						new FTKUI.ScreenFadeInfo(0f, 1f, FTKHelp.CreditScreen.Instance.m_FadeTimeClearToBlack, new ContinueFSM(delegate{ waitFade = false; }, ContinueFSM.WaitClients.Self))
+						new FTKUI.ScreenFadeInfo(0f, 1f, FTKHelp.CreditScreen.Instance.m_FadeTimeClearToBlack, new ContinueFSM(delegate(){ waitFade = false; }, ContinueFSM.WaitClients.Self))
 					};
 					waitFade = true;
 					FTKHelp.CreditScreen.Instance.ScreenFade(Color.black, fadeInfos);
@@ -1701,7 +1701,7 @@ public class GameEventManager : GameLogicManagerBase
 		{
 			FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[] 
 			{ 
-				new FTKUI.ScreenFadeInfo(1f, 0f, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate{ waitDone = true; }, ContinueFSM.WaitClients.Self))
+				new FTKUI.ScreenFadeInfo(1f, 0f, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate(){ waitDone = true; }, ContinueFSM.WaitClients.Self))
 			};
 			// Time is stopped, so the fade and the wait use real time.
 			Time.timeScale = 0f;
@@ -1720,7 +1720,7 @@ public class GameEventManager : GameLogicManagerBase
 		// below.
 		FTKHelp.CreditScreen.Instance.m_AfterFinalClick = null;
 		FTKHelp.CreditScreen.Instance.m_FinalClickText.gameObject.SetActive(true);
-		if (GameLogic.Instance.GetGameDef().m_PlayersRankBy != GameDefinition.PlayersRank.NoScore)
+		if (GameLogic.Instance.GetGameDef().m_PlayersRankBy != GameDefinition.RankBy.None)
 		{
 			FTKHelp.CreditScreen.Instance.m_WinnerName.gameObject.SetActive(true);
 			FTKHelp.CreditScreen.Instance.m_WinnerName.GetComponentInChildren<UnityEngine.UI.Text>().text = GameLogic.Instance.GetCurrentCOW().m_CharacterStats.m_CharacterName;
@@ -1842,7 +1842,7 @@ public class GameEventManager : GameLogicManagerBase
 	// Sea King Quest may have been completed after the caravan target was removed
 	public void RevealSeaKingCloud(ContinueFSM _cfsm)
 	{
-		GridEditor.FTK_enemySetDB seaKingSet = GridEditor.FTK_enemySetDB.Get(GridEditor.FTK_enemySet.ID.seaKing);
+		GridEditor.FTK_enemySet seaKingSet = GridEditor.FTK_enemySetDB.Get(GridEditor.FTK_enemySet.ID.seaKing);
 		foreach (int _real in FTKHex.Instance.m_HexLandInRealmStage.Keys) 
 		{
 			if (FTKHex.Instance.m_HexLandInRealmStage[_real].ContainsKey(FTK_realm.ID.SeaKing)) 
@@ -1870,7 +1870,7 @@ public class GameEventManager : GameLogicManagerBase
 	public void TutorialSpawnChaosOnTimeline(ContinueFSM _cfsm)
 	{
 		// The tutorial places one chaos event at belt position 8.
-		GameLogic.Instance.QueueEvent (GameLogic.EventType.Chaos, 8);
+		GameLogic.Instance.QueueEvent (GameLogic.EventType.Chaos, 8, HexLandID.NullHexLandID);
 		_cfsm.Continue();
 	}
 }

@@ -670,7 +670,7 @@ public class GameLogic : FTKNetworkMC
         var _questDest = _quest.GetHexLandDestination();
         if (_questDest != null && _questDest.GetPOI() != null)
         {
-            _quest.GetHexLandDestination().GetPOI().HighlightHex(false);
+            _quest.GetHexLandDestination().GetPOI().HighlightHex(false, false);
         }
 
         if (_quest.IsRawComplete())

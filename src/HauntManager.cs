@@ -258,7 +258,7 @@ public class HauntManager : GameLogicManagerBase
 			
 			if (!string.IsNullOrEmpty(hs.m_AbilityFunction))
 			{
-				if (HauntManager.TestScourge(hs.m_Scourge))
+				if (HauntManager.TestScourge(hs.m_Scourge, true))
 				{
 					// Reset before the call, because the sequence may set the flag again within
 					// the same frame if it has nothing to do.
@@ -535,7 +535,7 @@ public class HauntManager : GameLogicManagerBase
 				hl = FTKHex.Instance.GetRandomHexNearPlayers(20f, 10f, true, true, false, false, false, FTK_realm.ID.None);
 				if (hl != null && (hl.m_IsRevealed || hl.m_PlayersInHex.Count > 0))
 				{
-					GameLogic.Instance.UnrevealHexLand(hl);
+					GameLogic.Instance.UnrevealHexLand(hl, 1);
 					yield return new WaitForSeconds(0.75f);
 					break;
 				}

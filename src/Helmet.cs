@@ -1,5 +1,6 @@
 using UnityEngine;
 
+// Marks the helmet object of a helmet prefab.
 public class Helmet : MonoBehaviour
 {
 }

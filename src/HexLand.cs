@@ -353,7 +353,7 @@ public class HexLand : MonoBehaviour {
 
 		// Grass is shown only in the Forest realm. It is switched off first so that
 		// re-initialising a tile clears it.
-		if(m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.Forest)
+		if(m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.GuardianForest)
 			m_Grass.SetActive(true);
 
 		m_InRangeType = InRangeType.None;
@@ -1863,7 +1863,7 @@ public class HexLand : MonoBehaviour {
 	{
 		if(m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.Arctic ||
 			m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.Tundra ||
-				m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.Forest)
+				m_HexInfo.m_Realm == GridEditor.FTK_realm.ID.GuardianForest)
 			return false;
 
 		return true;

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// The mini-tile layout of a hex prefab: one entry per master position that is walkable, below
-/// zero in y for sea and at or above zero for land, and the spot of the town tile.
-/// </summary>
+// The mini-tile layout of a hex prefab: one entry per master position that is walkable, below
+// zero in y for sea and at or above zero for land, and the spot of the town tile.
 public class HexVector3Array : MonoBehaviour
 {
 	public Vector3 m_mmTown_pos;

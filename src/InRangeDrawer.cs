@@ -178,7 +178,7 @@ public class InRangeDrawer : MonoBehaviour
 				// Dimming fades in from 0 to 1 over m_InRangeFull seconds after the delay ends.
 				float radialNormalized = Mathf.Clamp01((m_Timer - VisualParams.Instance.m_InRangeDelay) / VisualParams.Instance.m_InRangeFull);
 
-				GameLogic.GameLogic.Instance.DimWorld (hexList, avatarList, radialNormalized, _sourceHex);
+				GameLogic.Instance.DimWorld (hexList, avatarList, radialNormalized, _sourceHex);
 			}
 		} 
 		else 
@@ -194,14 +194,14 @@ public class InRangeDrawer : MonoBehaviour
 
 					// Turning off re-flashes the current player's hex only while movement is
 					// tracking.
-					if (currentList [i].m_PlayersInHex.Contains (GameLogic.GameLogic.Instance.GetCurrentCOW ()) && FTKHub.Instance.m_Movement.ActiveStateName == "Tracking") {
+					if (currentList [i].m_PlayersInHex.Contains (GameLogic.Instance.GetCurrentCOW ()) && FTKHub.Instance.m_Movement.ActiveStateName == "Tracking") {
 						currentList [i].Flash ();
 					}
 				}
 			}
 
 			Movement.Instance.m_CursorHexRenderer.gameObject.SetActive (true);
-			GameLogic.GameLogic.Instance.UndimWorld ();
+			GameLogic.Instance.UndimWorld ();
 		}
 	}
 
@@ -320,7 +320,7 @@ public class InRangeDrawer : MonoBehaviour
 			{
 				float radialNormalized = Mathf.Clamp01((m_Timer - VisualParams.Instance.m_InRangeDelay) / VisualParams.Instance.m_InRangeFull);
 
-				GameLogic.GameLogic.Instance.DimWorld (hexList, avatarList, radialNormalized, _en);
+				GameLogic.Instance.DimWorld (hexList, avatarList, radialNormalized, _en);
 			}
 		} 
 		else 
@@ -334,14 +334,14 @@ public class InRangeDrawer : MonoBehaviour
 					currentList [i].SetInRange (HexLand.InRangeType.None);
 					currentList [i].SetIdle ();
 
-					if (currentList [i].m_PlayersInHex.Contains (GameLogic.GameLogic.Instance.GetCurrentCOW ()) && FTKHub.Instance.m_Movement.ActiveStateName == "Tracking") {
+					if (currentList [i].m_PlayersInHex.Contains (GameLogic.Instance.GetCurrentCOW ()) && FTKHub.Instance.m_Movement.ActiveStateName == "Tracking") {
 						currentList [i].Flash ();
 					}
 				}
 			}
 
 			Movement.Instance.m_CursorHexRenderer.gameObject.SetActive (true);
-			GameLogic.GameLogic.Instance.UndimWorld ();
+			GameLogic.Instance.UndimWorld ();
 		}
 	}
 	/// <summary>

@@ -55,14 +55,14 @@ public class LorePersistence : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only when the old lore file exists and no lore_old.bin is in the relative save folder,
+    /// Runs only when the old lore file exists and no lore_old.bin is in the save folder,
     /// so a finished migration is not repeated. Each value is merged with Mathf.Max, so migrating
     /// never lowers lore points or counters that are already stored.
     /// </summary>
     public void MigrateOldLore()
     {
-        string path = "save\\" + LORE_FILENAME;
-        string path_old = "save\\lore_old.bin";
+        string path = uiStartGame.GetSavePathSlash() + LORE_FILENAME;
+        string path_old = uiStartGame.GetSavePathSlash() + "lore_old.bin";
 
         if (File.Exists(path) && !File.Exists(path_old))
         {
@@ -96,10 +96,7 @@ public class LorePersistence : MonoBehaviour
             }
 
             {
-                // The file is moved into uiStartGame.SAVE_PATH_SLASH, while the existence check
-                // above looks in "save\\". The file counts as migrated only when those two paths
-                // name the same folder.
-                string path_moved = uiStartGame.SAVE_PATH_SLASH + "lore_old.bin";
+                string path_moved = uiStartGame.GetSavePathSlash() + "lore_old.bin";
                 int total_unlocked = m_LoreDataOld.m_UnlockedItems.Count;
                 // The lore entry count is taken from the number of unlocked items in the old file,
                 // and it is raised only, never lowered.
@@ -127,7 +124,7 @@ public class LorePersistence : MonoBehaviour
 	/// </summary>
 	public void LoadLoreData()
 	{
-        string path = "save\\" + LORE_FILENAME;
+        string path = uiStartGame.GetSavePathSlash() + LORE_FILENAME;
 		if (File.Exists(path))
 		{
 			byte[] blob = File.ReadAllBytes( path );
@@ -170,8 +167,6 @@ public class LorePersistence : MonoBehaviour
             string check = GameSerialize.Decompress(data, ref error);
             if (check == data_string && error > 0)
             {
-                // This writes through uiStartGame.GetSavePathSlash(), which may be a different
-                // folder from the "save\\" path that LoadLoreData reads.
                 string path = uiStartGame.GetSavePathSlash() + LORE_FILENAME;
                 File.WriteAllBytes(path, data);
             }

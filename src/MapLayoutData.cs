@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// A map template: the interior size in hexes and the casters that place each realm.
-/// </summary>
+// A map template: the interior size in hexes and the casters that place each realm.
 [System.Serializable]
 public class MapLayoutData
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using GridEditor;
 
-/// <summary>
-/// A named market setup: the shops it draws from and items it always stocks.
-/// </summary>
+// A named market setup: the shops it draws from and items it always stocks.
 [System.Serializable]
 public class MarketProperties
 {

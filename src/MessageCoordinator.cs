@@ -426,7 +426,7 @@ public class MessageCoordinator : FTKNetworkMC
 	
 	public void CloseChaosIncr(MessageCoordinator.MessageInstance _mi, int _sender)
 	{
-		if (GameLogic.Instance.IsSinglePlayer() && GameFlow.Instance.GameDif.m_ChaosType == Difficulty.GameMode.Classic)
+		if (GameLogic.Instance.IsSinglePlayer() && GameFlow.Instance.GameDif.m_ChaosType == GameLogic.EventType.Chaos)
 		{
 			FTKHelp.FTKTutorial.Instance.ShowTutorial(FTKHelp.FTKTutorial.Type.Chaos, false, true);
 		}

@@ -138,14 +138,14 @@ public class MessagePresenter : MonoBehaviour
 			LinearizeMessages(m_Quest.HasQuestDefID());
 			m_MessageLoopFSM.enabled = true;
 		}
-		else if (_questMsgType == GameEventManager.QuestMessageType.None ||
+		else if (_questMsgType == GameEventManager.QuestMessageType.Pre ||
 			_questMsgType == GameEventManager.QuestMessageType.Post ||
 			_questMsgType == GameEventManager.QuestMessageType.Engage ||
 			_questMsgType == GameEventManager.QuestMessageType.PreEncounter ||
 			_questMsgType == GameEventManager.QuestMessageType.PostReward ||
 			_questMsgType == GameEventManager.QuestMessageType.PostStart)
 		{
-			if (_questMsgType == GameEventManager.QuestMessageType.None)
+			if (_questMsgType == GameEventManager.QuestMessageType.Pre)
 				m_DialogueMessages = m_Quest.GetPreQuestEvents();
 			else if (_questMsgType == GameEventManager.QuestMessageType.Post)
 				m_DialogueMessages = m_Quest.GetPostQuestEvents();

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// One fog-of-war cloud over a hex. A cloud that goes down or up makes its nearby land tiles
-/// recheck whether enough of their clouds are down to count as revealed.
-/// </summary>
+// One fog-of-war cloud over a hex. A cloud that goes down or up makes its nearby land tiles
+// recheck whether enough of their clouds are down to count as revealed.
 public class MiniCloud : MonoBehaviour
 {
 	public bool m_IsUp = true;

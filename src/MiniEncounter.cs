@@ -101,7 +101,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 		{
 			// Active effects follow the consumed state, so a loaded consumed encounter comes up
 			// without them.
-			ActiveFxToggle(!m_HasBeenConsumed);
+			ActiveFxToggle(!m_HasBeenConsumed, false);
 		}
 
 		if (m_Hidden)
@@ -213,7 +213,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 	{
 		if (ShowInRange())
 		{
-			DrawInRange(true, false);
+			DrawInRange(true, false, false);
 		}
 	}
 
@@ -492,7 +492,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 
 		if (GetDBEntry().m_UseActiveFx)
 		{
-			ActiveFxToggle(true);
+			ActiveFxToggle(true, false);
 		}
 
 		PoiEffectToggle(true);
@@ -515,7 +515,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 
 			items.Add(FTK_itembase.ID.pipeUpgrade);
 
-			GameLogic.Instance.m_TownManager.CreateNewShopInventoryForPOI(this, items, new List<int>(), new List<TownManager.ShopType>(), false);
+			GameLogic.Instance.m_TownManager.CreateNewShopInventoryForPOI(this, items, new List<int>(), new List<TownManager.ShopType>(), false, false, false);
 		}
 		else if (m_Type == FTK_miniEncounter.ID.LoreStoreStore)
 		{
@@ -526,7 +526,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 			int itemsNeeded = 10 - equippableLore.Count;
 			if (itemsNeeded > 0)
 			{
-				List<FTK_itembase> needed = GameLogic.Instance.m_TownManager.GetFilteredMarketAllItems(currentProgressionLevel, false,true);
+				List<FTK_itembase> needed = GameLogic.Instance.m_TownManager.GetFilteredMarketAllItems(currentProgressionLevel, false,true, false, false);
 				FTKUtil.Shuffle(needed, null);
 
 				for (int i = 0; i < itemsNeeded; ++i)
@@ -689,7 +689,7 @@ public class MiniEncounter : MiniHexInfo, ISeller
 
 				if (GetDBEntry().m_UseActiveFx)
 				{
-					ActiveFxToggle(false);
+					ActiveFxToggle(false, false);
 				}
 			}
 		}

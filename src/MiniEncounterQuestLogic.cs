@@ -1,3 +1,4 @@
+using GridEditor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

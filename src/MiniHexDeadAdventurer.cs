@@ -25,7 +25,7 @@ public class MiniHexDeadAdventurer : MiniHexInfo
 
 	/// <summary>
 	/// A corpse ID is picked on fresh creation, or on load when the saved ID is None. A saved ID is
-	/// kept. Sea hexes use the Sea spawn option. The pick draws from the map-generation random
+	/// kept. Sea hexes use the Ocean spawn option. The pick draws from the map-generation random
 	/// stream.
 	/// </summary>
 	public override void Initialize()
@@ -45,12 +45,12 @@ public class MiniHexDeadAdventurer : MiniHexInfo
 		}
 		if (flag)
 		{
-			m_CorpseID = GameLogic.Instance.m_MiscManager.GetDeadAdventurer((m_HexLand.m_Type != HexLand.Type.Sea) ? GridEditor.FTK_deadAdventurer.SpawnOption.Normal : GridEditor.FTK_deadAdventurer.SpawnOption.Sea, GameLogic.Instance.m_MapGenRandom);
+			m_CorpseID = GameLogic.Instance.m_MiscManager.GetDeadAdventurer((m_HexLand.m_Type != HexLand.Type.Sea) ? GridEditor.FTK_deadAdventurer.SpawnOption.Overworld : GridEditor.FTK_deadAdventurer.SpawnOption.Ocean, GameLogic.Instance.m_MapGenRandom);
 		}
 		// The art asset must come after the ID is settled, because it reads the database entry for
 		// m_CorpseID.
 		_instantiateArtAsset();
-		AppearHex(GridEditor.FTK_hexDecayTime.ID.Average, _bForceDecay: false);
+		AppearHex(GridEditor.FTK_hexDecayTime.ID.Average);
 	}
 
 	protected override void _instantiateArtAsset()

@@ -1164,7 +1164,7 @@ public class MiniHexDungeon : MiniHexInfo {
         // The warning shows when the party's rounded average level is below the dungeon
         // difficulty. For example, levels 3 and 4 average 3.5, which rounds to 4, so it is
         // compared against difficulty 5.
-        return (_avgLevel.RoundToInt() < _difficulty);
+        return (FTKUtil.RoundToInt(_avgLevel) < _difficulty);
     }
 
     public override List<FTKPlayerID> GetLoadPartyPlayers(CharacterOverworld _source, CombatType _combatType = GameFlow.CombatType.Fight) {

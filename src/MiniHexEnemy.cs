@@ -15,7 +15,7 @@ public class MiniHexEnemy : MiniHexInfo
         /// <summary>
         /// Starts after the base instantiation data so base and enemy fields share one index space.
         /// </summary>
-        EnemyType = MiniHexInfo.InstantiationData.COUNT,
+        EnemyType = MiniHexInfo.InstantiationDataPOI.COUNT,
         
         COUNT,
     }
@@ -127,7 +127,7 @@ public class MiniHexEnemy : MiniHexInfo
             enemyCamp.GenerateEnemyCampAsset();
         }
 
-        AppearHex();
+        AppearHex(FTK_hexDecayTime.ID.Average);
     }
 
     public override string GetPOIDisplayValue()
@@ -236,7 +236,7 @@ public class MiniHexEnemy : MiniHexInfo
     {
         if(m_HexLand.m_InRangeDrawer.IsOn)
         {
-            DrawInRange(false);
+            DrawInRange(false, false, false);
         }
     }
 

@@ -706,7 +706,7 @@ public abstract class MiniHexInfo : FTKNetworkNonMC, ISeller
 		{
 			_cow.UpdatePlayerAction(-1);
 		}
-		_cow.SnapTo(m_HexLand);
+		_cow.SnapTo(m_HexLand, false, true);
 		yield return new WaitForSeconds(0.5f);
 		if (Movement.Instance.m_MovementFSM.ActiveStateName == "Tracking")
 		{
@@ -1138,7 +1138,7 @@ public abstract class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void ShowLocationMenu(CharacterOverworld _cow, bool _isStartTurn, ContinueFSM _cfsm, bool _isPeep = false)
 	{
-		uiLocationMenuDisplay.Instance.Show(this, _cow, null, _isStartTurn, _cfsm, _isPeep);
+		uiLocationMenuDisplay.Instance.Show(this, _cow, null, _isStartTurn, _cfsm, _isPeep, false);
 	}
 
 	public virtual void OnShowLocationMenu(CharacterOverworld _cow)

@@ -300,7 +300,7 @@ public class MiniHexTown : MiniHexInfo
 			townStapleItems.AddRange(GetBoatItemsForSale());
 		}
 
-		GameLogic.Instance.m_TownManager.CreateNewShopInventoryForPOI(this, townStapleItems, FTKUtil.ArrayToList(GetTownDBEntry().m_ItemsPerShop), FTKUtil.ArrayToList(GetTownDBEntry().m_Shops));
+		GameLogic.Instance.m_TownManager.CreateNewShopInventoryForPOI(this, townStapleItems, FTKUtil.ArrayToList(GetTownDBEntry().m_ItemsPerShop), FTKUtil.ArrayToList(GetTownDBEntry().m_Shops), true, false, false);
 	}
 
 	/// <summary>
@@ -328,7 +328,7 @@ public class MiniHexTown : MiniHexInfo
 		{
 			// The two branches round differently: FTKUtil.Price when price scaling is requested,
 			// plain rounding of base times multiplier otherwise.
-			return FTKUtil.Price(baseCost, GetCostMultiplier(_cow));
+			return FTKUtil.Price(baseCost, GetCostMultiplier(_cow), true);
 		}
 		else
 		{

@@ -28,7 +28,7 @@ public class MultiQuestDef : QuestDefBase
             List<MiniHexInfo> dungeonList = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon);
             foreach(MiniHexDungeon dungeonInfo in dungeonList)
             {
-                if(dungeonInfo.m_Type == MiniHexDungeon.DungeonType.MainDungeon)
+                if(dungeonInfo.m_Type == MiniHexDungeon.DungeonType.Main)
                 {
                     mainDungeons.Add(dungeonInfo.m_ID);
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Google2u;
+using GridEditor;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using GridEditor;
 
-/// <summary>
-/// One pre-generated map hex: where it goes, which prefab it uses, and its realm and stage.
-/// </summary>
+// One pre-generated map hex: where it goes, which prefab it uses, and its realm and stage.
 public class PreGenHexInfo
 {
 	public Vector2Int MapCoord { get; set; }

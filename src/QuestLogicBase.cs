@@ -340,7 +340,7 @@ public class QuestLogicBase
         return pType == this.GetQuestType();
     }
 
-    public bool IsQuestType(QuestLogicBase.Type[] pTypes)
+    public bool IsQuestType(params QuestLogicBase.Type[] pTypes)
     {
         for (int index = 0; index < pTypes.Length; ++index)
         {
@@ -915,9 +915,9 @@ public class QuestLogicBase
         if (!(this.m_EnemySetID != FTK_enemySet.ID.None))
             return;
         FTK_enemyCombat.ItemDrops itemDrops = FTK_enemySetDB.Get(this.m_EnemySetID).m_ItemDrops;
-        pRewards.AddGold(itemDrops.GetGold());
-        pRewards.AddXP(itemDrops.GetXP());
-        pRewards.AddLore(itemDrops.GetLore());
+        pRewards.AddGold(itemDrops.GetGold(this.m_ProgressTier));
+        pRewards.AddXP(itemDrops.GetXP(this.m_ProgressTier));
+        pRewards.AddLore(itemDrops.GetLore(this.m_ProgressTier));
         pRewards.AddItems(itemDrops.GetLootItems(GameLogic.Instance.GetGameDef().GetGameStage().GetItemLevel(), false));
     }
 
@@ -1174,7 +1174,7 @@ public class QuestLogicBase
         Debug.Log((object) ("Commencing " + this.GetType().ToString()));
         if (this.HasQuestDef() && this.GetQuestDef() != null)
         {
-            this.GetQuestDef().OnActivateQuestDef();
+            this.GetQuestDef().OnActivateQuestDef(false);
             if (this.m_QuestDef.m_BecomeSideQuest)
             {
                 GameEventManager.Instance.m_SideQuestIDs.Add(this.m_QuestID);
@@ -1217,7 +1217,7 @@ public class QuestLogicBase
         {
             MiniHexInfo poi = this.m_Destination.GetHexLand().GetPOI();
             if (poi.IsRevealed() && !poi.m_Hidden)
-                poi.HighlightHex(true);
+                poi.HighlightHex(true, false);
             poi.RPCAllSelf("SetQuestMarker", new object[] { true, this.m_QuestID });
         }
         catch

@@ -1,6 +1,4 @@
-/// <summary>
-/// When a town's market or quest board refreshes: a negative count means no limit.
-/// </summary>
+// When a town's market or quest board refreshes: a negative count means no limit.
 [System.Serializable]
 public class RefreshProperties
 {

@@ -143,6 +143,7 @@ public class RoomUI : MonoBehaviour
 
 		try
 		{
+			m_Difficulty.text = m_GameDef.m_GameDifficulties[m_DiffID].GetDisplayName(m_Rules);
 			if (GameFlow.Rules2.IsDifferent(m_Rules, m_GameDef.m_GameDifficulties[m_DiffID].m_CustomizableRules))
 			{
 				m_Difficulty.text = string.Format("<b>{0}</b>", m_Difficulty.text);

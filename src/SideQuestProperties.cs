@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using GridEditor;
 
-/// <summary>
-/// What the quest generator decided for a new side quest; the quest logic is built from it.
-/// </summary>
+// What the quest generator decided for a new side quest; the quest logic is built from it.
 public class SideQuestProperties
 {
 	public QuestLogicBase.Type m_QuestType;

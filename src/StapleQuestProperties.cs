@@ -1,6 +1,4 @@
-/// <summary>
-/// Which towns offer a staple quest of a reward type.
-/// </summary>
+// Which towns offer a staple quest of a reward type.
 [System.Serializable]
 public class StapleQuestProperties
 {

@@ -1,11 +1,9 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The overworld's time of day: the day rounds are split over the five day phases, the night
-/// rounds are Night, and the lights and ambient colours follow the phase, blended toward the
-/// weather's lighting as far as the weather's transition has gone.
-/// </summary>
+// The overworld's time of day: the day rounds are split over the five day phases, the night
+// rounds are Night, and the lights and ambient colours follow the phase, blended toward the
+// weather's lighting as far as the weather's transition has gone.
 public class TimeOfDayProperties : MonoBehaviour
 {
 	public enum TimeOfDay

@@ -1,6 +1,4 @@
-/// <summary>
-/// Per-town overrides a realm stage can set on a town of the town table.
-/// </summary>
+// Per-town overrides a realm stage can set on a town of the town table.
 [System.Serializable]
 public class TownProperties
 {

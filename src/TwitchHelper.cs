@@ -44,8 +44,8 @@ public class TwitchHelper
     }
 
     /// <summary>
-    /// Set before the check runs, so the native check happens at most once per process. Later calls
-    /// invoke the callback straight away.
+    /// Set once the check passes; later calls then invoke the callback straight away. After a failed
+    /// check the next call runs it again.
     /// </summary>
     private static bool _isChecked = false;
 
@@ -53,7 +53,6 @@ public class TwitchHelper
     {
         if (!_isChecked)
         {
-            _isChecked = true;
             // Version string "{VersionNum}.{SilentID}"; for example, 1.2 and 7 give "1.2.7".
             string desiredVersion = string.Format("{0}.{1}", FTKVersion.Instance.m_VersionNum, FTKVersion.Instance.m_SilentID);
             Debug.Log("[TwitchHelper.RequestAuthSessionTicketString] VendorCode: " + VendorCode + ", ClientId: " + ClientdId + ", Version: " + desiredVersion);
@@ -71,6 +70,7 @@ public class TwitchHelper
                 throw new TwitchHelperException(100, "TwitchCode " + callCode);
             }
 
+            _isChecked = true;
             pCallback(token);
         }else
         {

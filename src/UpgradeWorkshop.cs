@@ -1,5 +1,6 @@
 using UnityEngine;
 
+// A town's upgrade workshop.
 public class UpgradeWorkshop : MonoBehaviour
 {
 }

@@ -1,10 +1,8 @@
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// A talker defined by a mod: one folder under the mod's npcs folder holding a JSON file and an
-/// optional portrait image.
-/// </summary>
+// A talker defined by a mod: one folder under the mod's npcs folder holding a JSON file and an
+// optional portrait image.
 public class UserNPC
 {
 	public const string NPC_PORTRAIT = "Portrait";

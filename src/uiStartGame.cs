@@ -708,8 +708,8 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 			int num = 0;
 			foreach (GridEditor.FTK_loreItem item in GridEditor.FTK_loreItemDB.GetDB().GetArray())
 			{
-				GameLogic.SharedUnlocks sharedUnlocks = ((!item.IsPurchased()) ? GameLogic.SharedUnlocks.CACHE : GameLogic.SharedUnlocks.PURCHASED);
-				sharedUnlocks |= ((!item.IsRevealed()) ? ((GameLogic.SharedUnlocks)0) : GameLogic.SharedUnlocks.REVEALED);
+				GameLogic.SharedUnlocks sharedUnlocks = ((!item.IsPurchased()) ? ((GameLogic.SharedUnlocks)0) : GameLogic.SharedUnlocks.Purchased);
+				sharedUnlocks |= ((!item.IsRevealed()) ? ((GameLogic.SharedUnlocks)0) : GameLogic.SharedUnlocks.Revealed);
 				_unlocks[num] = sharedUnlocks;
 				GameLogic.Instance.m_SharedPurchases[num] = sharedUnlocks;
 				num++;
@@ -1311,7 +1311,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 		// Waits until the EnterGameSync ready count reaches the number of unique clients, then
 		// until every overworld character has a hex. Only after both does everyone enter the game
 		// together.
-		while (m_UniqueClients.Count < m_ClientsReady[EnterGameSync])
+		while (m_ClientsReady[EnterGameSync] < m_UniqueClients.Count)
 		{
 			yield return null;
 		}
@@ -1379,7 +1379,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 		if (IsWaitingForServerBrowser)
 		{
 			Debug.Log("[uiStartGame.TimeoutCheckServerBrowser] Timed out joining server browser");
-			uiSystemDialog.Instance.Show(FTKHub.Localized<Google2u.TextMenu>("STR_error"), string.Empty, FTKHub.Localized<Google2u.TextMenu>("STR_FAIL_TO_CONNECT"), FTKHub.Localized<Google2u.TextMenu>("STR_buttonOK"), new ContinueFSM(delegate
+			uiSystemDialog.Instance.Show(FTKHub.Localized<Google2u.TextMenu>("STR_error"), string.Empty, FTKHub.Localized<Google2u.TextMenu>("STR_FAIL_TO_CONNECT"), FTKHub.Localized<Google2u.TextMenu>("STR_buttonOK"), new ContinueFSM(delegate()
 			{
 				GameLogic.Instance.RestartGameRT();
 			}));
@@ -1552,7 +1552,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 				message2 = FTKHub.Localized<Google2u.TextMisc>("CONNECTION_FAILED");
 				break;
 			}
-			uiSystemDialog.Instance.Show(message, message2, null, FTKHub.Localized<Google2u.TextMenu>("STR_buttonOK"), new ContinueFSM(delegate
+			uiSystemDialog.Instance.Show(message, message2, null, FTKHub.Localized<Google2u.TextMenu>("STR_buttonOK"), new ContinueFSM(delegate()
 			{
 				m_Lobby.m_CanvasGroup.interactable = true;
 				if (m_Lobby.m_RoomSelected != null)

@@ -265,7 +265,7 @@ public class uiSystemDialog : FTKInputFocus, OnOffManager.ISingleton
 	/// <param name="_no">No function. if no no_callback, the confirm/cancel all call the yes_callback</param>
 	/// <param name="_defaultYes">Default to yes when pressing enter.</param>
 	/// <param name="_closeCallback">close callback.</param>
-	public void Show(string _title, string _msg, string _warning, string _yesStr, string _noStr, ContinueFSM _yes, ContinueFSM _no, bool _defaultYes = true, System.Action _closeCallback = null)
+	public void Show(string _title, string _msg, string _warning, string _yesStr, string _noStr, ContinueFSM _yes, ContinueFSM _no = null, bool _defaultYes = true, System.Action _closeCallback = null)
 	{
 		CheckCreateChar();
 		// In simultaneous navigation, closing goes through m_CloseCallback instead of the SetFocus

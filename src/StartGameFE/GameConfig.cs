@@ -649,7 +649,7 @@ namespace StartGameFE
                 GameLogic.Instance.m_GameMode = m_GameModes[m_GameType.value];
                 switch (GameLogic.Instance.m_GameMode)
                 {
-                case GameLogic.GameMode.Local:
+                case GameLogic.GameMode.SinglePlayer:
                     if (uiStartGame.Instance.m_UseOnlineSinglePlayer == true)
                     {
                         uiStartGame.Instance.ConnectToDefaultServer();

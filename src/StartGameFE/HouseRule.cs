@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
-using Event = GridEditor.Event;
 using EventType = GameLogic.EventType;
 
 namespace StartGameFE

@@ -183,7 +183,7 @@ namespace StatsAchievements
 		/// Does nothing when the achievement has no player row; only the local database changes,
 		/// and nothing is sent to the platform here.
 		/// </summary>
-		public static void TryPlayerAchievementSetAchieved(GridEditor.FTK_achievement.ID pIdName, bool pAchieved)
+		public static void TryPlayerAchievementSetAchieved(GridEditor.FTK_achievement.ID pIdName, bool pAchieved = true)
 		{
             sPlayerAchievement lSqlAchievement = GetPlayerAchievement(pIdName);
 			if (lSqlAchievement != null)
@@ -231,7 +231,7 @@ namespace StatsAchievements
 			}
 		}
 
-		public static void TryPlayerStatisticAddValue(GridEditor.FTK_statistic.ID pId, int pValue)
+		public static void TryPlayerStatisticAddValue(GridEditor.FTK_statistic.ID pId, int pValue = 1)
 		{
 			sPlayerStatistic lSqlStatistic = GetPlayerStatistic(pId);
 			if (lSqlStatistic != null)

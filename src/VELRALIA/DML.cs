@@ -21,7 +21,7 @@ namespace VELRALIA
 			USER_PLAYER
 		}
 
-		public static string DateTimeFormat = "{0:yyyy-MM-dd HH:mm:ss}";
+		public static string DateTimeFormat = "{0:yyyy-MM-dd HH\\:mm\\:ss}";
 		public static string PlatformUserId;
 
 		private static readonly object gLock = new object();
@@ -33,7 +33,7 @@ namespace VELRALIA
 			get { return Path.DirectorySeparatorChar.ToString(); }
 		}
 
-		public static string DBPath
+		private static string DBPath
 		{
 			get { return Application.persistentDataPath + DS + "db" + DS; }
 		}

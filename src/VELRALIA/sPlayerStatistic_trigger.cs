@@ -163,7 +163,7 @@ namespace VELRALIA
                             // HouseRulesEasyEnabled is reverted, including an increase.
                             if(isEasier && newStatValue != oldStatValue)
                             {
-                                NewData[i].Set("Value", (int)oldStat.Get("Value"));
+                                NewData[i].Set("Value", oldStatValue);
                             }
                         }
                     }

@@ -3,8 +3,11 @@ using System;
 
 namespace UnityEngine
 {
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+
 	public class Camera : Behaviour
 	{
+		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;

@@ -64,11 +64,11 @@ namespace IO.WebServer
                 string responseText = "THIS IS ERROR:404 I'm not sure this shoudl ever be seen...";
 
                 byte[] buffer = System.Text.Encoding.UTF8.GetBytes(responseText);
+                response.StatusCode = 404;
                 response.ContentLength64 = buffer.Length;
                 Stream output = response.OutputStream;
                 output.Write(buffer, 0, buffer.Length);
                 output.Close();
-                response.StatusCode = 404;
                 response.Close();
             }
 

@@ -6,6 +6,7 @@ using System.Net;
 using Newtonsoft.Json;
 using IO.WebServer.Helpers;
 using System.IO;
+using Type = System.Type;
 
 namespace IO.WebServer.API
 {

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AkShieldID
+{
+	public int m_ShieldID;
+}

@@ -1,0 +1,8 @@
+namespace FTKLog
+{
+    public enum LogGroup
+    {
+        Combat,
+        Encounter,
+    }
+}

@@ -1,0 +1,5 @@
+public interface IFocusSlotCallBack
+{
+	void FocusSlotAnimateFinish(SlotSystemBase _ssb);
+	void FocusSlotAnimateInterrupt();
+}

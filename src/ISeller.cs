@@ -1,0 +1,4 @@
+// Marks a site that players can buy from.
+public interface ISeller
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestListItem : MonoBehaviour
+{
+    public static QuestListItem Instance;
+}

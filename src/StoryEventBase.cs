@@ -1,0 +1,4 @@
+// Base of the story event holders.
+public class StoryEventBase
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiBackpackCategoryButton : MonoBehaviour
+{
+    public static uiBackpackCategoryButton Instance;
+}

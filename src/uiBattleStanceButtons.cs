@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiBattleStanceButtons : MonoBehaviour
+{
+    public static uiBattleStanceButtons Instance;
+}

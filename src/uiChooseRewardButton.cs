@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiChooseRewardButton : MonoBehaviour
+{
+    public static uiChooseRewardButton Instance;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiEquipedItem : MonoBehaviour
+{
+    public static uiEquipedItem Instance;
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// The status panel of the hex under the mouse on the map.
+/// </summary>
+public class uiHexStatusOverworld : MonoBehaviour
+{
+	public bool IsOver
+	{
+		get { return gameObject.activeSelf; }
+	}
+
+	public void SetEnable(bool _enable)
+	{
+		enabled = _enable;
+		if (!_enable)
+		{
+			AllOff();
+		}
+	}
+
+	public void MouseOff()
+	{
+		AllOff();
+	}
+
+	public void AllOff()
+	{
+		gameObject.SetActive(false);
+	}
+}

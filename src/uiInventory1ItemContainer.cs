@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiInventory1ItemContainer : MonoBehaviour
+{
+    public static uiInventory1ItemContainer Instance;
+}

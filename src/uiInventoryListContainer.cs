@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiInventoryListContainer : MonoBehaviour
+{
+    public static uiInventoryListContainer Instance;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiInventoryMultiListContainerMini : MonoBehaviour
+{
+    public static uiInventoryMultiListContainerMini Instance;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiItemCardProficiency : MonoBehaviour
+{
+    public static uiItemCardProficiency Instance;
+}

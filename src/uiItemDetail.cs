@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiItemDetail : MonoBehaviour
+{
+    public enum Mode { Shop, Inventory, LoreStore, ItemDisplay, LootDrop }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiItemIcon : MonoBehaviour
+{
+    public static uiItemIcon Instance;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiItemMenu : MonoBehaviour
+{
+    public static uiItemMenu Instance;
+}

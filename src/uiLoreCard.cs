@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiLoreCard : MonoBehaviour
+{
+    public static uiLoreCard Instance;
+}

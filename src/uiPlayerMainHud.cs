@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiPlayerMainHud : MonoBehaviour
+{
+    public static uiPlayerMainHud Instance;
+}

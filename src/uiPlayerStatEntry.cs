@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiPlayerStatEntry : MonoBehaviour
+{
+    public static uiPlayerStatEntry Instance;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiQuestDetail : MonoBehaviour
+{
+    public static uiQuestDetail Instance;
+}

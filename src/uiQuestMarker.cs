@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiQuestMarker : MonoBehaviour
+{
+    public static uiQuestMarker Instance;
+}
