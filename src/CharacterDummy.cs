@@ -2029,7 +2029,7 @@ public class CharacterDummy : FTKNetworkNonMC
         {
             case AttackResponse.Dodge:
                 m_EventListener.PlayDodgeSound();
-                FXBase.FXBundle fxBundle = DefaultFXBundles.Instance.m_FXBundles["Dodge"];
+                FXBundle fxBundle = DefaultFXBundles.Instance.m_FXBundles["Dodge"];
                 fxBundle.Play(m_EventListener);
                 SpawnHudTextRPC(FTKHub.Localized<Google2u.TextMisc>("STR_HudDodged").ToUpper(), string.Empty, HudTextManager.HudTextID.CombatCommentary, GridEditor.FTK_proficiencyTable.ID.None);
                 break;
@@ -2389,7 +2389,7 @@ public class CharacterDummy : FTKNetworkNonMC
         if (m_DamageInfo.m_WeaponType == Weapon.WeaponType.firearm)
         {
             
-            StatsAchievements.StatsAchievements.TryPlayerStatisticAddValue (GridEditor.FTK_statistic.ID.STAT_FIREARM_KILLS, _addValue:1);
+            StatsAchievements.StatsAchievements.TryPlayerStatisticAddValue (GridEditor.FTK_statistic.ID.STAT_FIREARM_KILLS, pValue:1);
         }
 
         if (_playAnim)
@@ -2734,7 +2734,7 @@ public class CharacterDummy : FTKNetworkNonMC
             }
             if (alpha >= trapTime && !trapSprung && !dd.m_ActiveTrap.m_Disarmed)
             {
-                dd.m_ActiveTrap.Activate(this);
+                dd.m_ActiveTrap.Activate(this, false);
                 trapSprung = true;
             }
             yield return null;

@@ -188,7 +188,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			m_OverworldDummyFX.ItemFXOn(_item);
 			SpawnHudTextRPC(itemText, string.Empty);
 		}
-		if (itemObj.m_ObjectType == GridEditor.FTK_items.Category.Potions)
+		if (itemObj.m_ObjectType == GridEditor.FTK_itembase.ObjectType.herb)
 		{
 			HauntManager.FlashScourgeIfActive(HauntManager.Scourge.WitchDoctor, false);
 		}
@@ -540,7 +540,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				|| GameCheat.Instance.m_ForceEnemyEncounter != GridEditor.FTK_enemyCombat.ID.None
 				|| GameCheat.Instance.m_ForceDeadAdventurer)
 			{
-				doEncounter = GameLogic.Instance.DrawEncounter(_dest);
+				doEncounter = GameLogic.Instance.DrawEncounter(_dest, false);
 				if (m_BoatBeforeEncounter.m_WasOnBoat)
 				{
 					if (

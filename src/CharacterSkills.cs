@@ -830,7 +830,7 @@ public class CharacterSkills
 		{
 			GridEditor.FTK_proficiencyTable pro = GridEditor.FTK_proficiencyTableDB.Get(_attemptedProf);
 
-			if (pro.m_TargetFriendly == true || pro.m_Target != GridEditor.FTK_proficiencyTable.TargetType.enemy)
+			if (pro.m_TargetFriendly == true || pro.m_Target != CharacterDummy.TargetType.None)
 			{
 				return false;
 			}
@@ -886,7 +886,7 @@ public class CharacterSkills
 				{
 					GridEditor.FTK_proficiencyTable pro = GridEditor.FTK_proficiencyTableDB.Get(_attemptedProf);
 
-					if (pro.m_TargetFriendly == true || pro.m_Target != GridEditor.FTK_proficiencyTable.TargetType.enemy)
+					if (pro.m_TargetFriendly == true || pro.m_Target != CharacterDummy.TargetType.None)
 					{
 						return false;
 					}
@@ -1167,7 +1167,7 @@ public class CharacterSkills
 		{
 			GridEditor.FTK_proficiencyTable pro = GridEditor.FTK_proficiencyTableDB.Get(_attemptedProf);
 
-			if (pro.m_TargetFriendly == true || pro.m_Target != GridEditor.FTK_proficiencyTable.TargetType.enemy)
+			if (pro.m_TargetFriendly == true || pro.m_Target != CharacterDummy.TargetType.None)
 			{
 				return false;
 			}

@@ -13,19 +13,6 @@ using Debug = UnityEngine.Debug;
 using FTKHelp;
 
 
-[System.AttributeUsage(System.AttributeTargets.All, AllowMultiple = true)]
-public class TendencyHelper : System.Attribute
-{
-    public CharacterStats.EnemyTendency m_Tendency;
-    public bool m_Highest;
-
-    public TendencyHelper(CharacterStats.EnemyTendency _t, bool _h)
-    {
-        m_Tendency = _t;
-        m_Highest = _h;
-    }
-}
-
 [System.AttributeUsage(System.AttributeTargets.Property)]
 public class CurseHelper : Attribute
 {

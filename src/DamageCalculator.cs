@@ -358,7 +358,7 @@ public static class DamageCalculator {
 
         // Damage type decides which channel carries the total; an unset type leaves both at zero.
         switch (_atk.m_DamageType) {
-            case GridEditor.FTK_weaponStats2.DamageType.phys:
+            case GridEditor.FTK_weaponStats2.DamageType.physical:
                 _atk.m_TotalDMGPhys = _atk.m_TotalDMG;
                 break;
             case GridEditor.FTK_weaponStats2.DamageType.magic:

@@ -218,7 +218,7 @@ public class DummyDamageInfo
                         m_ProfAffect = false;                        
                         // Only the main target shows the petrified response; splash targets show a
                         // dodge instead.
-                        m_AttackResponse = !_mainTarget ? CharacterDummy.AttackResponse.Dodge : CharacterDummy.AttackResponse.Petrified;                        
+                        m_AttackResponse = !_mainTarget ? CharacterDummy.AttackResponse.Dodge : CharacterDummy.AttackResponse.Petrify;                        
 					}
 
 					else if (!m_CheatAttack &&

@@ -352,7 +352,7 @@ public class DungeonScroller : MonoBehaviour
 
     uiGameTrackerHUD.Instance.SetCurrentPlayerLocationDisplay(characterOverworldByFID);
 
-    m_SectionNext.ResetDioramaAssets();
+    m_SectionNext.ResetDioramaAssets(false);
 
     // The end room object is visible only in the last room of the current level.
     bool lastRoom = miniHexDungeon.IsInLastRoom();
@@ -609,7 +609,7 @@ public class DungeonScroller : MonoBehaviour
       case MiniHexDungeon.EncounterType.RoyalChest:
         EncounterChest encounterChest =
             (EncounterChest) m_SectionCurrent.m_EncounterProps;
-        encounterChest.DisplayStaticMessage(m_EncounterType);
+        encounterChest.DisplayStaticMessage(m_EncounterType, false);
 
         break;
 

@@ -3149,7 +3149,7 @@ public class EncounterSessionMC : FTKNetworkMC
             if (_fid.PhotonID == otherPlayer.ID)
             {
                 CharacterDummy _dummy = FTKHub.Instance.GetCharacterOverworldByFID(_fid).m_CurrentDummy;
-                _dummy.RPCAllCombat("Disconnect", _oldFIDList, otherPlayer);
+                _dummy.RPCAllCombat("Disconnect", _oldFIDList, otherPlayer, null);
             }
         }
 

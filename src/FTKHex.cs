@@ -1727,7 +1727,7 @@ public class FTKHex : FullInspector.BaseBehavior
             for (int p = 0; p < stageRealmProperties.m_DarkCarnivals; p++)
             {
                 HexLand hexToSpawnMarket = GetPoiTargetFromList(closestList, poiClearRadius, desiredPoiLandType, pAdditionalStartHexConditions: desiredHexSelector, pAdditionalRadiusHexConditions: desiredRadiusHexValidation);
-                GameFlowMC.Instance.RPC("SpawnMiniEncounterHex", hexToSpawnMarket.m_ParentIndex, hexToSpawnMarket.m_Index, (int)GridEditor.FTK_miniEncounter.ID.FS_DarkCarnivalAdventure, true, false); // star tot at this location
+                GameFlowMC.Instance.RPC("SpawnMiniEncounterHex", hexToSpawnMarket.m_ParentIndex, hexToSpawnMarket.m_Index, (int)GridEditor.FTK_miniEncounter.ID.DarkCarnival, true, false); // star tot at this location
             }
         }
 
@@ -1743,7 +1743,7 @@ public class FTKHex : FullInspector.BaseBehavior
         for (int p = 0; p < _fairyFountains; p++)
         {
             HexLand hexloc = GetPoiTargetFromList(closestList, poiClearRadius, desiredPoiLandType, pAdditionalStartHexConditions: desiredHexSelector, pAdditionalRadiusHexConditions: desiredRadiusHexValidation);
-            GameFlowMC.Instance.RPC("SpawnMiniEncounterHex", hexloc.m_ParentIndex, hexloc.m_Index, (int)GridEditor.FTK_miniEncounter.ID.Fairy_Blessing, true, _gameDef.m_HideFairyFountain); // star tot at this location
+            GameFlowMC.Instance.RPC("SpawnMiniEncounterHex", hexloc.m_ParentIndex, hexloc.m_Index, (int)GridEditor.FTK_miniEncounter.ID.fairyFountain, true, _gameDef.m_HideFairyFountain); // star tot at this location
         }
 
         if (_gameDef.GetArenaDefinition() != null )

@@ -55,6 +55,8 @@ public class FTKHub : MonoBehaviour
 
 	public GameObject m_DefaultEnemy;
 
+	public FTKDict_UpgradeWorkshops m_UpgradeWorkshops;
+
 	public GameObject m_PlayerPrefab;
 
 	public string m_IconTexturePath = "Assets/artGUI/Inventory/textures/";
@@ -374,6 +376,11 @@ public class FTKHub : MonoBehaviour
 		// _languageCodeString.
 		SetLanguageCode();
 		m_DeveloperConsole = GetComponent<DeveloperConsole>();
+	}
+
+	public FTKDict_UpgradeWorkshops GetUpgradeWorkshops()
+	{
+		return m_UpgradeWorkshops;
 	}
 
 	public uiEnemyHUD CreateEnemyHud()

@@ -7,6 +7,7 @@ public class FTKInputFieldSelectable : FTKSelectable
 {
 	public InputField m_InputField;
 	public uiFTKButton m_TextButton;
+	public Text m_ButtonText;
 
 	public string text
 	{
@@ -14,11 +15,16 @@ public class FTKInputFieldSelectable : FTKSelectable
 		set { m_InputField.text = value; }
 	}
 
+	// The text button shows what the field holds.
 	private void Awake()
 	{
 		if (m_TextButton)
 		{
 			m_TextButton.AssignButtonClickAction(Select);
+		}
+		if (m_ButtonText)
+		{
+			m_InputField.onValueChanged.AddListener(_text => m_ButtonText.text = _text);
 		}
 	}
 

@@ -42,9 +42,9 @@ public class FTKInputFocus : MonoBehaviour
 		{
 			AddSelectables(s);
 		}
-		if (m_FirstSelected == null && m_Selectables.Count > 0)
+		if (!m_Selectables.Contains(m_FirstSelected))
 		{
-			m_FirstSelected = m_Selectables[0];
+			m_FirstSelected = m_Selectables.Count > 0 ? m_Selectables[0] : null;
 		}
 	}
 

@@ -649,7 +649,7 @@ public class FTKUI : FullInspector.BaseBehavior
         ScrollRect lScrollRect = _scrollRect;
 
         Rect lScrollRectScreenRect = FTKUtil.GetScreenRect(lScrollRect.GetComponent<RectTransform>(), mainCanvas, false);
-        Rect lItemTransScreenRect = FTKUtil.GetScreenRect(_itemTrans.GetComponent<RectTransform>(), mainCanvas);
+        Rect lItemTransScreenRect = FTKUtil.GetScreenRect(_itemTrans.GetComponent<RectTransform>(), mainCanvas, true);
 
         // The bottom edge is checked first, so an item taller than the view ends up aligned on its
         // bottom edge. The content is moved by exactly the overflow, so the item edge lands on the

@@ -278,7 +278,7 @@ public class GameDifficulty
 	public string GetChaosTypeName(bool pFull)
 	{
 		string result = string.Empty;
-		if (this.m_ChaosType == GameLogic.EventType.Emporer)
+		if (this.m_ChaosType == GameLogic.EventType.Chaos)
 		{
 			result = FTKHub.Localized<Google2u.TextMisc>("STR_chaos");
 		}

@@ -694,7 +694,7 @@ public class GameLogic : FTKNetworkMC
         else if (_isCompleted)
         {
             var _stage = GetGameDef().GetGameStage();
-            if (_quest.m_QuestDef.m_XpReward != FTK_xpReward.ID.None)
+            if (_quest.m_QuestDef.m_XpReward != GameStage.GenericRewardTier.None)
             {
                 // award xp to everyone
                 if (IsMasterClient)
@@ -704,7 +704,7 @@ public class GameLogic : FTKNetworkMC
                     {
                         if (!_cow.m_WaitForRespawn)
                         {
-                            _cow.m_CharacterStats.UpdateXP(_xp);
+                            _cow.m_CharacterStats.UpdateXP(_xp, true);
                         }
                     }
                 }
@@ -971,7 +971,7 @@ public class GameLogic : FTKNetworkMC
         // UpdateTurnLocal_2 on all clients.
         if (IsOwner)
         {
-            HexLand _spawnHex = FTKHex.Instance.GetRandomHexNearPlayers(20, 10, true, false, true, true);
+            HexLand _spawnHex = FTKHex.Instance.GetRandomHexNearPlayers(20, 10, true, false, true, true, true);
             // First choice is a hex near the players. The fallback is a hex in the current quest's
             // destination realm stage, and after that any land hex.
             if (_spawnHex == null)
@@ -1443,7 +1443,7 @@ public class GameLogic : FTKNetworkMC
             _spawnOption == FTK_miniEncounter.SpawnOption.Surprise)
         {
             // try to find a rain specific encouter first
-            foreach (string _id in _realm.m_RainEncounters)
+            foreach (FTK_miniEncounter.ID _id in _realm.m_RainEncounters)
             {
                 FTK_miniEncounter _testEncounter = FTK_miniEncounterDB.Get(_id);
                 bool _matchesAndConditions = TestMiniEncounterConditions(_testEncounter, _hex, _spawnOption, false, _filterChaos);
@@ -2096,7 +2096,7 @@ public class GameLogic : FTKNetworkMC
 
         if (_validFilter)
         {
-            if (_mini.m_Spawn != FTK_miniEncounter.SpawnOption.Both)
+            if (_mini.m_Spawn != FTK_miniEncounter.SpawnOption.Any)
             {
                 if (_mini.m_Spawn != _spawnOption)
                 {
@@ -2104,7 +2104,7 @@ public class GameLogic : FTKNetworkMC
                 }
             }
 
-            if (_mini.m_RequiresMode != FTK_miniEncounter.GameMode.Both)
+            if (_mini.m_RequiresMode != FTK_miniEncounter.GameMode.Any)
             {
                 // Single player and local multiplayer both count as local for the mode
                 // requirement.
@@ -2960,7 +2960,7 @@ public class GameLogic : FTKNetworkMC
                 FTKHub.SetOverworldLayer(m_DimVehicle.m_AttachedObject);
                 m_DimVehicle = null;
             }
-            OverworldCamera.Instance.SetGreyScale(false);
+            OverworldCamera.Instance.SetGreyScale(false, false, 0f);
         }
 
         m_InRangeShowing = false;

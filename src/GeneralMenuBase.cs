@@ -44,7 +44,7 @@ public class GeneralMenuBase : FTKInputFocus, ILocationSubMenu
 	}
 
 	// Opened by the location menu without EnableMenu, it serves the current hero's place.
-	public virtual void Show(ContinueFSM _cfsm)
+	public void Show(ContinueFSM _cfsm)
 	{
 		if (m_Hex == null)
 		{
@@ -53,6 +53,7 @@ public class GeneralMenuBase : FTKInputFocus, ILocationSubMenu
 		}
 		m_ContinueFSM = _cfsm;
 		gameObject.SetActive(true);
+		Refresh();
 		FTKInput.Instance.SetFocus(this);
 	}
 

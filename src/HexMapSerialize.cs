@@ -2,6 +2,7 @@ using System;
 using FullInspector;
 using UnityEngine;
 using System.Collections.Generic;
+using GridEditor;
 
 /// <summary>
 /// Snapshot of the overworld map for saving. Parallel arrays share one index per hex, for example

@@ -26,10 +26,10 @@ public class ProficiencyManager : MonoBehaviour
 		ProficiencyBase prof;
 		if (!m_Proficiencies.TryGetValue(_id, out prof))
 		{
-			FTK_proficiencyTable entry = FTK_proficiencyTableDB.GetDB().IsContain(_id) ? FTK_proficiencyTableDB.Get(_id) : null;
-			if (entry != null && entry.m_ProficiencyPrefab)
+			ProficiencyBase prefab = FTK_proficiencyTableDB.Get(_id).m_ProficiencyPrefab;
+			if (prefab)
 			{
-				prof = Instantiate(entry.m_ProficiencyPrefab, transform);
+				prof = Instantiate(prefab, transform);
 				prof.Init(_id);
 			}
 			m_Proficiencies[_id] = prof;

@@ -62,7 +62,7 @@ public class SanctumManager : GameLogicManagerBase
 	private void InitDungeonSanctumGrandDictionary()
 	{
 		this.m_DungeonSanctumGrandLookUp = new Dictionary<FTK_sanctumStats.ID, bool>();
-		FTK_sanctumStatsAsset db = FTK_sanctumStatsDB.GetDB();
+		FTK_sanctumStatsDB db = FTK_sanctumStatsDB.GetDB();
 		for (int i = 0; i < db.m_Array.Length; i++)
 		{
 			FTK_sanctumStats ftk_sanctumStats = db.m_Array[i];
@@ -83,7 +83,7 @@ public class SanctumManager : GameLogicManagerBase
 	private void InitDungeonStoneHeroTypeDictionary()
 	{
 		List<FTK_stoneHero.ID> list = new List<FTK_stoneHero.ID>();
-		FTK_stoneHeroAsset db = FTK_stoneHeroDB.GetDB();
+		FTK_stoneHeroDB db = FTK_stoneHeroDB.GetDB();
 		for (int i = 0; i < db.m_Array.Length; i++)
 		{
 			FTK_stoneHero ftk_stoneHero = db.m_Array[i];

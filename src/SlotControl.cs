@@ -177,7 +177,7 @@ public class SlotControl : SlotSystemBase
 				{
 					playSound = false;
 				}
-				if (m_Slots[i].Show(this, _slotResults[i], i == _slotResults.Length - 1, preShow: false, preSlot: false, effect2D: false, _skip, playSound))
+				if (m_Slots[i].Show(this, _slotResults[i], i == _slotResults.Length - 1, _ghost: false, _deadSlot: false, _isFocused: false, _skip, playSound))
 				{
 					m_CurrentSuccess++;
 				}
@@ -246,7 +246,7 @@ public class SlotControl : SlotSystemBase
 			}
 			if (_cow.m_PhotonView.isMine)
 			{
-				GetDummy(_cow).Flee(perfectSlots);
+				GetDummy(_cow).Flee(perfectSlots, false);
 			}
 			FTKGameStats.Inst.m_CombatFocus += _spentFocus;
 			break;
@@ -262,7 +262,7 @@ public class SlotControl : SlotSystemBase
 		if (_cow.m_PhotonView.isMine)
 		{
 			_cow.m_CharacterStats.SpentFocus -= _slotResults.Length;
-			_cow.m_CharacterStats.ResetSpentFocus();
+			_cow.m_CharacterStats.ResetSpentFocus(true);
 		}
 		m_SlotRolling2 = false;
 		m_SlotRolling = false;
@@ -385,11 +385,11 @@ public class SlotControl : SlotSystemBase
 		// Only the owner earns XP, scaled by the dungeon's natural progression tier.
 		if (_cow.IsOwner)
 		{
-			_cow.m_CharacterStats.ResetSpentFocus(clearStats: false);
+			_cow.m_CharacterStats.ResetSpentFocus(_refund: false);
 			if (slotOutput != null)
 			{
 				int xpReward = GameLogic.Instance.GetGameDef().GetGameStage().GetXpReward(slotOutput.m_XpReward, naturalProgressionTierOfDungeon);
-				_cow.m_CharacterStats.UpdateXP(xpReward);
+				_cow.m_CharacterStats.UpdateXP(xpReward, true);
 			}
 		}
 	}
@@ -473,7 +473,7 @@ public class SlotControl : SlotSystemBase
 				targetDummy = enemyDummy;
 			}
 			// profEntry is null whenever _prof is None, so it is read only under the _prof checks.
-			EncounterSession.Instance.SetAllDefendMarkers(targetDummy.FID, targetType);
+			EncounterSession.Instance.SetAllDefendMarkers(targetDummy.FID, targetType, true);
 			results = new string[enemyDummy.m_EnemyCombat._slots];
 			if (enemyDummy.m_EnemyCombat.m_WeaponAsset != null)
 			{
@@ -531,7 +531,7 @@ public class SlotControl : SlotSystemBase
 				// outcome's probability for the skill value is above 0.01. Example: 3 slots need 2
 				// hits, so an improbable 0-hit or 1-hit roll is thrown away and rolled again. Only
 				// the hit pattern is kept in rolls; results are built below.
-				if ((successes > halfSlots || !(FTKUtil.CalcSkillValue(_cow.m_CharacterStats.GetSkillValue(skillType, blitz: false, perSlotSkillRoll), results.Length, rollSuccess) <= 0.01f)) ? true : false)
+				if ((successes > halfSlots || !(FTKUtil.CalcSkillValue(_cow.m_CharacterStats.GetSkillValue(skillType, _focusMod: false, perSlotSkillRoll), results.Length, rollSuccess) <= 0.01f)) ? true : false)
 				{
 					break;
 				}
@@ -836,7 +836,7 @@ public class SlotControl : SlotSystemBase
 	{
 		if (_successful)
 		{
-			GetDummy(_cow).AddProfToDummy(new FTK_proficiencyTable.ID[1] { FTK_proficiencyTable.ID.taunt });
+			GetDummy(_cow).AddProfToDummy(new FTK_proficiencyTable.ID[1] { FTK_proficiencyTable.ID.taunt }, true, true);
 			GetDummy(_cow).PlayCharacterAbilityEventRPC(FTK_characterSkill.ID.ShieldTaunt);
 		}
 		// Called directly, not through RPC, because DisplaySlots already runs on every client, so
@@ -883,6 +883,6 @@ public class SlotControl : SlotSystemBase
 			yield return new WaitForSeconds(1.25f);
 			_dummy.m_CharacterDummyFSM.SendEvent("SkipFinished");
 		}
-		EncounterSession.Instance.AddCombatEventToActiveLogEntry(_dummy.GameLogID + " bypasses slot roll", addRoundString: true);
+		EncounterSession.Instance.AddCombatEventToActiveLogEntry(_dummy.GameLogID + " bypasses slot roll", _includeInOutputLog: true);
 	}
 }

@@ -4,7 +4,7 @@ using GridEditor;
 
 // Shared base of the slot rolls: the slot icons, the preview before a roll, and the rules that can
 // take a slot away (Royal Droll, distract) or give one (encourage).
-public class SlotSystemBase : MonoBehaviour
+public class SlotSystemBase : FTKNetworkNonMC
 {
 	public enum SlotType
 	{
@@ -29,10 +29,6 @@ public class SlotSystemBase : MonoBehaviour
 	public float m_EncourageChance = 0.25f;
 
 	[System.NonSerialized] public bool m_Skip;
-
-	protected virtual void Awake()
-	{
-	}
 
 	public virtual void ResetSlots()
 	{
@@ -71,6 +67,31 @@ public class SlotSystemBase : MonoBehaviour
 			{
 				m_Slots[i].gameObject.SetActive(false);
 			}
+		}
+	}
+
+	// A failed dungeon event (door, trap, mini encounter) hurts the hero by the output's value; Death
+	// takes all of the hero's health.
+	public void ApplyDungeonEventSlotOutputMeaning(CharacterOverworld _cow, uiSlotLegend.SlotOutput _output)
+	{
+		int damage = (_output.m_Meaning == FTK_slotOutputMeaning.ID.Death) ? _cow.m_CharacterStats.m_HealthCurrent : _output.m_Value;
+		_cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(damage, CharacterStats.SecondayDamageType.Trap, false);
+	}
+
+	public void FinishedDungeonEncounter(uiSlotLegend.SlotOutput _output, CharacterOverworld _cow)
+	{
+		if (!_output.m_Passed)
+		{
+			ApplyDungeonEventSlotOutputMeaning(_cow, _output);
+		}
+	}
+
+	// Only a Death outcome acts at once; the location's own menu gives the other outcomes.
+	public void ApplyQuickSlotOutputMeaning(CharacterOverworld _cow, uiSlotLegend.SlotOutput _output)
+	{
+		if (_output.m_Meaning == FTK_slotOutputMeaning.ID.Death)
+		{
+			_cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_cow.m_CharacterStats.m_HealthCurrent, CharacterStats.SecondayDamageType.Default, true);
 		}
 	}
 

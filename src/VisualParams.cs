@@ -118,9 +118,9 @@ public class VisualParams : MonoBehaviour
     public float m_MarkerHeightGeneric = 1f;
     public Vector2 m_QuestMarkerBoundary = new Vector2(40f, 40f);
     public float m_QuestMarkerTopBorder = 80f;
-    public float m_QuestMarkerSpacingNormal = 4f;
-    public float m_QuestMarkerSpacingVert = 4f;
-    public float m_QuestMarkerSpacingCorner = 2f;
+    public Vector2 m_QuestMarkerSpacingNormal = new Vector2(4f, 4f);
+    public Vector2 m_QuestMarkerSpacingVert = new Vector2(4f, 4f);
+    public Vector2 m_QuestMarkerSpacingCorner = new Vector2(2f, 2f);
     public float m_QuestMarkDropStartVel = 0f;
     public float m_QuestMarkDropAcc = 20f;
 

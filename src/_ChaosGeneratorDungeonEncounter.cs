@@ -36,7 +36,7 @@ public class ChaosGeneratorDungeonEncounter : DungeonEncounterBase
         float fadeTime = VisualParams.Instance.m_DungeonGeneratorFadeTime;
         FTKUI.ScreenFadeInfo[] fadeIn =
         {
-            new FTKUI.ScreenFadeInfo(0, 1, fadeTime)
+            new FTKUI.ScreenFadeInfo(0, 1, fadeTime, null)
         };
 
         FTKUI.Instance.ScreenFade(Color.white, fadeIn, false);
@@ -57,8 +57,8 @@ public class ChaosGeneratorDungeonEncounter : DungeonEncounterBase
         float transitionTime = VisualParams.Instance.m_DungeonGeneratorTransitionTime;
         FTKUI.ScreenFadeInfo[] fadeIn =
         {
-            new FTKUI.ScreenFadeInfo(1, 1, transitionTime),
-            new FTKUI.ScreenFadeInfo(1, 0, fadeTime)
+            new FTKUI.ScreenFadeInfo(1, 1, transitionTime, null),
+            new FTKUI.ScreenFadeInfo(1, 0, fadeTime, null)
         };
         FTKUI.Instance.ScreenFade(Color.white, fadeIn, true);
 

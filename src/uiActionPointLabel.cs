@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The action points left to a hero, shown over the hero on the map.
-/// </summary>
+// The action points left to a hero, shown over the hero on the map.
 public class uiActionPointLabel : MonoBehaviour, OnOffManager.ISingleton
 {
 	public Text m_Text;

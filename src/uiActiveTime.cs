@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The combat timeline: one portrait per fight-order entry, placed by its time to attack. Each update
-/// steps the portraits through their positions, marks the next attacker, then continues the fight.
-/// </summary>
+// The combat timeline: one portrait per fight-order entry, placed by its time to attack. Each update
+// steps the portraits through their positions, marks the next attacker, then continues the fight.
 public class uiActiveTime : MonoBehaviour, OnOffManager.ISingleton
 {
 	public int m_OffscreenEnemyPortraitAA = 2;

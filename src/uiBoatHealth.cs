@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The health of the boat that the party fights from, shown during a sea fight.
-/// </summary>
+// The health of the boat that the party fights from, shown during a sea fight.
 public class uiBoatHealth : MonoBehaviour, OnOffManager.ISingleton
 {
 	public Text m_HealthText;

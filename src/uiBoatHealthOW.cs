@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A boat's health bar on the map; uiQuestMarkerManager parents it under the markers.
-/// </summary>
+// A boat's health bar on the map; uiQuestMarkerManager parents it under the markers.
 public class uiBoatHealthOW : MonoBehaviour
 {
 }

@@ -72,7 +72,7 @@ public class uiButtonPromptTag : MonoBehaviour
 		
 		// Single-player always uses the start screen's prompt device; the model is only kept for
 		// joysticks.
-		if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Single)
+		if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
 		{
 			_controllerType = uiStartGame.Instance.m_PromptControllerType;
 			if (_controllerType == Rewired.ControllerType.Joystick)
@@ -119,7 +119,7 @@ public class uiButtonPromptTag : MonoBehaviour
 			MessageCoordinator.CanCloseBy _msgClose = MessageCoordinator.CanCloseBy.Anyone;
 			
 			// With no current message, the rule stays Anyone, which sets _showButton false.
-			if (MessageCoordinator.Instance.CurrentMessageType() != MessageCoordinator.MsgType.None)
+			if (MessageCoordinator.Instance.CurrentMessageType() != MessageCoordinator.MessageType.None)
 			{ 
 				_msgClose = MessageCoordinator.Instance.CurrentMsgCloseBy();
 			}
@@ -188,7 +188,7 @@ public class uiButtonPromptTag : MonoBehaviour
 		bool _networkedACS = (_cow.m_FTKPlayerID.IsLocal() == false);
 		ControllerModel _controllerModel = ControllerModel.Unknown;
 		
-		if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Single)
+		if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
 		{
 			_controllerType = uiStartGame.Instance.m_PromptControllerType;
 			if (_controllerType == Rewired.ControllerType.Joystick)

@@ -28,12 +28,6 @@ public class uiBuyMenuHud : GeneralMenuBase
 		gInstance = this;
 	}
 
-	public override void Show(ContinueFSM _cfsm)
-	{
-		base.Show(_cfsm);
-		Refresh();
-	}
-
 	private int GetCost(FTK_itembase.ID _item)
 	{
 		return FTKUtil.Price(FTK_itembase.GetItemBase(_item)._goldValue, m_Hex.GetCostMultiplier(m_CurrentCow), true);
@@ -46,6 +40,7 @@ public class uiBuyMenuHud : GeneralMenuBase
 		{
 			if (t != m_ItemPrefab.transform)
 			{
+				t.gameObject.SetActive(false);
 				Destroy(t.gameObject);
 			}
 		}
@@ -61,7 +56,6 @@ public class uiBuyMenuHud : GeneralMenuBase
 			text.color = FTKUI.GetItemCostDisplay(m_CurrentCow, cost, stock.Value, uiLocationMenuDisplay.Instance.m_IsPeep).m_Color;
 			entry.AssignButtonClickAction(() => SelectItem(item, entry.transform));
 		}
-		UpdateSelectables();
 	}
 
 	private void SelectItem(FTK_itembase.ID _item, Transform _entry)
@@ -86,6 +80,7 @@ public class uiBuyMenuHud : GeneralMenuBase
 		if (gameObject.activeSelf)
 		{
 			Refresh();
+			FTKInput.Instance.SetFocus(this);
 		}
 	}
 

@@ -644,7 +644,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 		}
 		else
 		{
-			uiLocationMenuDisplay.Instance.StartShutdown((Action)null);
+			uiLocationMenuDisplay.Instance.StartShutdown((string)null);
 			FTKUtil.SendEventSubFSM(FTKHub.Instance.m_Movement, "Cancel");
 		}
 		ClickFinished();

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The timeline of scheduled events: square i shows the event due in i rounds, square 0 is the
-/// current round.
-/// </summary>
+// The timeline of scheduled events: square i shows the event due in i rounds, square 0 is the
+// current round.
 public class uiConveyorBelt : MonoBehaviour
 {
 	[Serializable]

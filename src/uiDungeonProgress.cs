@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Where the party is in a dungeon (level and room) or in a chain of encounters.
-/// </summary>
+// Where the party is in a dungeon (level and room) or in a chain of encounters.
 public class uiDungeonProgress : MonoBehaviour
 {
 	public Text m_Title;

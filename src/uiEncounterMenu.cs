@@ -11,7 +11,7 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
 	public uiWorldSpaceZoom m_WorldSpaceZoom;
 	public uiEncounterSlots m_SlotPanel;
 	public RectTransform m_SlotAndPanelRoot;
-	public SubPanelBaseBase.ButtonInfo[] m_DefaultButtons;
+	public SubPanelBaseBase.ButtonInfo[] m_DefaultButtons = new SubPanelBaseBase.ButtonInfo[0];
 
 	public Text m_PoiName;
 	public Text m_LoreDescription;

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The HUD button that ends the local hero's turn on the map.
-/// </summary>
+// The HUD button that ends the local hero's turn on the map.
 public class uiEndTurnButton : MonoBehaviour, OnOffManager.ISingleton
 {
 	public Button m_Button;

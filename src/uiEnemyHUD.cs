@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Enemy health cards in combat. The scene's instance keeps one card per enemy seat, made by
-/// FTKHub.CreateEnemyHud; each card shows a name, health and the enemy's suffered proficiencies.
-/// </summary>
+// Enemy health cards in combat. The scene's instance keeps one card per enemy seat, made by
+// FTKHub.CreateEnemyHud; each card shows a name, health and the enemy's suffered proficiencies.
 public class uiEnemyHUD : MonoBehaviour
 {
 	public Text m_Name;

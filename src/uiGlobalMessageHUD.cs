@@ -3,10 +3,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A message to every player: closed by a click anywhere, or answered with yes or no. The HUD is
-/// active only while a message shows.
-/// </summary>
+// A message to every player: closed by a click anywhere, or answered with yes or no. The HUD is
+// active only while a message shows.
 public class uiGlobalMessageHUD : FTKClickAnywhereFocus
 {
 	public Text m_Message;

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The status panel of the hex under the mouse on the map.
-/// </summary>
+// The status panel of the hex under the mouse on the map.
 public class uiHexStatusOverworld : MonoBehaviour
 {
 	public bool IsOver

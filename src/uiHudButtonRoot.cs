@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The root of the in-game HUD buttons; the chat box moves under m_ChatBoxTarget once the game starts.
-/// </summary>
+// The root of the in-game HUD buttons; the chat box moves under m_ChatBoxTarget once the game starts.
 public class uiHudButtonRoot : MonoBehaviour, OnOffManager.ISingleton
 {
 	public Transform m_ChatBoxTarget;

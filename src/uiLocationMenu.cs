@@ -14,7 +14,7 @@ public class uiLocationMenu : MonoBehaviour
 
 	public static string SetAppearanceFunc = "SetMenuEntryAppearance";
 
-	public Entry[] m_Entries;
+	public Entry[] m_Entries = new Entry[0];
 	public AkEventID m_ExitSoundEvent = new AkEventID();
 
 	public void GenerateMenuEntries(uiLocationMenuDisplay _display, MiniHexInfo _poi, CharacterOverworld _cow, bool _isStartOfTurn)

@@ -187,7 +187,7 @@ public class uiLocationMenuDisplay : FullInspector.BaseBehavior, OnOffManager.IS
 		{
 			return;
 		}
-		_miniHexInfo.m_FollowHelper.SetCameraTarget(_bFollowHelper: true);
+		_miniHexInfo.m_FollowHelper.SetCameraTarget(true);
 		m_CurrentCow = _cow;
 		_cow.m_UIPlayMainHud.RefreshQuickItems();
 		if (!GameFlow.Instance.m_SpectatorMode)
@@ -219,7 +219,7 @@ public class uiLocationMenuDisplay : FullInspector.BaseBehavior, OnOffManager.IS
 			m_MenuStartPositions[m_MenuPanel] = m_MenuPanel.localPosition;
 		}
 		GridEditor.FTK_enemySet.ID _nEncounterSet;
-		EncounterData encounterData = m_MiniHexInfo.GetEncounterData(out _nEncounterSet);
+		EncounterData encounterData = m_MiniHexInfo.GetEncounterData(out _nEncounterSet, 0, true);
 		if (encounterData != null && encounterData.EnemyTypes != null && encounterData.EnemyTypes.Length > 0)
 		{
 			FillEnemyPortraits(new List<string>(encounterData.EnemyTypes));
@@ -796,7 +796,7 @@ public class uiLocationMenuDisplay : FullInspector.BaseBehavior, OnOffManager.IS
 			}
 			else
 			{
-				StartCoroutine(m_CurrentCow.InventoryToggleSequence(_open: true));
+				StartCoroutine(m_CurrentCow.InventoryToggleSequence(_toggle: true));
 			}
 		}
 	}

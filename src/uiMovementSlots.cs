@@ -163,7 +163,7 @@ public class uiMovementSlots : SlotControl {
 			yield return null;
 		}
 
-		SetSlotResults(skip, _cow.m_FTKPlayerID, _spentFocus, _slotResults, _slotSuccess, _skill.ToString(), SlotType.action);
+		SetSlotResults(skip, _cow.m_FTKPlayerID, _spentFocus, _slotResults, _slotSuccess, _skill.ToString(), SlotType.action, -1);
 	}
 	IEnumerator SlotDisplayExpandSkipTurn(CharacterOverworld _cow)
 	{

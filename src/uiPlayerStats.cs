@@ -36,13 +36,13 @@ public class uiPlayerStats : MonoBehaviour {
     /// Stun, giving "STR_immuneStun".
     /// </summary>
     static Dictionary<string, string> m_AlternateLocLookUp = new Dictionary<string, string>() {
-        {  ProficiencyBase.Category.Ice.ToString(), ProficiencyBase.Category.Freeze.ToString() },
-        {  ProficiencyBase.Category.Lightning.ToString(), ProficiencyBase.Category.Shock.ToString() },
-        {  ProficiencyBase.Category.Dazed.ToString(), ProficiencyBase.Category.Stun.ToString() },
-        {  ProficiencyBase.Category.Stunned.ToString(), ProficiencyBase.Category.Stun.ToString() },
-        {  ProficiencyBase.Category.Death.ToString(), ProficiencyBase.Category.DeathMark.ToString() },
-        {  ProficiencyBase.Category.StealItem.ToString(), ProficiencyBase.Category.Steal.ToString() },
-        {  ProficiencyBase.Category.StealGold.ToString(), ProficiencyBase.Category.Steal.ToString() }
+        {  ProficiencyBase.Category.Ice.ToString(), "Freeze" },
+        {  ProficiencyBase.Category.Lightning.ToString(), "Shock" },
+        {  ProficiencyBase.Category.Dazed.ToString(), "Stun" },
+        {  ProficiencyBase.Category.Stunned.ToString(), "Stun" },
+        {  ProficiencyBase.Category.Death.ToString(), "DeathMark" },
+        {  ProficiencyBase.Category.StealItem.ToString(), "Steal" },
+        {  ProficiencyBase.Category.StealGold.ToString(), "Steal" }
     };
 
     public void UpdateDisplay(CharacterOverworld _cow)

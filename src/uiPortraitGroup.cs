@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// One strip of portraits for the heroes that share a hex where they are shown small.
-/// </summary>
+// One strip of portraits for the heroes that share a hex where they are shown small.
 public class uiPortraitGroup : MonoBehaviour, OnOffManager.ISingleton
 {
 	public List<RawImage> m_Images;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The portraits of the heroes inside a place that hides them (a town, a boat ...), kept over its hex.
-/// </summary>
+// The portraits of the heroes inside a place that hides them (a town, a boat ...), kept over its hex.
 public class uiPortraitHolder : MonoBehaviour
 {
 	public uiPortraitAndName m_PortraitPrefab;

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Parent of the portrait holders over the map's hexes; its CanvasGroup fades them while the world is dimmed.
-/// </summary>
+// Parent of the portrait holders over the map's hexes; its CanvasGroup fades them while the world is dimmed.
 public class uiPortraitHolderManager : MonoBehaviour, OnOffManager.ISingleton
 {
 	public uiPortraitHolder m_HolderPrefab;

@@ -4,10 +4,8 @@ using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A message spoken by a portrait (a talking head or a mod's NPC): opens after a delay with a
-/// zoom, and closes on its okay.
-/// </summary>
+// A message spoken by a portrait (a talking head or a mod's NPC): opens after a delay with a
+// zoom, and closes on its okay.
 public class uiPortraitMessageHud : FTKClickAnywhereFocus, uiWorldSpaceZoom.IWorldSpaceZoom
 {
 	public Image m_Portrait;

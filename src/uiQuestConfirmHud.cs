@@ -71,7 +71,7 @@ public class uiQuestConfirmHud : FTKClickAnywhereFocus, uiWorldSpaceZoom.IWorldS
 		while (!(time >= _delay));
 		m_MessagePanel.gameObject.SetActive(value: true);
 		AudioManager.Instance.AudioEvent("Play_gui_ex_text_dsplay");
-		m_WorldSpaceZoom.StartZoom(null, uiWorldSpaceZoom.VerticalPos.High, endZoomToOriginalPosition: false);
+		m_WorldSpaceZoom.StartZoom(null, uiWorldSpaceZoom.VerticalPos.High, _realTime: false);
 	}
 
 	public void ZoomInFinished()

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The loot screen after a fight: its titles, its reward panels and the leprechaun's theft.
-/// </summary>
+// The loot screen after a fight: its titles, its reward panels and the leprechaun's theft.
 public class uiRewardWindowHUD : MonoBehaviour
 {
 	public Text m_LootScreenTitle;

@@ -46,7 +46,7 @@ public class uiServiceMenu : MiniEncounterMenuBase
         {
             case FTK_miniEncounter.ID.HoboUnlock:
                 this.CurrentCow.m_CharacterStats.ChangeGold(-ThisHex().GetCost(this.CurrentCow));
-                ThisHex().UseMiniEncounter(this.CurrentCow.m_FTKPlayerID);
+                ThisHex().UseMiniEncounter(this.CurrentCow.m_FTKPlayerID, true, true, true);
                 m_Owner.DisplayLeaveOrEndTurnMessage(FTKHub.Localized<Google2u.TextMisc>("STR_HoboThanks"));
                 break;
         }

@@ -3,10 +3,8 @@ using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The legend of a slot roll: one row per number of successes with its outcome and its chance,
-/// or a dungeon encounter's title and text. The rolled row is highlighted when the slots stop.
-/// </summary>
+// The legend of a slot roll: one row per number of successes with its outcome and its chance,
+// or a dungeon encounter's title and text. The rolled row is highlighted when the slots stop.
 public class uiSlotLegend : MonoBehaviour, OnOffManager.ISingleton
 {
 	public class SlotOutput

@@ -26,12 +26,6 @@ public class uiTownServiceMenu : GeneralMenuBase
 		gInstance = this;
 	}
 
-	public override void Show(ContinueFSM _cfsm)
-	{
-		base.Show(_cfsm);
-		Refresh();
-	}
-
 	// Reclaiming a boat is offered elsewhere, so it has no entry here.
 	public override void Refresh()
 	{
@@ -39,6 +33,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 		{
 			if (t != m_ServicePrefab.transform)
 			{
+				t.gameObject.SetActive(false);
 				Destroy(t.gameObject);
 			}
 		}
@@ -56,7 +51,6 @@ public class uiTownServiceMenu : GeneralMenuBase
 			entry.m_UnitySelectable.interactable = !uiLocationMenuDisplay.Instance.m_IsPeep && m_CurrentCow.m_CharacterStats.CanAfford(cost);
 			entry.AssignButtonClickAction(() => UseService(service));
 		}
-		UpdateSelectables();
 	}
 
 	private void UseService(MiniHexServiceType _service)
@@ -81,5 +75,6 @@ public class uiTownServiceMenu : GeneralMenuBase
 				break;
 		}
 		Refresh();
+		FTKInput.Instance.SetFocus(this);
 	}
 }

@@ -108,7 +108,7 @@ public class uiWeaponDetail : MonoBehaviour {
                     case CharacterDummy.TargetType.Splash:
                         m_SplashIcon.SetActive(true);
                         break;
-                    case CharacterDummy.TargetType.Single:
+                    case CharacterDummy.TargetType.None:
                         m_SingleTargetIcon.SetActive(true);
                         break;
                 }

@@ -51,7 +51,7 @@ namespace FTKHelp
 		public static CharacterDummy gCurrentFlasherDummy;
 		private static FTKTutorial gInstance;
 
-		public Flasher[] m_Flashers;
+		public Flasher[] m_Flashers = new Flasher[0];
 		public int m_ShowTimeLineRound = 2;
 		public int m_ShowScourgeRound = 3;
 

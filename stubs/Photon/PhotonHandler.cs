@@ -28,4 +28,5 @@ public class PhotonLagSimulationGui : MonoBehaviour { }
 public static class Extensions
 {
 	public static bool AlmostEquals(this Vector2 target, Vector2 second, float sqrMagnitudePrecision) { return (target - second).sqrMagnitude < sqrMagnitudePrecision; }
+	public static bool Contains(this int[] target, int nr) { return target != null && System.Array.IndexOf(target, nr) >= 0; }
 }

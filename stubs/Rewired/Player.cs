@@ -32,6 +32,8 @@ namespace Rewired
 		public bool GetButtonDown(string actionName) => false;
 		public bool GetButtonUp(string actionName) => false;
 		public bool GetAnyButtonDown() => false;
+		// No controller is attached, so no motor runs.
+		public void SetVibration(int motorIndex, float motorLevel, float duration) { }
 		public bool GetAnyButtonUp() => false;
 		public float GetAxis(string actionName) => 0f;
 

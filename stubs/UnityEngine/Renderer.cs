@@ -4,7 +4,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] m_Materials = new Material[0];
-		bool m_Instanced;
+		[System.NonSerialized] bool m_Instanced;
 		MaterialPropertyBlock m_PropertyBlock;
 
 		public bool enabled { get; set; } = true;

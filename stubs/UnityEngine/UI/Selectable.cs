@@ -30,10 +30,12 @@ namespace UnityEngine.UI
 			disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
 		};
 		private SpriteState m_SpriteState;
+		private Navigation m_Navigation = new Navigation { mode = Navigation.Mode.Automatic };
 
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
 		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
+		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 
 		public bool interactable
 		{
