@@ -1,0 +1,14 @@
+using UnityEngine;
+using Xunit;
+
+public class BootTests : GameTests
+{
+	[Fact]
+	public void GameStartBringsUpTheTitleScreenWithPlatformStatsAndGameData()
+	{
+		Boot();
+		Assert.Contains("Plains", GameCache.Cache.GameDefinitions.GetNames());
+		Assert.False(PhotonNetwork.isMasterClient);
+		Assert.NotNull(uiStartGame.Instance);
+	}
+}
