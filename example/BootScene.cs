@@ -2,6 +2,7 @@
 // references between them that the scene holds. Nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -43,6 +44,7 @@ public static class BootScene
 		hub.gameObject.AddComponent<CommandLine>();
 		hub.m_OverworldCamera = Get<OverworldCamera>().m_Camera;
 		hub.m_Dummies = new[] { Make("Dummy", Make("Dummies").transform) };
+		hub.m_TimeOfDayProperties = hub.gameObject.AddComponent<TimeOfDayProperties>();
 		Networked<GameFlow>("GameFlow");
 		Networked<GameFlowMC>("GameFlowMC");
 		Networked<MessageCoordinator>("MessageCoordinator");
@@ -56,6 +58,7 @@ public static class BootScene
 		Add<AudioManager>("AudioManager");
 		Add<FTKInput>("FTKInput");
 		Add<GameCheat>("GameCheat");
+		Add<LorePersistence>("LorePersistence");
 		GameLogic logic = Networked<GameLogic>("GameLogic");
 		Transform managers = logic.transform;
 		logic.m_HazardHexManager = Networked<HazardHexManager>("HazardHexManager", managers);
@@ -84,8 +87,86 @@ public static class BootScene
 		overlay.AddComponent<OverlayCamera>();
 		hub.m_OverlayCamera = overlay.GetComponent<Camera>();
 		Make("Help", Get<FTKHelp.Encyclopedia>().m_PageRoot).AddComponent<FTKHelp.Page>();
+		Get<OverworldCamera>().m_TitleCamera.m_TitleSet.gameObject.AddComponent<Diorama>();
+		Fill(Get<uiStartGame>().m_LoreStore.m_CardPrefab, 0);
+		Fill(hub.m_FTKVersionPrefab, 0);
+		// On the main canvas: the debug panel, the tooltips and the mouse hider.
+		Transform canvas = Get<FTKUI>().m_MainCanvas;
+		canvas.gameObject.AddComponent<CanvasGroup>();
+		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
+			Fill(Make(t.Name, canvas).AddComponent(t), 0);
+		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
+		Get<FTKUI>().m_LoreLockSprites = new[] { "BASE_T1", "BASE_T2", "BASE_T3", "BASE_T4", "BASE_SPECIAL" }.ToDictionary(k => k, k => new Sprite());
+		// The title diorama's decoration sets, one per DioramaType.
+		SelectScreenCamera titleCamera = Get<OverworldCamera>().m_TitleCamera;
+		titleCamera.m_DioramaSets = new[] { Make("Normal", titleCamera.m_TitleSet), Make("Xmas", titleCamera.m_TitleSet) };
 		StartGameFE.HouseRule rules = s_Scene.GetComponentInChildren<StartGameFE.HouseRule>(true);
 		rules.m_DefaultSlider = Make("Slider", rules.transform).AddComponent<HouseRuleSlider>();
+		Fill(rules.m_DefaultSlider, 0);
+		// The front-end screens are switched off until shown.
+		foreach (uiScreen screen in Get<uiStartGame>().GetComponentsInChildren<uiScreen>(true))
+			screen.gameObject.SetActive(false);
+		// New game: the game setup's button template, a single player game runs offline.
+		StartGameFE.GameConfig config = Get<uiStartGame>().m_GameConfig;
+		GameObject defButton = Make("GameDefButton", config.m_GameDefRoot);
+		defButton.AddComponent<UnityEngine.UI.Button>();
+		config.m_GameDefButtonPrefab = defButton.AddComponent<StartGameFE.GameDefButton>();
+		config.m_GameDefButtonPrefab.m_GameDefNameText = Make("Text", defButton.transform).AddComponent<UnityEngine.UI.Text>();
+		Get<uiStartGame>().m_UseOnlineSinglePlayer = false;
+		// Character creation: the slot template, one target per seat and the tip.
+		uiCharacterCreateRoot create = Get<uiStartGame>().m_CreateCharacterRoot;
+		create.m_CreateUIPrefab = ((GameObject)Resources.Load("uiQuickPlayerCreate")).GetComponent<uiQuickPlayerCreate>();
+		create.m_CreateUITargets = new Transform[GameFlowMC.gMaxPlayers];
+		for (int i = 0; i < create.m_CreateUITargets.Length; i++)
+			create.m_CreateUITargets[i] = Make("Target" + i, create.m_UIRoot).transform;
+		create.m_DidyYouKnow = Make("DidYouKnow", create.transform).AddComponent<uiCharacterCreateRoot.DidYouKnow>();
+		create.m_DidyYouKnow.m_CanvasGroup = create.m_DidyYouKnow.gameObject.AddComponent<CanvasGroup>();
+		Get<OverworldCamera>().m_TitleCamera.gameObject.AddComponent<Animator>();
+		Get<uiStartGame>().m_EnterFahrulButton.gameObject.AddComponent<UnityEngine.UI.Button>();
+		hub.m_PlayerPrefab = (GameObject)Resources.Load("Hero");
+		hub.m_PlayerHudPrefab = (GameObject)Resources.Load("uiPlayerMainHud");
+		hub.m_ItemListContentPrefab = (GameObject)Resources.Load("uiItemIcon");
+		hub.m_PlayerHudTarget.gameObject.AddComponent<uiHudScroller>();
+		// Overworld movement sits with its FSM.
+		Movement movement = hub.m_Movement.gameObject.AddComponent<Movement>();
+		movement.m_MovementFSM = hub.m_Movement;
+		movement.m_CursorHexRenderer = Make("Cursor", movement.transform).AddComponent<HexLandRenderer>();
+		// The kinds of shop and the item types each one stocks.
+		GridEditor.FTK_itembase.ObjectType[] arms = { GridEditor.FTK_itembase.ObjectType.weapon, GridEditor.FTK_itembase.ObjectType.shield };
+		GridEditor.FTK_itembase.ObjectType[] armor = { GridEditor.FTK_itembase.ObjectType.armor, GridEditor.FTK_itembase.ObjectType.helmet, GridEditor.FTK_itembase.ObjectType.boots };
+		GridEditor.FTK_itembase.ObjectType[] magic = { GridEditor.FTK_itembase.ObjectType.orb, GridEditor.FTK_itembase.ObjectType.scroll };
+		GridEditor.FTK_itembase.ObjectType[] use = { GridEditor.FTK_itembase.ObjectType.herb, GridEditor.FTK_itembase.ObjectType.candy, GridEditor.FTK_itembase.ObjectType.scroll };
+		GridEditor.FTK_itembase.ObjectType[] all = arms.Concat(armor).Concat(magic).Concat(use).Append(GridEditor.FTK_itembase.ObjectType.tool).Distinct().ToArray();
+		logic.m_TownManager.m_ShopDictionarys = new Dictionary<TownManager.ShopType, GridEditor.FTK_itembase.ObjectType[]>
+		{
+			{ TownManager.ShopType.Weapon, arms }, { TownManager.ShopType.Magic, magic }, { TownManager.ShopType.Armor, armor }, { TownManager.ShopType.All, all },
+			{ TownManager.ShopType.Herbs, new[] { GridEditor.FTK_itembase.ObjectType.herb } }, { TownManager.ShopType.Scrolls, new[] { GridEditor.FTK_itembase.ObjectType.scroll } },
+			{ TownManager.ShopType.Candy, new[] { GridEditor.FTK_itembase.ObjectType.candy } }, { TownManager.ShopType.Tools, new[] { GridEditor.FTK_itembase.ObjectType.tool } },
+			{ TownManager.ShopType.Consumables, use }, { TownManager.ShopType.DropArmory, arms.Concat(armor).ToArray() }, { TownManager.ShopType.DropAll, all },
+			{ TownManager.ShopType.DropMagic, magic }, { TownManager.ShopType.DropConsumables, use }, { TownManager.ShopType.Orbs, new[] { GridEditor.FTK_itembase.ObjectType.orb } },
+		};
+		// Plain armour for sale, one row per item level of the progression tiers (0 to 5).
+		GridEditor.FTK_itembase.ID[] simpleArmor = { GridEditor.FTK_itembase.ID.armorLeather, GridEditor.FTK_itembase.ID.helmetLeather, GridEditor.FTK_itembase.ID.bootsLeather };
+		logic.m_TownManager.m_SimpleArmorTiers = Enumerable.Repeat(simpleArmor, 6).ToArray();
+		HudTextManager hudText = Add<HudTextManager>("HudTextManager");
+		hudText.m_OverWorldCamera = hub.m_OverworldCamera;
+		Fill(hudText, 0);
+		Make("Icon", Get<uiGameTrackerHUD>().m_ChaosMeterMarker).AddComponent<UnityEngine.UI.Image>();
+		Make("Icon", Get<uiGameTrackerHUD>().m_LifeMeterMarker).AddComponent<UnityEngine.UI.Image>();
+		uiConveyorBelt belt = Get<uiGameTrackerHUD>().m_ConveyorBelt;
+		for (int i = 0; i < belt.m_SquareDisplayCount; i++)
+		{
+			GameObject square = Make("Square" + i, belt.transform);
+			belt.m_Squares.Add(new uiConveyorBelt.Square { m_Frame = (RectTransform)square.transform, m_ChaosIcon = Make("Icon", square.transform).AddComponent<UnityEngine.UI.Image>() });
+		}
+		// The map: its serialized values (Resources/Map/FTKHex) and the board that builds it.
+		FTKHex hex = Get<FTKHex>();
+		FTKHex hexValues = ((GameObject)Resources.Load("Map/FTKHex")).GetComponent<FTKHex>();
+		foreach (FieldInfo f in typeof(FTKHex).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			if (f.GetValue(hexValues) is object v && !v.Equals(f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null))
+				f.SetValue(hex, v);
+		hex.m_HexBoard = Make("HexBoard", hex.transform).AddComponent<GenerateHexGrid>();
+		Get<FTKUI>().m_PoiNameTagPrefab = ((GameObject)Resources.Load("uiPoiNameTag")).GetComponent<uiPoiNameTag>();
 		s_Scene.gameObject.SetActive(true);
 		while (s_Scene.childCount > 0)
 			s_Scene.GetChild(0).SetParent(null, true);

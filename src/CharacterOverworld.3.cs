@@ -33,7 +33,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       #endregion
       if (IsOwner)
       {
-        FTKHub.Instance.m_CallEventsByName.Invoke("oncowinvadd", null);
+        FTKHub.Instance.m_CallEventsByName?.Invoke("oncowinvadd", null);
       }
       // Pickup text is skipped for unarmed and None, and for bulk adds that pass _hud as false.
       if (_hud && _item != FTK_itembase.ID.unarmed && _item != FTK_itembase.ID.None)
@@ -80,7 +80,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       #endregion
       if (IsOwner)
       {
-        FTKHub.Instance.m_CallEventsByName.Invoke("oncowinvremove", null);
+        FTKHub.Instance.m_CallEventsByName?.Invoke("oncowinvremove", null);
       }
     }
 
@@ -132,7 +132,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       m_UIPlayMainHud.RepopQuickItems();
       if (IsOwner)
       {
-        FTKHub.Instance.m_CallEventsByName.Invoke("oncowinvremove", null);
+        FTKHub.Instance.m_CallEventsByName?.Invoke("oncowinvremove", null);
       }
     }
 
@@ -169,7 +169,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       m_UIPlayMainHud.RepopQuickItems();
       if (IsOwner)
       {
-        FTKHub.Instance.m_CallEventsByName.Invoke("oncowinvremove", null);
+        FTKHub.Instance.m_CallEventsByName?.Invoke("oncowinvremove", null);
       }
     }
 
@@ -213,7 +213,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       m_UIPlayMainHud.RepopQuickItems();
       if (IsOwner)
       {
-        FTKHub.Instance.m_CallEventsByName.Invoke("oncowinvremove", null);
+        FTKHub.Instance.m_CallEventsByName?.Invoke("oncowinvremove", null);
       }
     }
 

@@ -74,6 +74,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		object[] data = m_PhotonView.instantiationData;
 		m_IsDeserializing = (bool)data[0];
 		m_CharacterStats.m_IsDeserializing = m_IsDeserializing;
+		m_CharacterStats.m_CharacterOverworld = this;
 		m_FTKPlayerID = new FTKPlayerID((int)data[(int)InstantiationDataCOW.TurnIndex], (int)data[(int)InstantiationDataCOW.PhotonID]);
 		m_PlayerName = (string)data[(int)InstantiationDataCOW.PlayerName];
 		m_CharacterStats.m_CharacterClass = (FTK_playerGameStart.ID)(int)data[(int)InstantiationDataCOW.PlayerClass];
@@ -81,6 +82,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		m_CharacterStats.m_ColorSkin = (Color)data[(int)InstantiationDataCOW.SkinColor];
 		m_CharacterStats.m_ColorHair = (Color)data[(int)InstantiationDataCOW.HairColor];
 		m_SpawnHex = FTKHex.Instance.GetHexLand((int)data[(int)InstantiationDataCOW.BigHexIndex], (int)data[(int)InstantiationDataCOW.SmallHexIndex]);
+		FTKHub.Instance.m_SessionStartHex = m_SpawnHex;
 		name = m_PlayerName;
 		m_RewiredPlayer = Rewired.ReInput.players.GetPlayer(m_FTKPlayerID.TurnIndex);
 		m_InputFocus = gameObject.AddComponent<FTKInputFocus>();

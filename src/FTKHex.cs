@@ -192,6 +192,8 @@ public class FTKHex : FullInspector.BaseBehavior
         m_AllLandHexes = new List<HexLand>();
         m_AllWaterHexes = new List<HexLand>();
         m_AllNonWalkableHexes = new List<HexLand>();
+        m_AllPortsShoreHexes = new List<HexLand>();
+        m_AllShoreHexes = new List<HexLand>();
 
         m_HexLandInRealmStage = new Dictionary<int, Dictionary<GridEditor.FTK_realm.ID, List<HexLand>>>();
 

@@ -32,6 +32,7 @@ public class uiOptionsMenu : FTKInputFocus, OnOffManager.ISingleton
 		gInstance = this;
 		m_Cancel = Close;
 		m_DisplayOptions.LoadSetting();
+		m_GameOptions.LoadSetting();
 		gameObject.SetActive(false);
 	}
 

@@ -131,7 +131,10 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
 			return;
 		}
 		Color mainColor = VisualParams.Instance.m_ChatColors[_turnIndex % VisualParams.Instance.m_ChatColors.Length];
-		FTKHub.Instance.CreatePlayerDeserialize(_turnIndex, PhotonNetwork.player.ID, m_PlayerNameInput.text, (int)m_ClassID, _startHexID.m_BigIndex, _startHexID.m_SmallIndex, mainColor, m_SkinColor, m_HairColor, false, FTK_playerGameStart.SkinType.None, FTK_customizeHelmet.ID.None, FTK_customizeBackpack.ID.None, FTK_customizeArmor.ID.None);
+		CharacterOverworld cow = FTKHub.Instance.CreatePlayerDeserialize(_turnIndex, PhotonNetwork.player.ID, m_PlayerNameInput.text, (int)m_ClassID, _startHexID.m_BigIndex, _startHexID.m_SmallIndex, mainColor, m_SkinColor, m_HairColor, false, FTK_playerGameStart.SkinType.None, FTK_customizeHelmet.ID.None, FTK_customizeBackpack.ID.None, FTK_customizeArmor.ID.None);
+		// A new hero has no saved state: its stats hand out the class's starting kit instead.
+		cow.m_CharacterStats.m_IsDeserializing = false;
+		cow.m_CharacterStats.StateDataDeserializeDone();
 		PlayerClientCreatedRPC(_startHexID);
 	}
 

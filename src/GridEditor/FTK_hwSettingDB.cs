@@ -11,10 +11,10 @@ namespace GridEditor
 			m_CurrentSetting = Get(_id);
 		}
 
-		// Starts at the highest quality level.
+		// Starts at the level the display options saved, the highest by default.
 		public void InitQualityLevel()
 		{
-			SetCurrentLevel(FTK_hwSetting.GetEnum(QualitySettings.names[QualitySettings.names.Length - 1]));
+			SetCurrentLevel(FTK_hwSetting.GetEnum(QualitySettings.names[PlayerPrefs.GetInt("QualityLevel", QualitySettings.names.Length - 1)]));
 		}
 	}
 }

@@ -9,7 +9,8 @@ namespace GridEditor
 	{
 		public T[] m_Array = new T[0];
 
-		// Rows keyed by the int that GetIntFromID gives for their m_ID; dropped whenever the rows change.
+		// Rows keyed by the int that GetIntFromID gives for their m_ID (none for an id it does not know);
+		// dropped whenever the rows change.
 		[NonSerialized]
 		private Dictionary<int, T> m_Index;
 
@@ -58,7 +59,11 @@ namespace GridEditor
 			m_Index = new Dictionary<int, T>();
 			foreach (T entry in m_Array)
 			{
-				m_Index[GetIntFromID(entry.m_ID)] = entry;
+				int key = GetIntFromID(entry.m_ID);
+				if (key != -1)
+				{
+					m_Index[key] = entry;
+				}
 			}
 		}
 

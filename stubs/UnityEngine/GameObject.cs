@@ -105,7 +105,7 @@ namespace UnityEngine
 			c.m_GameObject = this;
 			if (c is Transform t)
 			{
-				if (m_Transform != null) t.TakeOver(m_Transform);
+				if (m_Transform is not null) t.TakeOver(m_Transform);
 				m_Transform = t;
 				m_Components.Insert(0, t);
 				return t;

@@ -82,6 +82,7 @@ namespace UnityEngine
 			foreach (JObject entry in (data["components"] as JArray) ?? new JArray())
 			{
 				Component c = go.AddComponent(Engine.FindType((string)entry["type"]));
+				Serialized(c);
 				if (entry["fields"] is JObject fields) fill.Add((c, fields));
 			}
 			Transform t = go.transform;
@@ -92,6 +93,20 @@ namespace UnityEngine
 			foreach (JObject child in (data["children"] as JArray) ?? new JArray())
 				Build(child, t, fill);
 			return go;
+		}
+
+		// As the engine deserializes a component, its serialized strings, arrays and lists are never null.
+		static void Serialized(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && f.GetValue(c) == null)
+					{
+						Type ft = f.FieldType;
+						if (ft == typeof(string)) f.SetValue(c, "");
+						else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					}
 		}
 
 		static Object InPrefab(string path, Type type)

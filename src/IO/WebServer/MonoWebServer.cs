@@ -152,9 +152,9 @@ namespace IO.WebServer
             // instead of the web root.
             absPath = Path.Combine(_rootDirectory, absPath);
 
-            // A path with no dot anywhere is treated as a folder and gets index.html, e.g. "docs"
+            // A requested name with no dot is treated as a folder and gets index.html, e.g. "docs"
             // becomes "docs/index.html".
-            if (absPath.IndexOf(".") == -1)
+            if (Path.GetFileName(absPath).IndexOf(".") == -1)
             {
                 absPath = Path.Combine(absPath, "index.html");
             }
