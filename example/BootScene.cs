@@ -96,6 +96,8 @@ public static class BootScene
 		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
 			Fill(Make(t.Name, canvas).AddComponent(t), 0);
 		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
+		// The location menu stays hidden until a hero enters a place.
+		Get<uiLocationMenuDisplay>().m_DisplayRoot.gameObject.SetActive(false);
 		Get<FTKUI>().m_LoreLockSprites = new[] { "BASE_T1", "BASE_T2", "BASE_T3", "BASE_T4", "BASE_SPECIAL" }.ToDictionary(k => k, k => new Sprite());
 		// The title diorama's decoration sets, one per DioramaType.
 		SelectScreenCamera titleCamera = Get<OverworldCamera>().m_TitleCamera;
@@ -123,10 +125,14 @@ public static class BootScene
 		create.m_DidyYouKnow.m_CanvasGroup = create.m_DidyYouKnow.gameObject.AddComponent<CanvasGroup>();
 		Get<OverworldCamera>().m_TitleCamera.gameObject.AddComponent<Animator>();
 		Get<uiStartGame>().m_EnterFahrulButton.gameObject.AddComponent<UnityEngine.UI.Button>();
+		// The heroes, their HUD cards and item icons; the cards' root scrolls them and hides while
+		// slots roll.
 		hub.m_PlayerPrefab = (GameObject)Resources.Load("Hero");
 		hub.m_PlayerHudPrefab = (GameObject)Resources.Load("uiPlayerMainHud");
 		hub.m_ItemListContentPrefab = (GameObject)Resources.Load("uiItemIcon");
 		hub.m_PlayerHudTarget.gameObject.AddComponent<uiHudScroller>();
+		hub.m_PlayerHudTarget.gameObject.AddComponent<CanvasGroup>();
+		hub.m_PlayerHudTarget.gameObject.AddComponent<uiCanvasGroupHideDuringSlot>();
 		// Overworld movement sits with its FSM.
 		Movement movement = hub.m_Movement.gameObject.AddComponent<Movement>();
 		movement.m_MovementFSM = hub.m_Movement;
@@ -148,6 +154,44 @@ public static class BootScene
 		// Plain armour for sale, one row per item level of the progression tiers (0 to 5).
 		GridEditor.FTK_itembase.ID[] simpleArmor = { GridEditor.FTK_itembase.ID.armorLeather, GridEditor.FTK_itembase.ID.helmetLeather, GridEditor.FTK_itembase.ID.bootsLeather };
 		logic.m_TownManager.m_SimpleArmorTiers = Enumerable.Repeat(simpleArmor, 6).ToArray();
+		// Weapon impact sounds, one and two handed, per weapon type.
+		foreach (Weapon.WeaponType type in Enum.GetValues(typeof(Weapon.WeaponType)))
+		{
+			Get<AudioManager>().m_WeaponImpactOneHand[type] = new AkEventID { m_EventID = (int)AkSoundEngine.GetIDFromString("Play_com_imp_" + type + "_1h") };
+			Get<AudioManager>().m_WeaponImpactTwoHands[type] = new AkEventID { m_EventID = (int)AkSoundEngine.GetIDFromString("Play_com_imp_" + type + "_2h") };
+		}
+		// The heroes' rules: base health, the stat range, levels and slots.
+		GameFlow flow = Get<GameFlow>();
+		flow.m_CharacterHpBaseValue = 5;
+		flow.m_MinCharacterStat = 0.05f;
+		flow.m_MaxCharacterStat = 0.95f;
+		flow.m_MaxGameLevels = flow.m_MaxEnemyLevel = flow.m_MaxCharacterLevels = 10;
+		flow.m_LevelXpValues = new[] { 0, 20, 50, 100, 170, 260, 380, 530, 720, 950, 1250 };
+		flow.m_MaxQuickItems = 3;
+		flow.m_CritDmgPercent = 1.5f;
+		flow.m_LuckPercentValue = 0.1f;
+		flow.m_DefaultSlots = 5;
+		flow.m_MaxSlots = 8;
+		// Each skill's curse, as the stats' CurseHelper attributes pair them.
+		CharacterStats.CurseType[] curses = { CharacterStats.CurseType.Feeble, CharacterStats.CurseType.Foolish, CharacterStats.CurseType.Blind, CharacterStats.CurseType.Clumsy, CharacterStats.CurseType.Lethargic, CharacterStats.CurseType.Unwell, CharacterStats.CurseType.Unlucky };
+		for (int i = 0; i < curses.Length; i++)
+			Get<FTKUI>().m_SkillCurseAssociation[(GridEditor.FTK_weaponStats2.SkillType)i] = curses[i];
+		// Every networked object of the scene has its view.
+		foreach (FTKNetworkNonMC net in s_Scene.GetComponentsInChildren<FTKNetworkNonMC>(true))
+			if (!net.GetComponent<PhotonView>())
+				net.gameObject.AddComponent<PhotonView>().viewID = ++s_ViewID;
+		Get<FTKUI>().m_MouseIconMap = new FTKUI.ButtonIconMap();
+		Get<FTKUI>().m_ControllerIconMaps = new Dictionary<uiButtonPromptTag.ControllerModel, FTKUI.ButtonIconMap>();
+		// A button prompt's glyph is its own child.
+		foreach (uiButtonPromptTag tag in s_Scene.GetComponentsInChildren<uiButtonPromptTag>(true))
+		{
+			tag.m_Prefab = Make("Prompt", tag.transform).AddComponent<uiButtonPromptPrefab>();
+			tag.m_Prefab.m_Button = Make("Button", tag.m_Prefab.transform).AddComponent<UnityEngine.UI.Image>();
+			tag.m_Prefab.m_Text = Make("Text", tag.m_Prefab.transform).AddComponent<UnityEngine.UI.Text>();
+		}
+		// The hero's mini inventory opens on demand.
+		Get<FTKUI>().m_PlayerMiniInventory.gameObject.SetActive(false);
+		// Floating texts, the tracker's chaos and life markers, and the timeline's squares.
 		HudTextManager hudText = Add<HudTextManager>("HudTextManager");
 		hudText.m_OverWorldCamera = hub.m_OverworldCamera;
 		Fill(hudText, 0);

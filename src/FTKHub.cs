@@ -313,7 +313,7 @@ public class FTKHub : MonoBehaviour
                         list.Add("KILLVEXOR");
                         list.Add("LOSTCIV");
                         list.Add("PIRATES");
-                        list.Add("PLAINS");
+                        list.Add("LOSTCIV");
 			_saveFileNames = list;
 		}
 		// IndexOf compares against the upper-case entries, so "pirates" matches "PIRATES".

@@ -59,7 +59,7 @@ public class FTKRandom
 
     public int Range( int _min, int _maxPlusOne )
     {
-        return Next( _min, _maxPlusOne - 1 );
+        return Next( _min, _maxPlusOne );
     }
 
     public T GetRandomElementFromList<T>( List<T> _list )

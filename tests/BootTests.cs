@@ -7,7 +7,7 @@ public class BootTests : GameTests
 	public void GameStartBringsUpTheTitleScreenWithPlatformStatsAndGameData()
 	{
 		Boot();
-		Assert.Contains("Plains", GameCache.Cache.GameDefinitions.GetNames());
+		Assert.Contains("DungeonCrawl", GameCache.Cache.GameDefinitions.GetNames());
 		Assert.False(PhotonNetwork.isMasterClient);
 		Assert.NotNull(uiStartGame.Instance);
 	}

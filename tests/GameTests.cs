@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using ServicesApi;
@@ -47,6 +48,63 @@ public abstract class GameTests : IDisposable
 		FieldInfo web = typeof(IO.WebServer.MonoWebServer).GetField("_listener", flags);
 		if (web.GetValue(null) is HttpListener { IsListening: false })
 			web.SetValue(null, null);
+		PhotonNetwork.offlineMode = false;
+		foreach (Type cache in new[] { typeof(GameCache.Cache), typeof(GameCache.Cache.Items) })
+			cache.GetField("_isInitialized", flags).SetValue(null, false);
+	}
+
+	// Title screen to the first hero's first turn on a new single player "DungeonCrawl" game (three
+	// heroes, warrior, hunter and scholar, at the start town).
+	protected CharacterOverworld StartNewGame()
+	{
+		Boot();
+		uiStartGame ui = uiStartGame.Instance;
+		ui.ShowStartPage();
+		ui.m_MainScreen.OnNewGame();
+		Assert.Equal("NewGame", ui.m_FSM.Fsm.SentEvents.Last());
+		ui.ShowGameConfig();
+		ui.m_GameConfig.OnChangeValueGameDef("DungeonCrawl");
+		ui.m_GameConfig.OnStartGame();
+		Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.room != null);
+		Assert.Equal("PHOTON / JOINED ROOM", ui.m_FSM.Fsm.SentEvents.Last());
+		ui._OnJoinedRoom();
+		Assert.Equal("Continue", ui.m_FSM.Fsm.SentEvents.Last());
+		ui.SyncStats();
+		Assert.Equal("Continue", ui.m_FSM.Fsm.SentEvents.Last());
+		ui.ShowCreateCharacterMC();
+		Step(() => GameFlowMC.Instance.m_IsMapReady);
+		// The camera's pan to the create screen is an animation of the scene.
+		SelectScreenCamera.Instance.GetComponent<Animator>().Play("complete");
+		Step(() => ui.m_CreateUIs.Count == GameFlowMC.gMaxPlayers && ui.m_CreateUIs.All(c => c.m_IsReady));
+		ui.EnterFahrul();
+		return WaitForTurn(0);
+	}
+
+	// The current hero ends its turn with the end turn button; the movement graph, tracking,
+	// answers with GameFlow.EndTurn.
+	protected CharacterOverworld EndTurn(int _nextTurnIndex)
+	{
+		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
+		uiEndTurnButton.Instance.m_Button.onClick.Invoke();
+		Assert.Equal("forceEndTurn", Movement.Instance.m_MovementFSM.Fsm.SentEvents.Last());
+		GameFlow.Instance.EndTurn();
+		return WaitForTurn(_nextTurnIndex);
+	}
+
+	// Until the hero's turn engage graph is activated for its turn.
+	protected static CharacterOverworld WaitForTurn(int _turnIndex)
+	{
+		CharacterOverworld cow = null;
+		Step(() => (cow = FTKHub.Instance.GetCOWByTurnIndex(_turnIndex)) && cow.m_CharacterStats.m_IsMyTurn && cow.m_TurnEngage.Fsm.SentEvents.LastOrDefault() == "Activate");
+		Assert.Same(cow, GameLogic.Instance.GetCurrentCOW());
+		return cow;
+	}
+
+	protected static void Step(System.Func<bool> _until, int _frames = 600)
+	{
+		for (int i = 0; i < _frames && !_until(); i++)
+			Engine.Step();
+		Assert.True(_until());
 	}
 
 	public virtual void Dispose()

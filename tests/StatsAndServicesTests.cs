@@ -91,7 +91,7 @@ public class StatsAndServicesTests : GameTests
 		string id = (string)report["Id"];
 		Assert.Equal("Boat sank twice", (string)report["Description"]);
 		Assert.Equal("player@example.com", (string)report["Email"]);
-		Assert.Equal("Plains", (string)report["GameDefinition"]);
+		Assert.Equal("DungeonCrawl", (string)report["GameDefinition"]);
 		Assert.Contains("player.db", ((JObject)report["Files"]).Properties().Select(p => p.Name));
 		Assert.Contains("screenshot.jpg", ((JObject)report["Files"]).Properties().Select(p => p.Name));
 		Assert.Equal(id, System.Windows.Forms.Clipboard.GetText());
@@ -175,7 +175,7 @@ public class StatsAndServicesTests : GameTests
 	public void OnEasierHouseRulesOnlyTheStatisticsAndAchievementsThatAllowItChange()
 	{
 		Boot();
-		GameDefinition def = GameCache.Cache.GameDefinitions.GetPreview("Plains").GetNewGameDefInstance();
+		GameDefinition def = GameCache.Cache.GameDefinitions.GetPreview("DungeonCrawl").GetNewGameDefInstance();
 		GameLogic.Instance.SetActiveGameDef(def);
 		GameFlow.Instance.SetGameModeDifficulty(GameDifficulty.DifficultyType.Medium);
 		GameFlow.Instance.SetRulesFromGameDifficulty(def.m_GameDifficulties[GameDifficulty.DifficultyType.Medium].m_CustomizableRules);
@@ -255,9 +255,9 @@ public class StatsAndServicesTests : GameTests
 		JObject run = JObject.Parse(Get("/api/currentrun").body);
 		Assert.Equal(200, (int)run["code"]);
 		Assert.Equal(-1, (int)run["data"]["Round"]);
-		GameLogic.Instance.SetActiveGameDef(GameCache.Cache.GameDefinitions.GetPreview("Plains").GetNewGameDefInstance());
+		GameLogic.Instance.SetActiveGameDef(GameCache.Cache.GameDefinitions.GetPreview("DungeonCrawl").GetNewGameDefInstance());
 		run = JObject.Parse(Get("/api/currentrun").body);
-		Assert.Equal("Plains", (string)run["data"]["Adventure"]);
+		Assert.Equal("DungeonCrawl", (string)run["data"]["Adventure"]);
 		Assert.Equal(0, (int)run["data"]["Round"]);
 	}
 

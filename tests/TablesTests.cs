@@ -144,7 +144,7 @@ public class TablesTests : GameTests
 		FTK_dlcDB.Get(FTK_dlc.ID.Jungle).m_SaveFileName = "JungleMap";
 		Assert.Equal("Jungle", FTK_dlcDB.GetDLCBySaveFileName("junglemap").m_ID);
 		Assert.False(FTK_dlcDB.HasDLCBySaveFileName("JungleMap"));
-		Assert.True(FTK_dlcDB.HasDLCBySaveFileName("Plains") && FTK_dlcDB.HasDLCBySaveFileName(""));
+		Assert.True(FTK_dlcDB.HasDLCBySaveFileName("DungeonCrawl") && FTK_dlcDB.HasDLCBySaveFileName(""));
 	}
 
 	[Fact]

@@ -1,47 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using StartGameFE;
 using UnityEngine;
 using Xunit;
 
-public class TitleAndOptionsTests : GameTests, IDisposable
+public class TitleAndOptionsTests : GameTests
 {
-	public TitleAndOptionsTests()
-	{
-		FreshProcess();
-		Program.StartServices();
-	}
-
-	void IDisposable.Dispose()
-	{
-		SteamManager.Initialized = false;
-		IO.WebServer.MonoWebServer.Stop();
-		ServicesApi.ServicesApiServer.Stop();
-		Dispose();
-	}
-
-	// What a new process starts with: platform, databases and start gate set up again.
-	protected static void FreshProcess()
-	{
-		const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-		typeof(PublishPlatform).GetField("gInstance", flags).SetValue(null, null);
-		VELRALIA.DML.CloseAllConnections();
-		((System.Collections.Generic.HashSet<VELRALIA.DML.DBID>)typeof(VELRALIA.DML).GetField("gBuilt", flags).GetValue(null)).Clear();
-		typeof(VELRALIA.MigrationAssistant).GetProperty("CheckComplete").SetValue(null, false);
-		uiStartGame.m_CloudCallbackResponse = null;
-		uiStartGame.gIsFirstTime = true;
-	}
-
 	static uiStartGame UI => uiStartGame.Instance;
-
-	static void RunUntil(Func<bool> _done, int _frames = 600)
-	{
-		for (int i = 0; i < _frames && !_done(); i++)
-			Engine.Step();
-		Assert.True(_done());
-	}
 
 	// A fresh start: the start gate, then the title screen that the FSM shows next.
 	protected MainScreen ToTitle()
@@ -49,7 +15,7 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 		Boot();
 		Assert.Same(UI.m_PrepareToDie, FTKInput.Instance.GetFocus());
 		UI.OnPrepareToDie();
-		RunUntil(() => UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"));
+		Step(() => UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"));
 		UI.ShowStartPage();
 		Engine.Run(1);
 		Assert.Same(UI.m_MainScreen, uiScreen.gCurrent);
@@ -105,8 +71,8 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 	[Fact]
 	public void ResumeIsOfferedForTheLastOrNewestRunOfAKnownGame()
 	{
-		WriteRun("Plains_old.run", "Plains", 3);
-		string newest = WriteRun("Plains_new.RUN", "Plains", 1);
+		WriteRun("DungeonCrawl_old.run", "DungeonCrawl", 3);
+		string newest = WriteRun("DungeonCrawl_new.RUN", "DungeonCrawl", 1);
 		File.WriteAllText(uiStartGame.GetSavePathSlash() + "notes.txt", "not a run");
 		MainScreen main = ToTitle();
 		Assert.True(main.m_ResumeButton.gameObject.activeSelf);
@@ -133,7 +99,7 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 		Assert.Equal("STR_FailedToAuthenticateMessage", uiSystemDialog.Instance.m_Warning.text);
 		uiSystemDialog.Instance.OnYes();
 		uiStartGame first = UI;
-		RunUntil(() => UI != first && UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"), 120);
+		Step(() => UI != first && UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"), 120);
 	}
 
 	[Fact]
@@ -153,7 +119,7 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 		Assert.Same(dialog, FTKInput.Instance.GetFocus());
 		dialog.OnNo();
 		uiStartGame first = UI;
-		RunUntil(() => UI != first && UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"), 120);
+		Step(() => UI != first && UI.m_FSM.Fsm.SentEvents.Contains("NewGameLoadScene"), 120);
 	}
 
 	[Fact]
@@ -259,12 +225,12 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 		UI.ShowGameConfig();
 		GameConfig config = UI.m_GameConfig;
 		Assert.Same(config, uiScreen.gCurrent);
-		Assert.Equal("Plains", PlayerPrefs.GetString("GameDef"));
+		Assert.Equal("DungeonCrawl", PlayerPrefs.GetString("GameDef"));
 		config.m_GameType.value = 1;
 		config.OnChangeValueGameType(1);
 		config.OnChangeValueDiff(0);
-		Assert.Equal((int)GameLogic.GameMode.Multiplayer, PlayerPrefs.GetInt("Plains:GameType"));
-		Assert.Equal((int)GameDifficulty.DifficultyType.Medium, PlayerPrefs.GetInt("Plains:GameDiff"));
+		Assert.Equal((int)GameLogic.GameMode.Multiplayer, PlayerPrefs.GetInt("DungeonCrawl:GameType"));
+		Assert.Equal((int)GameDifficulty.DifficultyType.Medium, PlayerPrefs.GetInt("DungeonCrawl:GameDiff"));
 		Assert.True(config.m_RoomMessage.transform.parent.gameObject.activeSelf);
 		config.m_RoomMessage.text = "  Rook's   table ";
 		config.OnRoomMessageChange();
@@ -446,5 +412,42 @@ public class TitleAndOptionsTests : GameTests, IDisposable
 		Assert.Equal(1f, canvas.alpha);
 		Assert.True(MouseVisibility.Instance.enabled);
 		Assert.True(Cursor.visible);
+	}
+
+	[Fact]
+	public void DebugMenuCheatsActOnTheRunningGame()
+	{
+		CharacterOverworld cow = StartNewGame();
+		DebugOptionMenu debug = UnityEngine.Object.FindObjectOfType<DebugOptionMenu>();
+		debug.RevealMap();
+		Assert.All(FTKHex.Instance.m_AllLandHexes.Concat(FTKHex.Instance.m_AllWaterHexes), h => Assert.True(h.m_IsRevealed));
+		debug.UnrevealMap();
+		Assert.Contains(FTKHex.Instance.m_AllLandHexes, h => !h.m_IsRevealed);
+		Assert.True(cow.m_HexLand.m_IsRevealed);
+
+		CharacterStats stats = cow.m_CharacterStats;
+		int gold = stats.m_Gold;
+		debug.CurrentPlayerAddGold();
+		Assert.Equal(gold + 100, stats.m_Gold);
+		foreach (CharacterOverworld c in FTKHub.Instance.m_CharacterOverworlds)
+			c.m_CharacterStats.m_HealthCurrent = 1;
+		debug.PartyFullHeal();
+		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.Equal(c.m_CharacterStats.MaxHealth, c.m_CharacterStats.m_HealthCurrent));
+
+		ItemContainer backpack = cow.m_PlayerInventory.m_ContainerBackpack;
+		debug.AddTeleportScrolls();
+		Assert.Equal(10, backpack.GetItemCount(GridEditor.FTK_itembase.ID.scrollteleport));
+		Assert.Equal(10, FTKHub.Instance.GetCOWByTurnIndex(2).m_PlayerInventory.m_ContainerBackpack.GetItemCount(GridEditor.FTK_itembase.ID.scrollgroupteleport));
+		int kinds = backpack.m_ItemCounts.Count;
+		debug.CurrentPlayerAddAllConsumables();
+		Assert.True(backpack.m_ItemCounts.Count > kinds);
+		kinds = backpack.m_ItemCounts.Count;
+		debug.CurrentPlayerAddAllItems();
+		Assert.True(backpack.m_ItemCounts.Count > kinds);
+
+		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
+		debug.SkipRound();
+		Assert.True(FTKHub.Instance.m_SkipRound);
+		Assert.Equal("forceEndTurn", Movement.Instance.m_MovementFSM.Fsm.SentEvents.Last());
 	}
 }
