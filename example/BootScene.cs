@@ -96,8 +96,42 @@ public static class BootScene
 		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
 			Fill(Make(t.Name, canvas).AddComponent(t), 0);
 		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
-		// The location menu stays hidden until a hero enters a place.
-		Get<uiLocationMenuDisplay>().m_DisplayRoot.gameObject.SetActive(false);
+		// Its entries for a town and a mini encounter, and the way out under every menu.
+		uiLocationMenu Menu(string _name, params string[] _funcs)
+		{
+			uiLocationMenu menu = Make(_name, Get<uiLocationMenuDisplay>().transform).AddComponent<uiLocationMenu>();
+			menu.m_Entries = _funcs.Select(f => new uiLocationMenu.Entry { m_Func = f, m_DisplayAs = "STR_" + f }).ToArray();
+			return menu;
+		}
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions = new Dictionary<MiniHexInfo.MiniHexType, uiLocationMenu>
+		{
+			{ MiniHexInfo.MiniHexType.Town, Menu("TownMenu", "OnVisitShop", "OnGetQuest", "OnTownService") },
+			{ MiniHexInfo.MiniHexType.MiniEncounter, Menu("EncounterMenu", "OnTrain", "OnViewWares", "OnEnter") },
+		};
+		// A statue's tribute and a dungeon's way in.
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.StoneHero] = Menu("StoneHeroMenu", "OnPayTribute", "OnReadInscription");
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Dungeon] = Menu("DungeonMenu", "OnLoadParty");
+		Get<uiLocationMenuDisplay>().m_LeaveOrEndTurnEntry = new uiLocationMenu.Entry { m_Func = "OnLeaveOrEndTurn", m_DisplayAs = "STR_buttonLeave" };
+		// The menu is on with its root hidden; its panel takes the input, and the shop, quest board
+		// and services slide in over it.
+		Get<uiLocationMenuDisplay>().m_MenuPanel.gameObject.AddComponent<FTKInputFocus>();
+		Component[] subs = new[] { typeof(uiBuyMenuHud), typeof(uiGetQuestMenu), typeof(uiTownServiceMenu) }.Select(t => Make(t.Name, Get<uiLocationMenuDisplay>().transform).AddComponent(t)).ToArray();
+		foreach (Component sub in subs)
+			Fill(sub, 0);
+		Get<uiLocationMenuDisplay>().gameObject.SetActive(true);
+		Add<OffscreenCamManager>("OffscreenCamManager");
+		// The item card blurs the world behind it; an item's right click menu is a template.
+		Fill(hub.m_ItemMenuPrefab, 0);
+		// The choice list (a trainer's training) takes the input while it shows.
+		Get<FTKUI>().m_ChooseRewardMenu.gameObject.AddComponent<CanvasGroup>();
+		Get<FTKUI>().m_ChooseRewardMenu.gameObject.AddComponent<FTKInputFocus>();
+		Fill(Get<FTKUI>().m_ChooseRewardButton, 0);
+		Get<OverworldCamera>().gameObject.AddComponent<Blur>();
+		Fill(Get<uiLocationMenuDisplay>().m_PortraitPrefab, 0);
+		Fill(Get<uiLocationMenuDisplay>().m_EntryPrefab, 0);
+		foreach (uiFTKButton row in new[] { ((uiBuyMenuHud)subs[0]).m_ItemPrefab, ((uiTownServiceMenu)subs[2]).m_ServicePrefab })
+			Make("Text", row.transform).AddComponent<UnityEngine.UI.Text>();
+		Fill(Get<FTKUI>().m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab, 0);
 		Get<FTKUI>().m_LoreLockSprites = new[] { "BASE_T1", "BASE_T2", "BASE_T3", "BASE_T4", "BASE_SPECIAL" }.ToDictionary(k => k, k => new Sprite());
 		// The title diorama's decoration sets, one per DioramaType.
 		SelectScreenCamera titleCamera = Get<OverworldCamera>().m_TitleCamera;
@@ -154,6 +188,11 @@ public static class BootScene
 		// Plain armour for sale, one row per item level of the progression tiers (0 to 5).
 		GridEditor.FTK_itembase.ID[] simpleArmor = { GridEditor.FTK_itembase.ID.armorLeather, GridEditor.FTK_itembase.ID.helmetLeather, GridEditor.FTK_itembase.ID.bootsLeather };
 		logic.m_TownManager.m_SimpleArmorTiers = Enumerable.Repeat(simpleArmor, 6).ToArray();
+		// The town services' base prices.
+		logic.m_TownManager.m_BaseInnCost = 6;
+		logic.m_TownManager.m_BaseMeditationCost = 6;
+		logic.m_TownManager.m_BaseHealerCost = 8;
+		logic.m_TownManager.m_BasePriestCost = 10;
 		// Weapon impact sounds, one and two handed, per weapon type.
 		foreach (Weapon.WeaponType type in Enum.GetValues(typeof(Weapon.WeaponType)))
 		{
@@ -176,6 +215,62 @@ public static class BootScene
 		CharacterStats.CurseType[] curses = { CharacterStats.CurseType.Feeble, CharacterStats.CurseType.Foolish, CharacterStats.CurseType.Blind, CharacterStats.CurseType.Clumsy, CharacterStats.CurseType.Lethargic, CharacterStats.CurseType.Unwell, CharacterStats.CurseType.Unlucky };
 		for (int i = 0; i < curses.Length; i++)
 			Get<FTKUI>().m_SkillCurseAssociation[(GridEditor.FTK_weaponStats2.SkillType)i] = curses[i];
+		// Combat: three hero and three foe dummies, the status effects each dummy copies, and a
+		// battle diorama for each land realm, named by the realm's diorama code.
+		Transform dummyRoot = hub.m_Dummies[0].transform.parent;
+		UnityEngine.Object.Destroy(hub.m_Dummies[0]);
+		Fill(Get<FTKUI>().m_RewardWindow.GetComponent<uiRewardWindowHUD>(), 0);
+		Fill(hub.m_EnemyHubPrefab, 0);
+		Fill(Get<uiActiveTime>().m_PortraitPrefab, 0);
+		DummyStatusManager statusIcons = Add<DummyStatusManager>("DummyStatusManager", Get<FTKUI>().m_MainCanvas);
+		statusIcons.m_FirstPrefab = Make("StatusIcons", statusIcons.transform).AddComponent<CharacterDummyStatusIcons>();
+		Get<GameCheat>().m_CheatProficiency = GridEditor.FTK_proficiencyTable.ID.None;
+		Get<OverworldCamera>().m_OverlayCamera.gameObject.AddComponent<CameraCutManager>();
+		HitEffectManager hits = Add<HitEffectManager>("HitEffectManager");
+		HitEffect Hit(string _name)
+		{
+			HitEffect hit = Make(_name, hits.transform).AddComponent<HitEffect>();
+			Fill(hit, 0);
+			return hit;
+		}
+		foreach (Weapon.WeaponType type in Enum.GetValues(typeof(Weapon.WeaponType)))
+			hits.m_DefaultHitEffects[type] = Hit(type.ToString());
+		hits.m_FizzleEffect = Hit("Fizzle");
+		Add<DefaultFXBundles>("DefaultFXBundles").m_FXBundles = new[] { "Dodge", "Damaged", "DamagedHeavy", "Death" }.ToDictionary(k => k, k => new FXBundle { m_Particles = new GameObject[0] });
+		SlotControl SlotRoller(string _name)
+		{
+			SlotControl roller = Make(_name, canvas).AddComponent<SlotControl>();
+			Fill(roller, 0);
+			return roller;
+		}
+		Get<FTKUI>().m_PlayerSlots = SlotRoller("PlayerSlots");
+		Get<FTKUI>().m_EnemySlots = SlotRoller("EnemySlots");
+		uiBattleStanceButtons stance = Get<FTKUI>().m_BattleStanceButtons;
+		foreach (uiBattleButton.BattleButtonType type in new[] { uiBattleButton.BattleButtonType.attack, uiBattleButton.BattleButtonType.flee })
+		{
+			GameObject go = Make(type.ToString(), stance.transform);
+			go.AddComponent<UnityEngine.UI.Image>();
+			uiBattleButton button = go.AddComponent<uiBattleButton>();
+			button.m_ButtonType = type;
+			button.m_Owner = stance;
+			button.m_Button = go.AddComponent<UnityEngine.UI.Button>();
+			stance.m_Buttons.Add(button);
+		}
+		hub.m_DummyFX = ((GameObject)Resources.Load("Combat/DummyFX")).GetComponent<CharacterDummyStatusFX>();
+		hub.m_Dummies = new[] { "Player 1 Dummy", "Player 2 Dummy", "Player 3 Dummy", "Enemy Dummy 1", "Enemy Dummy 2", "Enemy Dummy 3" }.Select(n =>
+		{
+			GameObject dummy = UnityEngine.Object.Instantiate((GameObject)Resources.Load(n.StartsWith("Player") ? "Combat/PlayerDummy" : "Combat/EnemyDummy"), dummyRoot);
+			dummy.name = n;
+			return dummy;
+		}).ToArray();
+		hub.m_DioramaManager.m_Dioramas = new[] { "baseGP", "baseGF" }.Select(n =>
+		{
+			Diorama diorama = UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Combat/Diorama")).GetComponent<Diorama>(), hub.m_DioramaManager.transform);
+			diorama.name = n;
+			Transform targets = diorama.transform.Find("Targets");
+			diorama.m_LayoutTable = new Dictionary<Diorama.LayoutID, Diorama.Layout> { { Diorama.LayoutID.Default, new Diorama.Layout { m_TargetRoot = targets, m_CameraShotManager = targets.GetComponent<CameraShotManager>(), m_Others = targets } } };
+			return diorama;
+		}).ToArray();
 		// Every networked object of the scene has its view.
 		foreach (FTKNetworkNonMC net in s_Scene.GetComponentsInChildren<FTKNetworkNonMC>(true))
 			if (!net.GetComponent<PhotonView>())
@@ -211,6 +306,38 @@ public static class BootScene
 				f.SetValue(hex, v);
 		hex.m_HexBoard = Make("HexBoard", hex.transform).AddComponent<GenerateHexGrid>();
 		Get<FTKUI>().m_PoiNameTagPrefab = ((GameObject)Resources.Load("uiPoiNameTag")).GetComponent<uiPoiNameTag>();
+		// A zooming panel reports the end of its zoom to the HUD that owns it.
+		foreach (MonoBehaviour owner in s_Scene.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m is uiWorldSpaceZoom.IWorldSpaceZoom))
+			if (owner.GetType().GetField("m_WorldSpaceZoom")?.GetValue(owner) is uiWorldSpaceZoom zoom)
+				zoom.m_ZoomCallback = owner;
+		// The click-anywhere catcher over the main canvas; it waits for a click once a panel asks.
+		FTKClickAnywhere clickAnywhere = Add<FTKClickAnywhere>("FTKClickAnywhere", Get<FTKUI>().m_MainCanvas);
+		clickAnywhere.m_Button = clickAnywhere.gameObject.AddComponent<UnityEngine.UI.Button>();
+		// A slot roller shows a roll in as many slots as a roll can have.
+		foreach (SlotSystemBase roller in s_Scene.GetComponentsInChildren<SlotSystemBase>(true).Where(r => r.m_Slots.Length == 0))
+			roller.m_Slots = Enumerable.Range(0, flow.m_MaxSlots).Select(i =>
+			{
+				SlotProperty slot = Make("Slot" + i, roller.transform).AddComponent<SlotProperty>();
+				slot.m_result = Make("Result", slot.transform).AddComponent<UnityEngine.UI.Image>();
+				slot.m_combo = Make("Combo", slot.transform).AddComponent<UnityEngine.UI.Image>();
+				return slot;
+			}).ToArray();
+		// The portrait message and the quest confirm panels are closed until a message opens them.
+		Get<FTKUI>().m_PortraitMessage.m_MessagePanel.gameObject.SetActive(false);
+		Get<FTKUI>().m_QuestConfirm.m_MessagePanel.gameObject.SetActive(false);
+		Get<MessagePresenter>().m_StartQuestMsgLoopFSM.enabled = Get<MessagePresenter>().m_StartMultiQuestMsgLoopFSM.enabled = false;
+		// The in-game HUD's canvas group, faded out during engagements and the end credits.
+		uiCanvasGroupGameMain gameMain = Add<uiCanvasGroupGameMain>("uiCanvasGroupGameMain", Get<FTKUI>().m_MainCanvas);
+		gameMain.m_CanvasGroup = gameMain.gameObject.AddComponent<CanvasGroup>();
+		// The tracker's story quest heading is a text; its quest lines are filled in from a template.
+		Get<uiGameTrackerHUD>().m_StoryQuestParent.gameObject.AddComponent<UnityEngine.UI.Text>();
+		Fill(Get<uiGameTrackerHUD>().m_QuestItemPrefab, 0);
+		Get<FTKUI>().m_SlotIcons = Enum.GetNames(typeof(GridEditor.FTK_weaponStats2.SkillType)).SelectMany(s => new[] { s, "base" + s })
+			.Concat(new[] { "miss", "vexxed", "distract", "badweather", "deadslot", SlotSystemBase.RoyalDrollSlotValue }).ToDictionary(k => k, k => new Sprite());
+		// The portraits over a place that hides its heroes (a town on their turn).
+		uiPortraitHolder holder = Get<uiPortraitHolderManager>().m_HolderPrefab;
+		holder.m_PortraitPrefab = Engine.CreatePrefab("Scene/uiPortraitHolder/m_PortraitPrefab").AddComponent<uiPortraitAndName>();
+		Fill(holder.m_PortraitPrefab, 0);
 		s_Scene.gameObject.SetActive(true);
 		while (s_Scene.childCount > 0)
 			s_Scene.GetChild(0).SetParent(null, true);

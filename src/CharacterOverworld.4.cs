@@ -89,6 +89,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		m_InputFocus.m_RewiredPlayer = m_RewiredPlayer;
 		m_Avatar.m_CharacterOverworld = this;
 		m_Avatar.RetrieveHolders();
+		m_OverworldDummyFX.Initialize(m_Avatar);
 		FTKHub.Instance.RegisterPlayerOverworld(this);
 		m_UIPlayMainHud = FTKHub.Instance.CreatePlayerMainHud(m_FTKPlayerID);
 		SnapToRPC(m_SpawnHex.m_ParentIndex, m_SpawnHex.m_Index, false, true);

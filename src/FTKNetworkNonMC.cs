@@ -89,6 +89,12 @@ public class FTKNetworkNonMC : Photon.PunBehaviour
 
     public void RPCOwner(string _method, params object[] _params)
     {
+        // A scene object has no owner of its own: the master client owns it.
+        if (m_PhotonView.owner == null)
+        {
+            _sendRPC(_method, PhotonTargets.MasterClient, _params);
+            return;
+        }
         RPC_Cache.AddRPC(_method, _params);
         m_PhotonView.RPC(_method, m_PhotonView.owner, _params);
     }

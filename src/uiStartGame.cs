@@ -1201,6 +1201,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 		}
 		RPCAllSelf("EnterFahrulRPC", false, false, true);
 	}
+static int gDbgN;
 
 	[PunRPC]
 	public void CreatePlayerFinishedRPC(HexLandID _startHexID)
@@ -1212,7 +1213,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 		{
 			uiQuickPlayerCreate uiQuickPlayerCreate = m_CreateUIs[m_CreatePlayerCount];
 			GameFlowMC.Instance.m_PlayerInfos.Add(new GameFlowMC.FTKPlayerInfo(m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID));
-			Debug.LogFormat("Creating {0} {1}", m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID);
+			Debug.LogFormat("Creating {0} {1}", m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID); if (m_CreatePlayerCount == 2 && gDbgN++ < 3) Debug.Log("STACK " + Environment.StackTrace);
 			uiQuickPlayerCreate.CreatePlayer(m_CreatePlayerCount, _startHexID);
 			return;
 		}
@@ -2155,6 +2156,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 
 	private void AbortConnectToServer()
 	{
+		IsWaitingForServerBrowser = false;
 		if (uiScreen.gCurrent == m_GameConfig)
 		{
 			m_GameConfig.m_ErrorText.text = m_DisconnectCause.ToString();

@@ -244,6 +244,9 @@ public class TitleAndOptionsTests : GameTests
 		Assert.Same(config, uiScreen.gCurrent);
 		Assert.Equal("ExceptionOnConnect", config.m_ErrorText.text);
 		Assert.True(config.m_CanvasGroup.interactable);
+		// Given up, the connect no longer times out half a minute later.
+		Engine.Run(1900);
+		Assert.Same(config, FTKInput.Instance.GetFocus());
 
 		config.OnBack();
 		Assert.Equal("Back", UI.m_FSM.Fsm.SentEvents.Last());
@@ -444,6 +447,10 @@ public class TitleAndOptionsTests : GameTests
 		kinds = backpack.m_ItemCounts.Count;
 		debug.CurrentPlayerAddAllItems();
 		Assert.True(backpack.m_ItemCounts.Count > kinds);
+
+		FTKDebug.Instance.m_ForceEnemyType.text = "wolfA";
+		FTKDebug.Instance.PlaceRandomEnemy();
+		Assert.Contains(cow.m_HexLand.m_Neighbors, h => h.m_POI is MiniHexEnemy enemy && enemy.m_EnemyType == "wolfA");
 
 		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
 		debug.SkipRound();

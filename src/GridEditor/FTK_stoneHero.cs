@@ -8,7 +8,11 @@ namespace GridEditor
 	{
 		public enum ID
 		{
-			None = -1
+			None = -1,
+			StoneHero01,
+			StoneHero02,
+			StoneHero03,
+			StoneHero04
 		}
 
 		public GameObject m_ArtAsset;
