@@ -96,7 +96,7 @@ public static class BootScene
 		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
 			Fill(Make(t.Name, canvas).AddComponent(t), 0);
 		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
-		// Its entries for a town and a mini encounter, and the way out under every menu.
+		// The location menu's entries for a town and a mini encounter, and the way out under every menu.
 		uiLocationMenu Menu(string _name, params string[] _funcs)
 		{
 			uiLocationMenu menu = Make(_name, Get<uiLocationMenuDisplay>().transform).AddComponent<uiLocationMenu>();
@@ -112,26 +112,26 @@ public static class BootScene
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.StoneHero] = Menu("StoneHeroMenu", "OnPayTribute", "OnReadInscription");
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Dungeon] = Menu("DungeonMenu", "OnLoadParty");
 		Get<uiLocationMenuDisplay>().m_LeaveOrEndTurnEntry = new uiLocationMenu.Entry { m_Func = "OnLeaveOrEndTurn", m_DisplayAs = "STR_buttonLeave" };
-		// The menu is on with its root hidden; its panel takes the input, and the shop, quest board
-		// and services slide in over it.
+		// The menu is on with its root hidden; its panel takes the input, its entries and portraits
+		// are templates, and the shop, quest board and services slide in over it.
 		Get<uiLocationMenuDisplay>().m_MenuPanel.gameObject.AddComponent<FTKInputFocus>();
+		Fill(Get<uiLocationMenuDisplay>().m_EntryPrefab, 0);
+		Fill(Get<uiLocationMenuDisplay>().m_PortraitPrefab, 0);
+		Fill(Get<FTKUI>().m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab, 0);
 		Component[] subs = new[] { typeof(uiBuyMenuHud), typeof(uiGetQuestMenu), typeof(uiTownServiceMenu) }.Select(t => Make(t.Name, Get<uiLocationMenuDisplay>().transform).AddComponent(t)).ToArray();
 		foreach (Component sub in subs)
 			Fill(sub, 0);
+		foreach (uiFTKButton row in new[] { ((uiBuyMenuHud)subs[0]).m_ItemPrefab, ((uiTownServiceMenu)subs[2]).m_ServicePrefab })
+			Make("Text", row.transform).AddComponent<UnityEngine.UI.Text>();
 		Get<uiLocationMenuDisplay>().gameObject.SetActive(true);
 		Add<OffscreenCamManager>("OffscreenCamManager");
 		// The item card blurs the world behind it; an item's right click menu is a template.
+		Get<OverworldCamera>().gameObject.AddComponent<Blur>();
 		Fill(hub.m_ItemMenuPrefab, 0);
 		// The choice list (a trainer's training) takes the input while it shows.
 		Get<FTKUI>().m_ChooseRewardMenu.gameObject.AddComponent<CanvasGroup>();
 		Get<FTKUI>().m_ChooseRewardMenu.gameObject.AddComponent<FTKInputFocus>();
 		Fill(Get<FTKUI>().m_ChooseRewardButton, 0);
-		Get<OverworldCamera>().gameObject.AddComponent<Blur>();
-		Fill(Get<uiLocationMenuDisplay>().m_PortraitPrefab, 0);
-		Fill(Get<uiLocationMenuDisplay>().m_EntryPrefab, 0);
-		foreach (uiFTKButton row in new[] { ((uiBuyMenuHud)subs[0]).m_ItemPrefab, ((uiTownServiceMenu)subs[2]).m_ServicePrefab })
-			Make("Text", row.transform).AddComponent<UnityEngine.UI.Text>();
-		Fill(Get<FTKUI>().m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab, 0);
 		Get<FTKUI>().m_LoreLockSprites = new[] { "BASE_T1", "BASE_T2", "BASE_T3", "BASE_T4", "BASE_SPECIAL" }.ToDictionary(k => k, k => new Sprite());
 		// The title diorama's decoration sets, one per DioramaType.
 		SelectScreenCamera titleCamera = Get<OverworldCamera>().m_TitleCamera;
@@ -205,7 +205,7 @@ public static class BootScene
 		flow.m_MinCharacterStat = 0.05f;
 		flow.m_MaxCharacterStat = 0.95f;
 		flow.m_MaxGameLevels = flow.m_MaxEnemyLevel = flow.m_MaxCharacterLevels = 10;
-		flow.m_LevelXpValues = new[] { 0, 20, 50, 100, 170, 260, 380, 530, 720, 950, 1250 };
+		flow.m_LevelXpValues = new[] { 20, 50, 100, 170, 260, 380, 530, 720, 950, 1250, 1600 };
 		flow.m_MaxQuickItems = 3;
 		flow.m_CritDmgPercent = 1.5f;
 		flow.m_LuckPercentValue = 0.1f;
@@ -219,43 +219,6 @@ public static class BootScene
 		// battle diorama for each land realm, named by the realm's diorama code.
 		Transform dummyRoot = hub.m_Dummies[0].transform.parent;
 		UnityEngine.Object.Destroy(hub.m_Dummies[0]);
-		Fill(Get<FTKUI>().m_RewardWindow.GetComponent<uiRewardWindowHUD>(), 0);
-		Fill(hub.m_EnemyHubPrefab, 0);
-		Fill(Get<uiActiveTime>().m_PortraitPrefab, 0);
-		DummyStatusManager statusIcons = Add<DummyStatusManager>("DummyStatusManager", Get<FTKUI>().m_MainCanvas);
-		statusIcons.m_FirstPrefab = Make("StatusIcons", statusIcons.transform).AddComponent<CharacterDummyStatusIcons>();
-		Get<GameCheat>().m_CheatProficiency = GridEditor.FTK_proficiencyTable.ID.None;
-		Get<OverworldCamera>().m_OverlayCamera.gameObject.AddComponent<CameraCutManager>();
-		HitEffectManager hits = Add<HitEffectManager>("HitEffectManager");
-		HitEffect Hit(string _name)
-		{
-			HitEffect hit = Make(_name, hits.transform).AddComponent<HitEffect>();
-			Fill(hit, 0);
-			return hit;
-		}
-		foreach (Weapon.WeaponType type in Enum.GetValues(typeof(Weapon.WeaponType)))
-			hits.m_DefaultHitEffects[type] = Hit(type.ToString());
-		hits.m_FizzleEffect = Hit("Fizzle");
-		Add<DefaultFXBundles>("DefaultFXBundles").m_FXBundles = new[] { "Dodge", "Damaged", "DamagedHeavy", "Death" }.ToDictionary(k => k, k => new FXBundle { m_Particles = new GameObject[0] });
-		SlotControl SlotRoller(string _name)
-		{
-			SlotControl roller = Make(_name, canvas).AddComponent<SlotControl>();
-			Fill(roller, 0);
-			return roller;
-		}
-		Get<FTKUI>().m_PlayerSlots = SlotRoller("PlayerSlots");
-		Get<FTKUI>().m_EnemySlots = SlotRoller("EnemySlots");
-		uiBattleStanceButtons stance = Get<FTKUI>().m_BattleStanceButtons;
-		foreach (uiBattleButton.BattleButtonType type in new[] { uiBattleButton.BattleButtonType.attack, uiBattleButton.BattleButtonType.flee })
-		{
-			GameObject go = Make(type.ToString(), stance.transform);
-			go.AddComponent<UnityEngine.UI.Image>();
-			uiBattleButton button = go.AddComponent<uiBattleButton>();
-			button.m_ButtonType = type;
-			button.m_Owner = stance;
-			button.m_Button = go.AddComponent<UnityEngine.UI.Button>();
-			stance.m_Buttons.Add(button);
-		}
 		hub.m_DummyFX = ((GameObject)Resources.Load("Combat/DummyFX")).GetComponent<CharacterDummyStatusFX>();
 		hub.m_Dummies = new[] { "Player 1 Dummy", "Player 2 Dummy", "Player 3 Dummy", "Enemy Dummy 1", "Enemy Dummy 2", "Enemy Dummy 3" }.Select(n =>
 		{
@@ -267,10 +230,67 @@ public static class BootScene
 		{
 			Diorama diorama = UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Combat/Diorama")).GetComponent<Diorama>(), hub.m_DioramaManager.transform);
 			diorama.name = n;
-			Transform targets = diorama.transform.Find("Targets");
-			diorama.m_LayoutTable = new Dictionary<Diorama.LayoutID, Diorama.Layout> { { Diorama.LayoutID.Default, new Diorama.Layout { m_TargetRoot = targets, m_CameraShotManager = targets.GetComponent<CameraShotManager>(), m_Others = targets } } };
 			return diorama;
 		}).ToArray();
+		// The session's loot list, its end and banner graphs, the timeline portraits, enemy cards,
+		// status icons, reward window and static messages.
+		Get<EncounterSessionMC>().gameObject.AddComponent<PlayMakerArrayListProxy>().referenceName = "lootDropItems";
+		foreach (string fsm in new[] { "encounterEndFlow", "showXPGold" })
+			Get<EncounterSession>().gameObject.AddComponent<PlayMakerFSM>().FsmName = fsm;
+		Fill(Get<uiActiveTime>().m_PortraitPrefab, 0);
+		Fill(hub.m_EnemyHubPrefab, 0);
+		DummyStatusManager statusIcons = Add<DummyStatusManager>("DummyStatusManager", canvas);
+		statusIcons.m_FirstPrefab = Make("StatusIcons", statusIcons.transform).AddComponent<CharacterDummyStatusIcons>();
+		Fill(Get<FTKUI>().m_RewardWindow.GetComponent<uiRewardWindowHUD>(), 0);
+		Fill(Add<uiStaticMessageHud>("uiStaticMessageHud", canvas), 0);
+		// The heroes' and the foes' slot rollers and the hero's attack and flee buttons.
+		foreach (string roller in new[] { "m_PlayerSlots", "m_EnemySlots" })
+		{
+			SlotControl slots = Make(roller, canvas).AddComponent<SlotControl>();
+			Fill(slots, 0);
+			typeof(FTKUI).GetField(roller).SetValue(Get<FTKUI>(), slots);
+		}
+		uiBattleStanceButtons stance = Get<FTKUI>().m_BattleStanceButtons;
+		foreach (uiBattleButton.BattleButtonType type in new[] { uiBattleButton.BattleButtonType.attack, uiBattleButton.BattleButtonType.flee })
+		{
+			GameObject go = Make(type.ToString(), stance.transform);
+			go.AddComponent<UnityEngine.UI.Image>();
+			uiBattleButton button = go.AddComponent<uiBattleButton>();
+			button.m_ButtonType = type;
+			button.m_Owner = stance;
+			button.m_Button = go.AddComponent<UnityEngine.UI.Button>();
+			stance.m_Buttons.Add(button);
+		}
+		// A hit effect per weapon type, the effect bundles the dummies play, the proficiencies, the
+		// overlay camera's cuts and the world camera's fade. No cheat proficiency is set.
+		HitEffectManager hits = Add<HitEffectManager>("HitEffectManager");
+		foreach (string effect in Enum.GetNames(typeof(Weapon.WeaponType)).Append("Fizzle"))
+		{
+			HitEffect hit = Make(effect, hits.transform).AddComponent<HitEffect>();
+			Fill(hit, 0);
+			if (Enum.TryParse(effect, out Weapon.WeaponType type))
+				hits.m_DefaultHitEffects[type] = hit;
+			else
+				hits.m_FizzleEffect = hit;
+		}
+		Add<DefaultFXBundles>("DefaultFXBundles").m_FXBundles = new[] { "Dodge", "Damaged", "DamagedHeavy", "Death" }.ToDictionary(k => k, k => new FXBundle { m_Particles = new GameObject[0] });
+		Add<ProficiencyManager>("ProficiencyManager");
+		Get<OverworldCamera>().m_OverlayCamera.gameObject.AddComponent<CameraCutManager>();
+		Get<OverworldCamera>().gameObject.AddComponent<FadeToBlack>();
+		Get<GameCheat>().m_CheatProficiency = GridEditor.FTK_proficiencyTable.ID.None;
+		// The plains cave's rooms, named by its diorama code, and the scroll from room to room.
+		DioramaDungeon cave = UnityEngine.Object.Instantiate(((GameObject)Resources.Load("Dungeon/Cave")).GetComponent<DioramaDungeon>(), hub.m_DioramaManager.transform);
+		cave.name = "Cave";
+		hub.m_DioramaManager.m_Dioramas = hub.m_DioramaManager.m_Dioramas.Append(cave).ToArray();
+		hub.m_OverlayCamera.gameObject.AddComponent<FadeToColor>();
+		// Rain may bring a few lightning strikes near the heroes.
+		logic.m_WeatherManager.m_LightningPrefab = ((GameObject)Resources.Load("Lightning")).GetComponent<LightningEffect>();
+		logic.m_WeatherManager.m_ChanceOfLightning = 0.25f;
+		logic.m_WeatherManager.m_LightningCountRange = new Vector2(1, 3);
+		logic.m_WeatherManager.m_LightningDistanceToPlayer = 20f;
+		// The world camera shakes when a sanctum crumbles.
+		hub.m_CameraShakeManager = Add<CameraShakeManager>("CameraShakeManager");
+		logic.m_DungeonScroller.m_ScrollCurve = new AnimationCurve { keys = new[] { new Keyframe { time = 0, value = 0 }, new Keyframe { time = 1, value = 1 } } };
 		// Every networked object of the scene has its view.
 		foreach (FTKNetworkNonMC net in s_Scene.GetComponentsInChildren<FTKNetworkNonMC>(true))
 			if (!net.GetComponent<PhotonView>())
@@ -329,15 +349,30 @@ public static class BootScene
 		// The in-game HUD's canvas group, faded out during engagements and the end credits.
 		uiCanvasGroupGameMain gameMain = Add<uiCanvasGroupGameMain>("uiCanvasGroupGameMain", Get<FTKUI>().m_MainCanvas);
 		gameMain.m_CanvasGroup = gameMain.gameObject.AddComponent<CanvasGroup>();
+		// A town's quest board lists its quests from templates, each with its detail.
+		uiGetQuestMenu board = s_Scene.GetComponentInChildren<uiGetQuestMenu>(true);
+		board.m_QuestItemPrefab = Engine.CreatePrefab("Scene/uiGetQuestMenu/m_QuestItemPrefab").AddComponent<QuestListItem>();
+		Fill(board.m_QuestItemPrefab, 0);
+		Fill(board.m_QuestDetailPrefab, 0);
+		// A quest marker over its destination, in the marker holder over the hex.
+		foreach (MonoBehaviour marker in new MonoBehaviour[] { Get<uiQuestMarkerManager>().m_QuestMarkPrefab, Get<uiQuestMarkerManager>().m_MarkerHolderPrefab })
+		{
+			marker.gameObject.AddComponent<RectTransform>();
+			Fill(marker, 0);
+		}
 		// The tracker's story quest heading is a text; its quest lines are filled in from a template.
 		Get<uiGameTrackerHUD>().m_StoryQuestParent.gameObject.AddComponent<UnityEngine.UI.Text>();
 		Fill(Get<uiGameTrackerHUD>().m_QuestItemPrefab, 0);
 		Get<FTKUI>().m_SlotIcons = Enum.GetNames(typeof(GridEditor.FTK_weaponStats2.SkillType)).SelectMany(s => new[] { s, "base" + s })
-			.Concat(new[] { "miss", "vexxed", "distract", "badweather", "deadslot", SlotSystemBase.RoyalDrollSlotValue }).ToDictionary(k => k, k => new Sprite());
+			.Concat(new[] { "miss", "vexxed", "distract", "badweather", "deadslot", SlotSystemBase.RoyalDrollSlotValue }).Concat(Enum.GetNames(typeof(Weapon.WeaponType))).ToDictionary(k => k, k => new Sprite());
 		// The portraits over a place that hides its heroes (a town on their turn).
 		uiPortraitHolder holder = Get<uiPortraitHolderManager>().m_HolderPrefab;
 		holder.m_PortraitPrefab = Engine.CreatePrefab("Scene/uiPortraitHolder/m_PortraitPrefab").AddComponent<uiPortraitAndName>();
 		Fill(holder.m_PortraitPrefab, 0);
+		// The resume browser's row template, one row per saved run.
+		StartGameFE.ResumeBrowser resume = Get<uiStartGame>().m_ResumeBrowser;
+		resume.m_EntryPrefab = Engine.CreatePrefab("Scene/ResumeBrowser/m_EntryPrefab").AddComponent<ResumeEntry>();
+		Fill(resume.m_EntryPrefab, 0);
 		s_Scene.gameObject.SetActive(true);
 		while (s_Scene.childCount > 0)
 			s_Scene.GetChild(0).SetParent(null, true);

@@ -77,6 +77,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		m_CharacterStats.m_CharacterOverworld = this;
 		m_FTKPlayerID = new FTKPlayerID((int)data[(int)InstantiationDataCOW.TurnIndex], (int)data[(int)InstantiationDataCOW.PhotonID]);
 		m_PlayerName = (string)data[(int)InstantiationDataCOW.PlayerName];
+		m_CharacterStats.m_CharacterName = m_PlayerName;
 		m_CharacterStats.m_CharacterClass = (FTK_playerGameStart.ID)(int)data[(int)InstantiationDataCOW.PlayerClass];
 		m_CharacterStats.m_ColorMain = (Color)data[(int)InstantiationDataCOW.MainColor];
 		m_CharacterStats.m_ColorSkin = (Color)data[(int)InstantiationDataCOW.SkinColor];
@@ -93,6 +94,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		FTKHub.Instance.RegisterPlayerOverworld(this);
 		m_UIPlayMainHud = FTKHub.Instance.CreatePlayerMainHud(m_FTKPlayerID);
 		SnapToRPC(m_SpawnHex.m_ParentIndex, m_SpawnHex.m_Index, false, true);
+	}
+
+	// A saved hero is created again where it stands: its spawn hex becomes the current one.
+	public override void StateDataSerializePrepare()
+	{
+		base.StateDataSerializePrepare();
+		m_PhotonView.instantiationData[(int)InstantiationDataCOW.BigHexIndex] = m_HexLand.m_ParentIndex;
+		m_PhotonView.instantiationData[(int)InstantiationDataCOW.SmallHexIndex] = m_HexLand.m_Index;
 	}
 
 	public FTK_playerGameStart GetDBEntry()
@@ -184,7 +193,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	}
 
 	// Belt items go to the quick items. Other equipment takes its slot from the backpack; a taken
-	// slot is only emptied back into the backpack when forced.
+	// slot is only emptied back into the backpack when forced. A two handed weapon and a shield put
+	// each other away.
 	public void EquipItem(FTK_itembase.ID _item, bool _hud)
 	{
 		RPCAllSelf("EquipItemRPC", _item, _hud, false);
@@ -217,6 +227,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		if (itemBase.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
 		{
 			_unequipSlot(PlayerInventory.ContainerID.LeftHand);
+		}
+		else if (itemBase.m_IsShield && !m_PlayerInventory.m_ContainerRightHand.IsEmpty() && FTK_itembase.GetItemBase(m_PlayerInventory.m_ContainerRightHand.GetOne()).m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
+		{
+			_unequipSlot(PlayerInventory.ContainerID.RightHand);
 		}
 		m_PlayerInventory.m_ContainerBackpack.Remove(_item);
 		m_PlayerInventory.Get(slot).Add(_item);

@@ -148,12 +148,18 @@ public abstract class QuestDefBase
             {
                 // Throws when m_StoryQuestID is null. The hash depends on the ID string alone, so
                 // two quests with the same ID share a HashID, which is why the ID must be unique.
-                _hashID = m_StoryQuestID.GetHashCode();
+                _hashID = GetHashID(m_StoryQuestID);
                 if (_hashID == 0)
                     Debug.LogError("HashID is still zero");
             }
             return _hashID;
         }
+    }
+
+    // The hash must be the same in every process, since saves keep it: a hash of the ID's bytes.
+    public static int GetHashID(string _id)
+    {
+        return System.BitConverter.ToInt32(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(_id)), 0);
     }
 
     /// <summary>

@@ -305,7 +305,7 @@ public class VisitQuestLogic : QuestLogicBase
                     // The related quest is found by hash, and all three pairs of destination,
                     // realm and stage index are copied from its logic, so that quest's destination
                     // must already be set.
-                    int questHash = visitQuestDef.m_RelatedQuest.GetHashCode();
+                    int questHash = QuestDefBase.GetHashID(visitQuestDef.m_RelatedQuest);
                     QuestDefBase otherQuest = GameLogic.Instance.GetGameDef().GetQuestByHashID(questHash);
                     if (otherQuest != null)
                     {

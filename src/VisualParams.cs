@@ -122,7 +122,7 @@ public class VisualParams : MonoBehaviour
     public Vector2 m_QuestMarkerSpacingVert = new Vector2(4f, 4f);
     public Vector2 m_QuestMarkerSpacingCorner = new Vector2(2f, 2f);
     public float m_QuestMarkDropStartVel = 0f;
-    public float m_QuestMarkDropAcc = 20f;
+    public float m_QuestMarkDropAcc = -20f;
 
     public float m_SlotDelaySpeed = 0.15f;
     public float m_SlotFinishSpeed = 1f;

@@ -284,7 +284,8 @@ public class MiscManager : GameLogicManagerBase
 
             foreach (int realmID in FTKHex.Instance.m_HexInfoInRealmStage.Keys)
             {
-                numberOfMapHexes += FTKHex.Instance.m_HexInfoInRealmStage[realmID].Count;
+                foreach (List<HexInfo> realmHexes in FTKHex.Instance.m_HexInfoInRealmStage[realmID].Values)
+                    numberOfMapHexes += realmHexes.Count;
             }
 
             // Target is map hex count times chaos level times the difficulty multiplier; 400

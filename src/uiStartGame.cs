@@ -1201,7 +1201,6 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 		}
 		RPCAllSelf("EnterFahrulRPC", false, false, true);
 	}
-static int gDbgN;
 
 	[PunRPC]
 	public void CreatePlayerFinishedRPC(HexLandID _startHexID)
@@ -1213,7 +1212,7 @@ static int gDbgN;
 		{
 			uiQuickPlayerCreate uiQuickPlayerCreate = m_CreateUIs[m_CreatePlayerCount];
 			GameFlowMC.Instance.m_PlayerInfos.Add(new GameFlowMC.FTKPlayerInfo(m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID));
-			Debug.LogFormat("Creating {0} {1}", m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID); if (m_CreatePlayerCount == 2 && gDbgN++ < 3) Debug.Log("STACK " + Environment.StackTrace);
+			Debug.LogFormat("Creating {0} {1}", m_CreatePlayerCount, uiQuickPlayerCreate.m_PhotonID);
 			uiQuickPlayerCreate.CreatePlayer(m_CreatePlayerCount, _startHexID);
 			return;
 		}

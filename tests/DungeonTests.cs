@@ -1,17 +1,13 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class DungeonTests : GameTests
 {
-	readonly ITestOutputHelper m_Out;
-	public DungeonTests(ITestOutputHelper _out) { m_Out = _out; }
-
 	// The map raises a statue in the plains; the hero pays it tribute from its menu: full focus and
 	// the stage's high XP reward, once.
 	[Fact]
@@ -27,7 +23,287 @@ public class DungeonTests : GameTests
 		int xp = stats.m_PlayerXP;
 		OpenMenu(cow, statue);
 		Click("OnPayTribute");
-		m_Out.WriteLine("xp " + xp + " -> " + stats.m_PlayerXP + " focus " + stats.m_FocusPoints + "/" + stats.MaxFocus + " deact " + statue.m_Deactivated);
+		HexInfo hex = statue.m_HexLand.m_HexInfo;
+		Assert.Equal(xp + GameLogic.Instance.GetGameDef().GetCappedStage(hex.m_Realm, hex.m_StageIndex).GetXpReward(GameStage.GenericRewardTier.High, FTK_progressionTier.ID.None), stats.m_PlayerXP);
+		Assert.Equal(stats.MaxFocus, stats.m_FocusPoints);
+		Assert.All(FTKHub.Instance.m_CharacterOverworlds.Where(c => c != cow), c => Assert.Equal(0, c.m_CharacterStats.m_PlayerXP));
+		Assert.True(statue.m_Deactivated);
+		Assert.False(statue.ShowLocationMenu());
+		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(FTK_statistic.ID.STAT_HERO_STATUES_TRIBUTED).Value.Value);
+	}
+
+	// The plains cave: the party goes in from its menu, crosses the empty room, and the next room's
+	// foes attack; once they are beaten the cave is cleared and the party is back on the map.
+	[Fact]
+	public void PartyEntersThePlainsCaveAndLeavesItCleared()
+	{
+		CharacterOverworld cow = StartNewGame();
+		MiniHexDungeon cave = (MiniHexDungeon)FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).Single();
+		Assert.Equal(FTK_dungeonEncounter.ID.Cave, cave.m_ID);
+		StandAt(cow, cave);
+		OpenMenu(cow, cave);
+		Click("OnLoadParty");
+		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.True(c.IsInDungeon() && c.m_HexLand == cave.m_HexLand));
+		Assert.Same(cave, GameFlow.Instance.m_DungeonEntered);
+		Assert.Equal(new[] { MiniHexDungeon.EncounterType.EmptyRoom, MiniHexDungeon.EncounterType.Enemy }, cave.m_DungeonEncounters[0].Select(r => r.m_Type));
+		Assert.All(cave.m_DungeonEncounters[0][1].m_EncounterObjects, e => Assert.True(FTK_enemyCombatDB.GetDB().GetEntryByStringID(e).m_SpawnDungeon));
+		Assert.True(PlayRoom(cow, cave));
+		Assert.Equal(1, cave.m_RoomIndex);
+		Assert.False(PlayRoom(cow, cave));
+		Assert.Equal(MiniHexDungeon.EncounterType.Enemy, EncounterSession.Instance.m_EncounterType);
+		Assert.Equal(5, EncounterSessionMC.Instance.m_FightOrder.Select(f => f.m_Pid).Distinct().Count());
+		// The fight is jobcombat's; won, its loot graph ends the encounter.
+		EncounterSessionMC.Instance.EncounterFinished(true, false);
+		EncounterSession.Instance.OnEncounterSessionEnd();
+		Engine.Run(5);
+		Assert.True(cave.IsDungeonCleared());
+		Assert.False(cave.m_Deactivated);
+		// The hero ends the turn; the next one starts it in the cleared cave, which lets the party out.
+		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
+		uiEndTurnButton.Instance.m_Button.onClick.Invoke();
+		GameFlow.Instance.EndTurn();
+		CharacterOverworld next = FTKHub.Instance.GetCOWByTurnIndex(1);
+		Step(() => next.m_CharacterStats.m_IsMyTurn && next.m_TurnEngage.Fsm.SentEvents.LastOrDefault() == "LoadGame");
+		Assert.True(cave.m_Deactivated);
+		Assert.Equal(MiniHexDungeon.EncounterType.Cleared, cave.m_EncounterType);
+		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.False(c.IsInDungeon()));
+		Assert.Equal(1, GameLogic.Instance.GetGameDef().m_GameDefData.m_MiniDungeonCleared);
+		Assert.False(cave.ShowLocationMenu());
+	}
+
+	// A hero devotes to a sanctum of the map: its modifier and a full heal; when the sanctum is
+	// broken the hero loses the devotion and the sanctum stays broken.
+	[Fact]
+	public void HeroDevotesToASanctumAndLosesItWhenTheSanctumBreaks()
+	{
+		CharacterOverworld cow = StartNewGame();
+		SanctumManager manager = GameLogic.Instance.m_SanctumManager;
+		Assert.Equal(2, FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Sanctum).Count);
+		Assert.Null(manager.GetSanctumByID(FTK_sanctumStats.ID.Sanctum03));
+		MiniHexSanctum sanctum = manager.GetSanctumByID(FTK_sanctumStats.ID.Sanctum02);
+		CharacterStats stats = cow.m_CharacterStats;
+		int resist = stats.TotalResist;
+		stats.SetSpecificHealth(2, true);
+		manager.ClaimSanctum(sanctum.m_ID, cow.m_FTKPlayerID, true);
+		Step(() => stats.m_MySanctumID == sanctum.m_ID);
+		Assert.True(sanctum.m_SanctumClaimed && sanctum.m_Deactivated);
+		Assert.Equal(cow.m_FTKPlayerID, sanctum.m_DevotedPlayer);
+		Assert.Equal(resist + 1, stats.TotalResist);
+		Assert.Equal(stats.MaxHealth, stats.m_HealthCurrent);
+		Assert.Equal(1, MiniHexSanctum.GetDevoteCount(sanctum.m_ID));
+		manager.RPCAllSelf("BreakSanctum", sanctum.m_ID, true, false);
+		Step(() => stats.m_MySanctumID == FTK_sanctumStats.ID.None);
+		Assert.True(sanctum.m_SanctumBroken);
+		Assert.False(sanctum.m_SanctumClaimed);
+		Assert.Equal(FTKPlayerID.Null, sanctum.m_DevotedPlayer);
+		Assert.Equal(resist, stats.TotalResist);
+		Assert.False(sanctum.ShowLocationMenu());
+	}
+
+	// The dungeon decks deal every sanctum a dungeon may hold, and every statue, once before any
+	// repeats; with the statue lore owned, the three special kinds go to three of the four statues.
+	[Fact]
+	public void DungeonDecksDealEachSanctumAndStatueOnceBeforeRepeating()
+	{
+		StartNewGame();
+		foreach (FTK_loreItem.ID lore in new[] { FTK_loreItem.ID.StoneHeroBronze, FTK_loreItem.ID.StoneHeroSilver, FTK_loreItem.ID.StoneHeroGold })
+			GameLogic.Instance.m_SharedPurchases[Array.IndexOf(FTK_loreItemDB.GetDB().m_Array, FTK_loreItemDB.Get(lore))] |= GameLogic.SharedUnlocks.Purchased;
+		SanctumManager manager = GameLogic.Instance.m_SanctumManager;
+		manager.InitializeMC(GameLogic.Instance.GetGameDef(), false);
+		FTK_sanctumStats.ID[] sanctums = Enumerable.Range(0, 4).Select(i => manager.GetNewDungeonSanctum()).ToArray();
+		Assert.Equal(new[] { FTK_sanctumStats.ID.Sanctum02, FTK_sanctumStats.ID.Sanctum03 }, sanctums.Take(2).OrderBy(x => x));
+		Assert.Equal(sanctums.Take(2).OrderBy(x => x), sanctums.Skip(2).OrderBy(x => x));
+		FTK_stoneHero.ID[] statues = Enumerable.Range(0, 4).Select(i => manager.GetNewDungeonStoneHero()).ToArray();
+		Assert.Equal(4, statues.Distinct().Count());
+		Assert.Equal(new[] { MiniHexStoneHero.StoneHeroType.StoneHeroRegular, MiniHexStoneHero.StoneHeroType.StoneHeroGold, MiniHexStoneHero.StoneHeroType.StoneHeroBronze, MiniHexStoneHero.StoneHeroType.StoneHeroSilver },
+			statues.Select(manager.GetDungeonStoneHeroType).OrderBy(t => t));
+		Assert.Contains(manager.GetNewDungeonStoneHero(), statues);
+	}
+
+	// A dungeon level keeps its rooms in order but for the shuffled window, gives a room not yet
+	// allowed at its depth over to its replacement, draws its foes at the level's difficulty and ends
+	// in a stair but for the last; clearing rooms walks through the stair into the next level and
+	// past the last room the dungeon is cleared.
+	[Fact]
+	public void DungeonLevelsAreBuiltRoomByRoomAndWalkedToTheEnd()
+	{
+		StartNewGame();
+		MiniHexDungeon cave = (MiniHexDungeon)FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).Single();
+		RoomDef.Fixed Door(int _context) => new RoomDef.Fixed { m_Type = MiniHexDungeon.EncounterType.Door, m_Context = _context };
+		GameLogic.Instance.GetGameDef().m_DungeonDefOverride[cave.m_ID] = new DungeonDefinition
+		{
+			m_StartDifficulty = DungeonDefinition.StartDungeonDifficulty.Override,
+			m_DungeonLevels = new List<DungeonDefinition.DungeonLevel>
+			{
+				new DungeonDefinition.DungeonLevel { m_IsShuffle = true, m_ShuffleStart = 1, m_ShuffleEnd = 3, m_DungeonRooms = new List<RoomDef.Base>
+				{
+					new RoomDef.RandomEnemies { m_Count = 1 }, Door(1), Door(2), Door(3),
+					new RoomDef.Fixed { m_Type = MiniHexDungeon.EncounterType.ExitRoom, m_MinDungeonLevel = 1, m_Replacement = new RoomDef.Fixed { m_Type = MiniHexDungeon.EncounterType.UnlockedChest, m_Objects = { "treasureA" } } },
+				} },
+				new DungeonDefinition.DungeonLevel { m_DungeonRooms = new List<RoomDef.Base>
+				{
+					new RoomDef.Fixed { m_Type = MiniHexDungeon.EncounterType.ExitRoom, m_MinDungeonLevel = 1 },
+					new RoomDef.RandomEnemies { m_Count = 2 },
+					new RoomDef.EnemySet { m_EnemySet = FTK_enemySet.ID.banditKing },
+				} },
+			},
+		};
+		Dictionary<int, List<MiniHexDungeon.RoomInfo>> rooms = MiniHexDungeon.GenerateDungeonEncounters(cave, new FTKRandom(3));
+		static string Room(MiniHexDungeon.RoomInfo _r) => _r.m_Type + ":" + _r.m_Context + ":" + string.Join("/", _r.m_EncounterObjects);
+		string Layout(Dictionary<int, List<MiniHexDungeon.RoomInfo>> _rooms) => string.Join(" | ", _rooms.Values.Select(l => string.Join(",", l.Select(Room))));
+		Assert.Equal(2, rooms.Count);
+		Assert.Equal(new[] { "Enemy:-1:scarabA", "UnlockedChest:-1:treasureA", "Stair:-1:" }, rooms[0].Where(r => r.m_Type != MiniHexDungeon.EncounterType.Door).Select(Room));
+		Assert.Equal(new[] { 1, 2, 3 }, rooms[0].Skip(1).Take(3).Select(r => r.m_Context).OrderBy(c => c));
+		Assert.Equal(new[] { "ExitRoom:-1:", "Enemy:-1:spiderA/spiderA", "Enemy:" + (int)FTK_enemySet.ID.banditKing + ":scourgeB/banditA" }, rooms[1].Select(Room));
+		Assert.Equal(Layout(rooms), Layout(MiniHexDungeon.GenerateDungeonEncounters(cave, new FTKRandom(3))));
+		Assert.True(Enumerable.Range(4, 20).Select(seed => Layout(MiniHexDungeon.GenerateDungeonEncounters(cave, new FTKRandom(seed)))).Distinct().Count() > 1);
+		cave.m_DungeonEncounters = rooms;
+		for (int room = 0; room < 6; room++)
+			cave.ClearedRoom();
+		Assert.Equal((1, 0), (cave.m_Level, cave.m_RoomIndex));
+		Assert.Equal(MiniHexDungeon.EncounterType.Stair, cave.GetPreviousRoom().m_Type);
+		Assert.True(cave.IsAtLastLevel());
+		cave.ClearedRoom();
+		cave.ClearedRoom();
+		Assert.True(cave.IsInLastRoom());
+		Assert.False(cave.IsDungeonCleared());
+		Assert.Equal(8, cave.GetRoomOverallIndex());
+		cave.ClearedRoom();
+		Assert.True(cave.IsDungeonCleared());
+	}
+
+	// The forest haunt: at the game's start its scourge's awakening is queued a day ahead; awake, the
+	// scourge breaks a sanctum on the rounds' world update, then rests its cool down before the next.
+	[Fact]
+	public void AwakenedScourgeBreaksTheSanctumsAsTheRoundsPass()
+	{
+		StartNewGame();
+		MiniHexHaunt haunt = (MiniHexHaunt)FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Haunt).Single();
+		Assert.Equal(FTK_realm.ID.GuardianForest, haunt.m_HexLand.m_HexInfo.m_Realm);
+		Assert.True(haunt.m_Hidden);
+		GameLogic.ScheduleEvent awakening = GameLogic.Instance.m_ScheduleEvents.Single(e => e.m_Type == GameLogic.EventType.Scourge);
+		Assert.Equal(haunt.m_HexLand.GetHexLandID(), awakening.m_HexlandID);
+		Assert.Equal(GameFlow.Instance.RoundsPerDay, awakening.m_RoundCount);
+		Assert.False(HauntManager.IsScourgeActive(HauntManager.Scourge.BanditKing));
+		// The awakening's turn comes.
+		haunt.ActivateHaunt();
+		Assert.True(HauntManager.IsScourgeActive(HauntManager.Scourge.BanditKing));
+		Assert.False(haunt.m_Hidden);
+		List<MiniHexSanctum> sanctums = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Sanctum).Cast<MiniHexSanctum>().ToList();
+		int[] broken = new int[4];
+		for (int round = 0; round < broken.Length; round++)
+		{
+			WorldRound();
+			broken[round] = sanctums.Count(s => s.m_SanctumBroken);
+		}
+		Assert.Equal(new[] { 1, 1, 2, 2 }, broken);
+		Assert.Equal(4, haunt.m_TurnsActiveFor);
+	}
+
+	// Chaos spreads over the map: each round adds chaos hexes, a few at a time, toward the map's
+	// hex count times the chaos level and the difficulty's share; without chaos they decay away.
+	[Fact]
+	public void ChaosHexesSpreadWithTheChaosLevelAsTheRoundsPass()
+	{
+		StartNewGame();
+		// The tracker's chaos meter is built when the HUD starts with the game.
+		uiGameTrackerHUD.Instance.GenerateChaosMeter();
+		int hexes = FTKHex.Instance.m_HexInfoInRealmStage.Values.Sum(r => r.Values.Sum(l => l.Count));
+		GameFlow.Instance.SetChaos(2);
+		int[] counts = new int[4];
+		for (int round = 0; round < 3; round++)
+		{
+			WorldRound();
+			counts[round] = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Chaos).Count;
+		}
+		GameFlow.Instance.SetChaos(0);
+		WorldRound();
+		Engine.Run(300);
+		counts[3] = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Chaos).Count;
+		int target = FTKUtil.RoundToInt(hexes * 2 * GameFlow.Instance.GameDif.m_ChaosHexesMultiplier);
+		Assert.Equal(6, target);
+		Assert.Equal(new[] { 3, target, target, 0 }, counts);
+	}
+
+	// The weather clock counts the rounds to its next roll; rain then holds for its rounds, and a
+	// rainy round may bring lightning strikes near the heroes, one after another, before the round
+	// goes on.
+	[Fact]
+	public void RainComesWhenTheWeatherClockRunsOutAndBringsLightning()
+	{
+		StartNewGame();
+		WeatherManager weather = GameLogic.Instance.m_WeatherManager;
+		GameDefinition def = GameLogic.Instance.GetGameDef();
+		def.m_ChanceOfRain = 1f;
+		weather.m_ChanceOfLightning = 1f;
+		int clock = weather.m_GlobalWeatherClock, rounds = 0;
+		while (!weather.IsItRaining() && rounds < 10)
+		{
+			WorldRound();
+			rounds++;
+		}
+		Assert.Equal(clock, rounds);
+		Assert.Equal(def.m_HoldRainForTurns, weather.m_GlobalWeatherClock);
+		// A rainy round: its strikes play one at a time, and the round goes on after the last.
+		HashSet<LightningEffect> strikes = new HashSet<LightningEffect>();
+		int atOnce = 0;
+		GameFlowMC.Instance.m_GameLogicUpdating = true;
+		GameLogic.Instance.UpdateTurn(true);
+		Step(() =>
+		{
+			LightningEffect[] now = UnityEngine.Object.FindObjectsOfType<LightningEffect>();
+			strikes.UnionWith(now);
+			atOnce = Math.Max(atOnce, now.Length);
+			return !GameFlowMC.Instance.m_GameLogicUpdating;
+		});
+		Assert.InRange(strikes.Count, 1, 3);
+		Assert.Equal(1, atOnce);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<LightningEffect>());
+		Assert.True(weather.IsItRaining());
+	}
+
+	// The master's world update of a new round: every manager in turn.
+	static void WorldRound()
+	{
+		GameFlowMC.Instance.m_GameLogicUpdating = true;
+		GameLogic.Instance.UpdateTurn(true);
+		Step(() => !GameFlowMC.Instance.m_GameLogicUpdating);
+	}
+
+	// One room as the graphs play it: the camera zooms into the cave, the scroller moves to the room
+	// and the session runs it; true when the room was passed and the party is back on the map.
+	bool PlayRoom(CharacterOverworld _cow, MiniHexDungeon _dungeon)
+	{
+		for (int i = 0; i < 3; i++)
+			FTKHub.Instance.m_Dummies[i].GetComponent<CharacterDummy>().SetCharacterOverworld(FTKHub.Instance.GetCOWByTurnIndex(i).gameObject);
+		DioramaManager.Instance.m_LoadDioramaName = _dungeon.GetDioramaCode(0);
+		OverworldCamera.Instance.LoadDiorama();
+		OverworldCamera.Instance.EnterCombat();
+		bool done = false;
+		int room = _dungeon.m_RoomIndex;
+		List<string> flow = GameLogic.Instance.m_DungeonFlow.Fsm.SentEvents;
+		flow.Clear();
+		_dungeon.Encounter(_cow.m_FTKPlayerID, new ContinueFSM(() => done = true, ContinueFSM.WaitClients.Self));
+		Assert.Contains("Camera Encounter Battle", OverworldCamera.Instance.m_FSM.Fsm.SentEvents);
+		DungeonScroller scroller = GameLogic.Instance.m_DungeonScroller;
+		Step(() => scroller.m_EncounterType == _dungeon.m_EncounterType);
+		scroller.PrepareScroll();
+		scroller.StartScrolling();
+		Step(() => flow.Contains("scrollDone"));
+		scroller.ScrollComplete();
+		Assert.Equal("waitCameraCut", flow.Last());
+		Step(() => !scroller.IsCameraCutRunning());
+		scroller.FinishScrolling();
+		Assert.Equal("gotoComplete", flow.Last());
+		scroller.TransitionComplete();
+		Engine.Run(5);
+		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.Enemy)
+			return false;
+		// The cave's rooms stay on screen for the party's next room.
+		Assert.Equal("StartEndCombatSequenceDioramaRemain", EncounterSession.Instance.m_FSM.Fsm.SentEvents.Last());
+		EncounterSession.Instance.OnEncounterSessionEnd();
+		Step(() => done);
+		return _dungeon.m_RoomIndex == room + 1;
 	}
 
 	// Walking there is the movement's job (NewGameTests); the hero is set down at the place.

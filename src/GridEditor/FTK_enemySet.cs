@@ -11,7 +11,8 @@ namespace GridEditor
 		{
 			None = -1,
 			kraken,
-			seaKing
+			seaKing,
+			banditKing
 		}
 
 		public FTK_enemyCombat.ID[] m_Enemies;

@@ -114,7 +114,13 @@ public class PhotonView : Photon.MonoBehaviour
 				if (ps.Length == args.Length && Matches(ps, args)) call = args;
 				else if (ps.Length == args.Length + 1 && ps[args.Length].ParameterType == typeof(PhotonMessageInfo) && Matches(ps, args))
 					call = args.Append(new PhotonMessageInfo(PhotonNetwork.player, this)).ToArray();
-				else if (ps.Length == 1 && ps[0].ParameterType.IsArray) call = new object[] { args };
+				else if (ps.Length == 1 && ps[0].ParameterType.IsArray)
+				{
+					// An array passed as the whole params list arrives as its elements.
+					Array a = Array.CreateInstance(ps[0].ParameterType.GetElementType(), args.Length);
+					Array.Copy(args, a, args.Length);
+					call = new object[] { a };
+				}
 				if (call == null) continue;
 				called = true;
 				m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, call, null);

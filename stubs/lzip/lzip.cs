@@ -34,7 +34,8 @@ public static class lzip
 				int total = 0, n;
 				while (total < outBuffer.Length && (n = ds.Read(outBuffer, total, outBuffer.Length - total)) > 0)
 					total += n;
-				return total;
+				// The stream must end there; its end carries the check sum. No data is no stream.
+				return source.Length > 0 && ds.ReadByte() == -1 ? total : -1;
 			}
 		}
 		catch (InvalidDataException)
