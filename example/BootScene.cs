@@ -363,6 +363,7 @@ public static class BootScene
 		// The tracker's story quest heading is a text; its quest lines are filled in from a template.
 		Get<uiGameTrackerHUD>().m_StoryQuestParent.gameObject.AddComponent<UnityEngine.UI.Text>();
 		Fill(Get<uiGameTrackerHUD>().m_QuestItemPrefab, 0);
+		// A slot's icon by the value it shows.
 		Get<FTKUI>().m_SlotIcons = Enum.GetNames(typeof(GridEditor.FTK_weaponStats2.SkillType)).SelectMany(s => new[] { s, "base" + s })
 			.Concat(new[] { "miss", "vexxed", "distract", "badweather", "deadslot", SlotSystemBase.RoyalDrollSlotValue }).Concat(Enum.GetNames(typeof(Weapon.WeaponType))).ToDictionary(k => k, k => new Sprite());
 		// The portraits over a place that hides its heroes (a town on their turn).

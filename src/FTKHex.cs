@@ -1655,7 +1655,7 @@ public class FTKHex : FullInspector.BaseBehavior
                     // GetFurtherestHexInfo calls choose a different hex for the boss.
                     m_StoryQuestRealmStageQueue[_stageIndex][_realm].Remove(furtherestFromStartHexInfo);
                     List<HexLand> selectionRadiusOfFurthestMD = FTKUtil.ArrayToList(furtherestFromStartHexInfo.m_HexLands);
-                    HexLand targetMD = GetPoiTargetFromList(closestList, poiClearRadius, desiredPoiLandType, pAdditionalStartHexConditions: desiredHexSelector, pAdditionalRadiusHexConditions: desiredRadiusHexValidation);
+                    HexLand targetMD = GetPoiTargetFromList(selectionRadiusOfFurthestMD, poiClearRadius, desiredPoiLandType, pAdditionalStartHexConditions: desiredHexSelector, pAdditionalRadiusHexConditions: desiredRadiusHexValidation);
                     FTKHub.Instance.NetworkInstantisateMiniHex("MMdungeon", targetMD.gameObject, stageRealmProperties.m_MainDungeon, MiniHexDungeon.DungeonType.Main, GetNextDungeonInstanceID(stageRealmProperties.m_MainDungeon));
                 }
             }

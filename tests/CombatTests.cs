@@ -29,8 +29,8 @@ public class CombatTests : GameTests
 			actors.Add(PlayTurn());
 		Assert.False(bandit.m_IsAlive);
 		Assert.Equal(0, bandit.m_CurrentHealth);
-		Assert.Contains(actors, a => a is EnemyDummy);
-		Assert.Contains(actors, a => !(a is EnemyDummy));
+		// The hunter, the quickest, opened the fight.
+		Assert.Same(FTKHub.Instance.GetCOWByTurnIndex(1).m_CurrentDummy, actors[0]);
 		// The living heroes share the XP; the winner collects the dropped gold.
 		List<CharacterOverworld> living = FTKHub.Instance.m_CharacterOverworlds.Where(c => c.m_CurrentDummy.m_IsAlive).ToList();
 		int xp = MC.m_LootCollectionFSM.FsmVariables.GetFsmInt("xpCount").Value;
@@ -175,6 +175,8 @@ public class CombatTests : GameTests
 	{
 		m_Cow = StartNewGame();
 		StartFight("banditA", "fight");
+		// A sturdy bandit: the heroes before it do not fell it.
+		Session.m_EnemyDummies.Values.Single().m_CurrentHealth = 1000;
 		CharacterDummy hunter = FTKHub.Instance.GetCOWByTurnIndex(1).m_CurrentDummy;
 		hunter.RPCAllSelf("AddProfToDummy", new[] { FTK_proficiencyTable.ID.taunt }, false, false);
 		Assert.True(hunter.Taunting);
@@ -209,9 +211,9 @@ public class CombatTests : GameTests
 
 	// The enemy on the land hex beside the hero, who walks onto it. On arrival the movement graph
 	// opens the encounter menu in attack mode; its fight button answers "menuFight", on which the
-	// graph starts the combat session. The camera graph, on "Camera Encounter Battle", loads the diorama the session
-	// names (it runs inside the event, so the test loads it first), zooms in and enters combat.
-	// The scene's dummy graphs have bound each hero to a dummy.
+	// graph starts the combat session. The camera graph, on "Camera Encounter Battle", loads the
+	// diorama the session names (it runs inside the event, so the test loads it first), zooms in
+	// and enters combat. The scene's dummy graphs have bound each hero to a dummy.
 	void StartFight(string _enemy, string _combatType)
 	{
 		for (int i = 0; i < FTKHub.Instance.m_CharacterOverworlds.Count; i++)

@@ -5,9 +5,13 @@ using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Xunit.Abstractions;
 
 public class DungeonTests : GameTests
 {
+	readonly ITestOutputHelper m_Out;
+	public DungeonTests(ITestOutputHelper _out) { m_Out = _out; }
+
 	// The map raises a statue in the plains; the hero pays it tribute from its menu: full focus and
 	// the stage's high XP reward, once.
 	[Fact]
@@ -32,6 +36,29 @@ public class DungeonTests : GameTests
 		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(FTK_statistic.ID.STAT_HERO_STATUES_TRIBUTED).Value.Value);
 	}
 
+	// A bronze statue's tribute gives the whole party XP, a silver one max health and a gold one max
+	// focus; the tributer also gets its own reward, a regular statue gives nothing to the others.
+	[Fact]
+	public void SpecialStatuesGiveTheWholePartyTheirBonus()
+	{
+		CharacterOverworld cow = StartNewGame();
+		GameDefinition def = GameLogic.Instance.GetGameDef();
+		List<CharacterStats> party = FTKHub.Instance.m_CharacterOverworlds.Select(c => c.m_CharacterStats).ToList();
+		int high = def.GetCappedStage(FTK_realm.ID.GoldenPlains, 0).GetXpReward(GameStage.GenericRewardTier.High, FTK_progressionTier.ID.None);
+		int mid = def.GetCappedStage(FTK_realm.ID.GoldenPlains, 0).GetXpReward(GameStage.GenericRewardTier.Mid, FTK_progressionTier.ID.None);
+		int[] Tribute(MiniHexStoneHero.StoneHeroType _type, Func<CharacterStats, int> _stat)
+		{
+			int[] before = party.Select(_stat).ToArray();
+			MiniHexStoneHero.TributeStoneHero(def, cow, _type);
+			Engine.Run(2);
+			return party.Select((p, i) => _stat(p) - before[i]).ToArray();
+		}
+		Assert.Equal(new[] { high, 0, 0 }, Tribute(MiniHexStoneHero.StoneHeroType.StoneHeroRegular, p => p.m_PlayerXP));
+		Assert.Equal(new[] { high + mid, mid, mid }, Tribute(MiniHexStoneHero.StoneHeroType.StoneHeroBronze, p => p.m_PlayerXP));
+		Assert.Equal(new[] { 3, 3, 3 }, Tribute(MiniHexStoneHero.StoneHeroType.StoneHeroSilver, p => p.MaxHealth));
+		Assert.Equal(new[] { 1, 1, 1 }, Tribute(MiniHexStoneHero.StoneHeroType.StoneHeroGold, p => p.MaxFocus));
+	}
+
 	// The plains cave: the party goes in from its menu, crosses the empty room, and the next room's
 	// foes attack; once they are beaten the cave is cleared and the party is back on the map.
 	[Fact]
@@ -45,10 +72,11 @@ public class DungeonTests : GameTests
 		Click("OnLoadParty");
 		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.True(c.IsInDungeon() && c.m_HexLand == cave.m_HexLand));
 		Assert.Same(cave, GameFlow.Instance.m_DungeonEntered);
-		Assert.Equal(new[] { MiniHexDungeon.EncounterType.EmptyRoom, MiniHexDungeon.EncounterType.Enemy }, cave.m_DungeonEncounters[0].Select(r => r.m_Type));
-		Assert.All(cave.m_DungeonEncounters[0][1].m_EncounterObjects, e => Assert.True(FTK_enemyCombatDB.GetDB().GetEntryByStringID(e).m_SpawnDungeon));
+		Assert.Equal(new[] { MiniHexDungeon.EncounterType.EmptyRoom, MiniHexDungeon.EncounterType.UnlockedChest, MiniHexDungeon.EncounterType.Enemy }, cave.m_DungeonEncounters[0].Select(r => r.m_Type));
+		Assert.All(cave.m_DungeonEncounters[0][2].m_EncounterObjects, e => Assert.True(FTK_enemyCombatDB.GetDB().GetEntryByStringID(e).m_SpawnDungeon));
 		Assert.True(PlayRoom(cow, cave));
 		Assert.Equal(1, cave.m_RoomIndex);
+		Assert.True(PlayRoom(cow, cave));
 		Assert.False(PlayRoom(cow, cave));
 		Assert.Equal(MiniHexDungeon.EncounterType.Enemy, EncounterSession.Instance.m_EncounterType);
 		Assert.Equal(5, EncounterSessionMC.Instance.m_FightOrder.Select(f => f.m_Pid).Distinct().Count());
@@ -172,6 +200,25 @@ public class DungeonTests : GameTests
 		Assert.True(cave.IsDungeonCleared());
 	}
 
+	// A realm's main dungeon stands in the realm's hex furthest from its start town, which then
+	// leaves the story quests' queue.
+	[Fact]
+	public void MainDungeonStandsInTheRealmsHexFurthestFromItsStartTown()
+	{
+		StartNewGame();
+		GameDefinition def = GameLogic.Instance.GetGameDef();
+		RealmProperties plains = def.GetRealmProperties(FTK_realm.ID.GoldenPlains, 0);
+		plains.m_MainDungeon = FTK_dungeonEncounter.ID.Cave;
+		plains.m_MiniDungeons.Clear();
+		List<HexInfo> queue = FTKHex.Instance.m_StoryQuestRealmStageQueue[0][FTK_realm.ID.GoldenPlains];
+		HexInfo start = FTKHex.Instance.m_HexInfoInRealmStage[0][FTK_realm.ID.GoldenPlains].Single(h => h.m_TownID == FTK_realmDB.Get(FTK_realm.ID.GoldenPlains).m_TownHexes[0].m_TownID);
+		HexInfo furthest = queue.OrderByDescending(h => Vector3.Distance(h.transform.position, start.transform.position)).First();
+		FTKHex.Instance.GenerateRealmPOIs(def, FTK_realm.ID.GoldenPlains, 0, 0, 0, 0, true);
+		MiniHexDungeon main = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).Cast<MiniHexDungeon>().Single(d => d.m_Type == MiniHexDungeon.DungeonType.Main);
+		Assert.Same(furthest, main.m_HexLand.m_HexInfo);
+		Assert.DoesNotContain(furthest, queue);
+	}
+
 	// The forest haunt: at the game's start its scourge's awakening is queued a day ahead; awake, the
 	// scourge breaks a sanctum on the rounds' world update, then rests its cool down before the next.
 	[Fact]
@@ -198,6 +245,12 @@ public class DungeonTests : GameTests
 		}
 		Assert.Equal(new[] { 1, 1, 2, 2 }, broken);
 		Assert.Equal(4, haunt.m_TurnsActiveFor);
+		// Sealed, the haunt's scourge sleeps for good and its queued awakening is dropped.
+		haunt.RPCAllSelf("DisableHaunt", true);
+		Assert.True(haunt.m_HauntSealed);
+		Assert.False(HauntManager.IsScourgeActive(HauntManager.Scourge.BanditKing));
+		Assert.DoesNotContain(GameLogic.Instance.m_ScheduleEvents, e => e.m_Type == GameLogic.EventType.Scourge);
+		Assert.False(haunt.ShowLocationMenu());
 	}
 
 	// Chaos spreads over the map: each round adds chaos hexes, a few at a time, toward the map's
@@ -299,11 +352,28 @@ public class DungeonTests : GameTests
 		Engine.Run(5);
 		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.Enemy)
 			return false;
+		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.UnlockedChest)
+			OpenChest(_cow);
 		// The cave's rooms stay on screen for the party's next room.
 		Assert.Equal("StartEndCombatSequenceDioramaRemain", EncounterSession.Instance.m_FSM.Fsm.SentEvents.Last());
 		EncounterSession.Instance.OnEncounterSessionEnd();
 		Step(() => done);
 		return _dungeon.m_RoomIndex == room + 1;
+	}
+
+	// The vote graph: the hero opens the chest; its loot is jobcombat's, whose graph then ends the
+	// encounter.
+	void OpenChest(CharacterOverworld _cow)
+	{
+		EncounterSessionMC session = EncounterSessionMC.Instance;
+		Assert.True(session.m_VoteFSM.enabled);
+		session.VotePrepare();
+		Assert.Equal("singlePlayer", session.m_VoteFSM.Fsm.SentEvents.Last());
+		session.VoteShowButtons();
+		session.VoteButtonClick(_cow.m_FTKPlayerID, VoteButton.VoteOption.Collect);
+		Step(() => session.m_VoteFSM.Fsm.SentEvents.Last() == "accept");
+		session.VoteAccept(false);
+		m_Out.WriteLine("loot " + string.Join(",", session.m_LootCollectionFSM.Fsm.SentEvents));
 	}
 
 	// Walking there is the movement's job (NewGameTests); the hero is set down at the place.

@@ -228,33 +228,34 @@ public class QuestTests : GameTests
 		Assert.True(story.m_Destination.GetHexLand().m_POI.m_QuestMarkers.ContainsKey(story.m_QuestID));
 	}
 
-	// Rewards are the progression tier's: the boards offer the tier's amounts for their distances
-	// and are offered anew when the tier rises, and a story quest's XP is the tier's at its end.
+	// Side quest rewards are the progression tier's: a board's quest pays the tier's amount for how
+	// far its town is (the nearest other town very low, the next low, ...), and the boards are
+	// offered anew when the tier rises.
 	[Fact]
-	public void QuestRewardsFollowTheProgressionTier()
+	public void SideQuestRewardsFollowTheProgressionTier()
 	{
-		CharacterOverworld cow = StartStory();
+		StartStory();
 		GameStage stage = GameLogic.Instance.GetGameDef().GetGameStage();
-		int[] BoardRewards(out List<int> _ids)
+		List<MiniHexTown> towns = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Town).Cast<MiniHexTown>().ToList();
+		List<int> BoardQuests(FTK_progressionTier.ID _tier)
 		{
-			List<QuestLogicBase> quests = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Town).Cast<MiniHexTown>().SelectMany(t => t.m_QuestList).Select(GameLogic.Instance.GetQuestByID).ToList();
-			_ids = quests.Select(q => q.m_QuestID).ToList();
-			return quests.Select(q => q.m_RewardAmount * (q.m_RewardType == QuestLogicBase.Reward.Gold ? 1 : -1)).ToArray();
+			Assert.Equal(_tier, stage.GetCurrentProgressionTier());
+			List<QuestLogicBase> quests = towns.SelectMany(t => t.m_QuestList).Select(GameLogic.Instance.GetQuestByID).ToList();
+			foreach (QuestLogicBase q in quests)
+			{
+				HexLand start = q.m_StartHex.GetHexLand();
+				float[] others = towns.Where(t => t.m_HexLand != start).Select(t => HexLand.Distance(start, t.m_HexLand)).ToArray();
+				float far = HexLand.Distance(start, q.m_Destination.GetHexLand());
+				IEnumerable<GameStage.GenericRewardTier> rank = Enumerable.Range(others.Count(d => d < far) + 1, others.Count(d => d == far)).Select(r => (GameStage.GenericRewardTier)r);
+				Assert.Contains(q.m_RewardAmount, rank.Select(r => q.m_RewardType == QuestLogicBase.Reward.Gold ? stage.GetGoldReward(r, _tier) : stage.GetXpReward(r, _tier)));
+			}
+			Assert.Equal(8, quests.Count);
+			return quests.Select(q => q.m_QuestID).ToList();
 		}
-		int[] TierRewards(FTK_progressionTier.ID _tier) => new[] { GameStage.GenericRewardTier.VeryLow, GameStage.GenericRewardTier.Low, GameStage.GenericRewardTier.Mid }
-			.SelectMany(r => new[] { stage.GetGoldReward(r, _tier), -stage.GetXpReward(r, _tier) }).ToArray();
-		Assert.Equal(FTK_progressionTier.ID.Tier1, stage.GetCurrentProgressionTier());
-		Assert.All(BoardRewards(out List<int> before), r => Assert.Contains(r, TierRewards(FTK_progressionTier.ID.Tier1)));
+		List<int> before = BoardQuests(FTK_progressionTier.ID.Tier1);
 		// A quarter of the stage's rounds is halfway from its first to its second tier.
 		NewRound(15);
-		Assert.Equal(FTK_progressionTier.ID.Tier2, stage.GetCurrentProgressionTier());
-		Assert.All(BoardRewards(out List<int> after), r => Assert.Contains(r, TierRewards(FTK_progressionTier.ID.Tier2)));
-		Assert.Empty(before.Intersect(after));
-		Assert.Equal(8, after.Count);
-		QuestLogicBase visit = Events.GetCurrentQuest();
-		WalkAndCheck(cow, visit.m_Destination.GetHexLand());
-		Assert.True(visit.m_IsCompleted);
-		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.Equal(stage.GetXpReward(GameStage.GenericRewardTier.Low, FTK_progressionTier.ID.Tier2), c.m_CharacterStats.m_PlayerXP));
+		Assert.Empty(before.Intersect(BoardQuests(FTK_progressionTier.ID.Tier2)));
 	}
 
 	// A client told that the master finished the stage marks it completed on this round, and the

@@ -8,7 +8,8 @@ namespace GridEditor
 	{
 		public enum ID
 		{
-			None = -1
+			None = -1,
+			candyHoney
 		}
 
 		public static ID GetEnum(string _id)
