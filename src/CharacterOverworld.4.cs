@@ -119,7 +119,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	void OnDestroy()
 	{
-		FTKHub.Instance.DeregisterPlayerOverworld(this);
+		// At the scene's end the hub may be gone first.
+		if (FTKHub.Instance)
+			FTKHub.Instance.DeregisterPlayerOverworld(this);
 	}
 	#endregion
 

@@ -5,13 +5,9 @@ using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class DungeonTests : GameTests
 {
-	readonly ITestOutputHelper m_Out;
-	public DungeonTests(ITestOutputHelper _out) { m_Out = _out; }
-
 	// The map raises a statue in the plains; the hero pays it tribute from its menu: full focus and
 	// the stage's high XP reward, once.
 	[Fact]
@@ -59,8 +55,9 @@ public class DungeonTests : GameTests
 		Assert.Equal(new[] { 1, 1, 1 }, Tribute(MiniHexStoneHero.StoneHeroType.StoneHeroGold, p => p.MaxFocus));
 	}
 
-	// The plains cave: the party goes in from its menu, crosses the empty room, and the next room's
-	// foes attack; once they are beaten the cave is cleared and the party is back on the map.
+	// The plains cave: the party goes in from its menu, crosses the empty room, opens the chest of the
+	// next, and the last room's foes attack; once they are beaten the cave is cleared and the party
+	// is back on the map.
 	[Fact]
 	public void PartyEntersThePlainsCaveAndLeavesItCleared()
 	{
@@ -278,6 +275,25 @@ public class DungeonTests : GameTests
 		Assert.Equal(new[] { 3, target, target, 0 }, counts);
 	}
 
+	// The forest's poison hexes: a round may raise one on a free hex of the realm, up to the realm's
+	// count.
+	[Fact]
+	public void PoisonHexesGatherInTheForestUpToTheRealmsCount()
+	{
+		StartNewGame();
+		RealmHazardDefinition poison = GameLogic.Instance.GetGameDef().GetRealmProperties(FTK_realm.ID.GuardianForest, 0).m_HazardHexDefs.Single();
+		poison.m_SpawnChance = 1f;
+		int[] counts = new int[3];
+		for (int round = 0; round < counts.Length; round++)
+		{
+			WorldRound();
+			counts[round] = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Poison).Count;
+		}
+		Assert.Equal(new[] { 1, 2, 2 }, counts);
+		Assert.All(FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Poison), p => Assert.Equal(FTK_realm.ID.GuardianForest, p.m_HexLand.m_HexInfo.m_Realm));
+		Assert.Equal(2, FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Poison).Select(p => p.m_HexLand).Distinct().Count());
+	}
+
 	// The weather clock counts the rounds to its next roll; rain then holds for its rounds, and a
 	// rainy round may bring lightning strikes near the heroes, one after another, before the round
 	// goes on.
@@ -336,6 +352,7 @@ public class DungeonTests : GameTests
 		int room = _dungeon.m_RoomIndex;
 		List<string> flow = GameLogic.Instance.m_DungeonFlow.Fsm.SentEvents;
 		flow.Clear();
+		EncounterSession.Instance.m_FSM.Fsm.SentEvents.Clear();
 		_dungeon.Encounter(_cow.m_FTKPlayerID, new ContinueFSM(() => done = true, ContinueFSM.WaitClients.Self));
 		Assert.Contains("Camera Encounter Battle", OverworldCamera.Instance.m_FSM.Fsm.SentEvents);
 		DungeonScroller scroller = GameLogic.Instance.m_DungeonScroller;
@@ -355,7 +372,7 @@ public class DungeonTests : GameTests
 		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.UnlockedChest)
 			OpenChest(_cow);
 		// The cave's rooms stay on screen for the party's next room.
-		Assert.Equal("StartEndCombatSequenceDioramaRemain", EncounterSession.Instance.m_FSM.Fsm.SentEvents.Last());
+		Step(() => EncounterSession.Instance.m_FSM.Fsm.SentEvents.LastOrDefault() == "StartEndCombatSequenceDioramaRemain");
 		EncounterSession.Instance.OnEncounterSessionEnd();
 		Step(() => done);
 		return _dungeon.m_RoomIndex == room + 1;
@@ -366,6 +383,7 @@ public class DungeonTests : GameTests
 	void OpenChest(CharacterOverworld _cow)
 	{
 		EncounterSessionMC session = EncounterSessionMC.Instance;
+		Assert.IsType<EncounterChest>(EncounterSession.Instance.m_ActiveDiorama.m_EncounterProps);
 		Assert.True(session.m_VoteFSM.enabled);
 		session.VotePrepare();
 		Assert.Equal("singlePlayer", session.m_VoteFSM.Fsm.SentEvents.Last());
@@ -373,7 +391,9 @@ public class DungeonTests : GameTests
 		session.VoteButtonClick(_cow.m_FTKPlayerID, VoteButton.VoteOption.Collect);
 		Step(() => session.m_VoteFSM.Fsm.SentEvents.Last() == "accept");
 		session.VoteAccept(false);
-		m_Out.WriteLine("loot " + string.Join(",", session.m_LootCollectionFSM.Fsm.SentEvents));
+		Step(() => session.m_LootCollectionFSM.Fsm.SentEvents.LastOrDefault() == "initializeCombatLootScreen");
+		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(FTK_statistic.ID.STAT_TREASURE_CHESTS_OPENED).Value.Value);
+		session.EncounterFinished(true, false);
 	}
 
 	// Walking there is the movement's job (NewGameTests); the hero is set down at the place.
