@@ -275,14 +275,15 @@ public class DungeonTests : GameTests
 		Assert.Equal(new[] { 3, target, target, 0 }, counts);
 	}
 
-	// The forest's poison hexes: a round may raise one on a free hex of the realm, up to the realm's
+	// A realm's poison hexes: a round may raise one on a free hex of the realm, up to the realm's
 	// count.
 	[Fact]
 	public void PoisonHexesGatherInTheForestUpToTheRealmsCount()
 	{
 		StartNewGame();
-		RealmHazardDefinition poison = GameLogic.Instance.GetGameDef().GetRealmProperties(FTK_realm.ID.GuardianForest, 0).m_HazardHexDefs.Single();
-		poison.m_SpawnChance = 1f;
+		GameDefinition def = GameLogic.Instance.GetGameDef();
+		def.GetRealmProperties(FTK_realm.ID.GuardianForest, 0).m_HazardHexDefs.Add(new RealmHazardDefinition { m_MaxCount = 2, m_SpawnChance = 1f });
+		GameLogic.Instance.m_HazardHexManager.InitializeMC(def, false);
 		int[] counts = new int[3];
 		for (int round = 0; round < counts.Length; round++)
 		{
