@@ -6,7 +6,7 @@ using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered, AllViaServer }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -56,7 +56,6 @@ public class PhotonView : Photon.MonoBehaviour
 	// Scene objects, and those of players who are gone, belong to the master client.
 	public bool isMine { get { return ownerId == PhotonNetwork.player.ID || owner == null && PhotonNetwork.isMasterClient; } }
 
-	public static PhotonView Get(Component component) { return component.GetComponent<PhotonView>(); }
 	public static PhotonView Find(int viewID) { return views.TryGetValue(viewID, out PhotonView v) && v != null ? v : null; }
 	internal static PhotonView[] All() { return views.Values.ToArray(); }
 

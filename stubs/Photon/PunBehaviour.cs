@@ -1,13 +1,10 @@
-// Stand-in for PUN's Photon.MonoBehaviour and Photon.PunBehaviour: the photonView shortcut and the callbacks as empty virtuals.
+// Stand-in for PUN's Photon.MonoBehaviour and Photon.PunBehaviour: the callbacks as empty virtuals.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
 namespace Photon
 {
-	public class MonoBehaviour : UnityEngine.MonoBehaviour
-	{
-		public PhotonView photonView { get { return PhotonView.Get(this); } }
-	}
+	public class MonoBehaviour : UnityEngine.MonoBehaviour { }
 
 	public class PunBehaviour : MonoBehaviour
 	{

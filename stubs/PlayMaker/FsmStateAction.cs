@@ -17,7 +17,7 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public enum UIHint { None, Variable }
+	public enum UIHint { Variable }
 
 	public sealed class UIHintAttribute : Attribute
 	{

@@ -5,8 +5,6 @@ namespace Rewired
 {
 	public class Joystick
 	{
-		public Joystick(int id, string name) { this.id = id; this.name = name; }
-
 		public int id { get; }
 		public string name { get; }
 		public bool enabled { get; set; } = true;
@@ -28,14 +26,11 @@ namespace Rewired
 		public string name { get; }
 		public ControllerHelper controllers { get; }
 
-		public bool GetButton(string actionName) => false;
 		public bool GetButtonDown(string actionName) => false;
-		public bool GetButtonUp(string actionName) => false;
 		public bool GetAnyButtonDown() => false;
 		// No controller is attached, so no motor runs.
 		public void SetVibration(int motorIndex, float motorLevel, float duration) { }
 		public bool GetAnyButtonUp() => false;
-		public float GetAxis(string actionName) => 0f;
 
 		public class ControllerHelper
 		{

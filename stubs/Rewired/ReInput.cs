@@ -9,12 +9,10 @@ namespace Rewired
 		Keyboard,
 		Mouse,
 		Joystick,
-		Custom,
 	}
 
 	public class ControllerStatusChangedEventArgs : EventArgs
 	{
-		public string name { get; set; }
 		public int controllerId { get; set; }
 		public ControllerType controllerType { get; set; }
 	}

@@ -8,7 +8,6 @@ namespace Mono.Data.Sqlite
 {
 	public class SqliteConnection : MS.SqliteConnection
 	{
-		public SqliteConnection() { }
 		public SqliteConnection(string connectionString) : base(Translate(connectionString)) { }
 
 		// Mono's keys (URI=file:, Data Source=, Version=, UTF8Encoding=...) become Microsoft's; without pooling, as in Mono, a closed connection leaves no file open.
@@ -45,7 +44,6 @@ namespace Mono.Data.Sqlite
 
 	public class SqliteParameter : MS.SqliteParameter
 	{
-		public SqliteParameter() { }
 		public SqliteParameter(string parameterName, object value) : base(parameterName, value) { }
 	}
 

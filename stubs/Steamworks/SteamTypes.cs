@@ -3,7 +3,6 @@ namespace Steamworks
 {
 	public enum EResult
 	{
-		k_EResultOK = 1,
 		k_EResultFail = 2,
 		k_EResultNotLoggedOn = 21,
 	}

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+	public enum RenderingPath { UsePlayerSettings = -1 }
 
 	public class Camera : Behaviour
 	{

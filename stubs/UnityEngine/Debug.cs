@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
-	public enum StackTraceLogType { None, ScriptOnly, Full }
+	public enum StackTraceLogType { None, ScriptOnly }
 
 	public static class Debug
 	{

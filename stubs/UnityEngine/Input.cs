@@ -1,4 +1,4 @@
-// Stand-in for the engine's Input: nothing is pressed unless the host sets it (SetKey, SetAxis, mousePosition).
+// Stand-in for the engine's Input: nothing is pressed unless the host sets it (SetKey, mousePosition).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly Dictionary<KeyCode, float> s_ChangedAt = new Dictionary<KeyCode, float>();
-		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; set; }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
 		{
 			if (pressed ? s_Held.Add(key) : s_Held.Remove(key)) s_ChangedAt[key] = float.NaN;
 		}
-		public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
 
 		static bool ChangedThisFrame(KeyCode key)
 		{
@@ -28,6 +26,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return s_Held.Contains(key) && ChangedThisFrame(key); }
 		public static bool GetMouseButton(int button) { return s_Held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return !s_Held.Contains(KeyCode.Mouse0 + button) && ChangedThisFrame(KeyCode.Mouse0 + button); }
-		public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
+		public static float GetAxis(string axisName) { return 0f; }
 	}
 }

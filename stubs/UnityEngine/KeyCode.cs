@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Space = 32, F5 = 286, F6 = 287, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		Return = 13, Space = 32, F5 = 286, F6 = 287, Mouse0 = 323
 	}
 }

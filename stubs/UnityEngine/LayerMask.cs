@@ -7,8 +7,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
-		public int value;
-
 		public static int NameToLayer(string layerName)
 		{
 			int i = s_Names.IndexOf(layerName);
@@ -17,8 +15,5 @@ namespace UnityEngine
 			s_Names.Add(layerName);
 			return s_Names.Count - 1;
 		}
-
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
 }

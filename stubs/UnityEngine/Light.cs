@@ -1,7 +1,7 @@
 // Stand-in for the engine's Light: keeps its values; lights nothing.
 namespace UnityEngine
 {
-	public enum LightShadows { None, Hard, Soft }
+	public enum LightShadows { None }
 
 	public class Light : Behaviour
 	{

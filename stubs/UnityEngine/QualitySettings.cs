@@ -1,7 +1,7 @@
 // Stand-in for the engine's QualitySettings: the engine's default level names.
 namespace UnityEngine
 {
-	public enum ColorSpace { Uninitialized = -1, Gamma = 0, Linear = 1 }
+	public enum ColorSpace { Linear = 1 }
 
 	public static class QualitySettings
 	{

@@ -1,7 +1,7 @@
 // Stand-in for the engine's RenderSettings: keeps the scene's fog and ambient values.
 namespace UnityEngine
 {
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{

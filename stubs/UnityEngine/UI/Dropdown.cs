@@ -12,14 +12,12 @@ namespace UnityEngine.UI
 		{
 			public string text { get; set; }
 
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 
 		[Serializable]
 		public class DropdownEvent : UnityEvent<int> { }
 
-		private Text m_CaptionText;
 		private List<OptionData> m_Options = new List<OptionData>();
 		private int m_Value;
 		public DropdownEvent onValueChanged = new DropdownEvent();
@@ -34,22 +32,16 @@ namespace UnityEngine.UI
 				if (value == m_Value || m_Options.Count == 0)
 					return;
 				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
-				RefreshShownValue();
 				onValueChanged.Invoke(m_Value);
 			}
 		}
 
-		public void RefreshShownValue()
-		{
-			if (m_CaptionText != null)
-				m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
-		}
+		public void RefreshShownValue() { }
 
 		public void ClearOptions()
 		{
 			m_Options.Clear();
 			m_Value = 0;
-			RefreshShownValue();
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { None, ColorTint }
 
 		private bool m_Interactable = true;
 		private Transition m_Transition = Transition.ColorTint;
@@ -64,11 +64,6 @@ namespace UnityEngine.UI
 				}
 			}
 			return true;
-		}
-
-		public virtual void Select()
-		{
-			EventSystem.current.SetSelectedGameObject(gameObject);
 		}
 	}
 }
