@@ -291,6 +291,10 @@ public static class BootScene
 		// The world camera shakes when a sanctum crumbles.
 		hub.m_CameraShakeManager = Add<CameraShakeManager>("CameraShakeManager");
 		logic.m_DungeonScroller.m_ScrollCurve = new AnimationCurve { keys = new[] { new Keyframe { time = 0, value = 0 }, new Keyframe { time = 1, value = 1 } } };
+		// The dungeon menu is hidden until shown; its leave button makes its choice.
+		uiExploreDungeonMenu dungeonMenu = Get<FTKUI>().m_ExploreDungeonMenu;
+		dungeonMenu.m_BtnLeave.onClick.AddListener(dungeonMenu.OnLeave);
+		dungeonMenu.gameObject.SetActive(false);
 		// Every networked object of the scene has its view.
 		foreach (FTKNetworkNonMC net in s_Scene.GetComponentsInChildren<FTKNetworkNonMC>(true))
 			if (!net.GetComponent<PhotonView>())

@@ -502,6 +502,30 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		transform.position = _hexLand.PartyPlacementAdd1();
 		_hexLand.OnPlayerEnter(this, onGround);
 	}
+
+	// At a stair the hero's owner chooses from the dungeon menu.
+	[PunRPC]
+	public void ShowDungeonMenu()
+	{
+		FTKUI.Instance.EnableExploreDungeonMenu();
+	}
+
+	// Every client takes the party down the stair into the dark, whose flow leads to the next level;
+	// leaving a cleared dungeon closes its view, and the hero goes on as at a turn start there.
+	[PunRPC]
+	public void DungeonStairDecision(bool _descend)
+	{
+		if (_descend)
+		{
+			GameLogic.Instance.m_DungeonScroller.ScrollToDarkness();
+			return;
+		}
+		GameLogic.Instance.m_DungeonScroller.DungeonExit();
+		if (IsOwner)
+		{
+			m_TurnEngage.SendEvent("LoadGame");
+		}
+	}
 	#endregion
 
 	#region Turn, actions and combat

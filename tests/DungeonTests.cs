@@ -197,6 +197,57 @@ public class DungeonTests : GameTests
 		Assert.True(cave.IsDungeonCleared());
 	}
 
+	// A cave of two levels: past the first level's room the party comes to its stair, where the
+	// hero's owner gets the dungeon menu and the party readies itself; then it goes down into the
+	// dark to the next level. Past that level's room the cave is cleared and its menu lets the party
+	// out.
+	[Fact]
+	public void PartyTakesTheStairsDownToTheNextLevelAndLeavesTheClearedCave()
+	{
+		CharacterOverworld cow = StartNewGame();
+		MiniHexDungeon cave = (MiniHexDungeon)FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).Single();
+		DungeonDefinition.DungeonLevel Level() => new DungeonDefinition.DungeonLevel { m_DungeonRooms = new List<RoomDef.Base> { new RoomDef.Fixed { m_Type = MiniHexDungeon.EncounterType.EmptyRoom } } };
+		GameLogic.Instance.GetGameDef().m_DungeonDefOverride[cave.m_ID] = new DungeonDefinition { m_DungeonLevels = new List<DungeonDefinition.DungeonLevel> { Level(), Level() } };
+		StandAt(cow, cave);
+		OpenMenu(cow, cave);
+		Click("OnLoadParty");
+		Assert.True(PlayRoom(cow, cave));
+		EnterRoom(cow, cave, new ContinueFSM(ContinueFSM.WaitClients.Self));
+		Assert.Equal(MiniHexDungeon.EncounterType.Stair, cave.m_EncounterType);
+		uiExploreDungeonMenu menu = FTKUI.Instance.m_ExploreDungeonMenu;
+		Assert.True(menu.gameObject.activeSelf);
+		// The vote graph: the party is ready, and the menu goes on down the stair.
+		EncounterSessionMC session = EncounterSessionMC.Instance;
+		session.VotePrepare();
+		session.VoteShowButtons();
+		session.VoteButtonClick(cow.m_FTKPlayerID, VoteButton.VoteOption.Ready);
+		Step(() => session.m_VoteFSM.Fsm.SentEvents.Last() == "pass");
+		session.VotePass();
+		Assert.Equal("voteComplete", session.m_VoteFSM.Fsm.SentEvents.Last());
+		session.VoteComplete();
+		Assert.False(menu.gameObject.activeSelf);
+		// The dungeon flow graph: into the dark, a pause, and on to the next level's first room.
+		DungeonScroller scroller = GameLogic.Instance.m_DungeonScroller;
+		List<string> flow = GameLogic.Instance.m_DungeonFlow.Fsm.SentEvents;
+		Step(() => flow.LastOrDefault() == "fadeOutFinished");
+		Assert.True(scroller.m_FadeIn);
+		scroller.StartCoroutine(scroller.StairPause());
+		Step(() => flow.LastOrDefault() == "fadeInFinished");
+		scroller.StairAnotherEncounter();
+		Assert.Equal((1, 0), (cave.m_Level, cave.m_RoomIndex));
+		Assert.Equal("stairEncounter", cow.m_TurnEngage.Fsm.SentEvents.Last());
+		PlayRoom(cow, cave);
+		Assert.True(cave.IsDungeonCleared());
+		// The turn engage graph shows the menu again: the cleared cave offers the way out.
+		FTKUI.Instance.EnableExploreDungeonMenu();
+		Assert.True(menu.m_BtnLeave.gameObject.activeSelf);
+		Assert.False(menu.m_BtnExplore.gameObject.activeSelf);
+		menu.m_BtnLeave.onClick.Invoke();
+		Assert.All(FTKHub.Instance.m_CharacterOverworlds, c => Assert.False(c.IsInDungeon()));
+		Assert.True(uiGameTrackerHUD.Instance.m_ConveyorBelt.gameObject.activeSelf);
+		Assert.Equal("LoadGame", cow.m_TurnEngage.Fsm.SentEvents.Last());
+	}
+
 	// A realm's main dungeon stands in the realm's hex furthest from its start town, which then
 	// leaves the story quests' queue.
 	[Fact]
@@ -340,21 +391,35 @@ public class DungeonTests : GameTests
 		Step(() => !GameFlowMC.Instance.m_GameLogicUpdating);
 	}
 
-	// One room as the graphs play it: the camera zooms into the cave, the scroller moves to the room
-	// and the session runs it; true when the room was passed and the party is back on the map.
+	// One room as the graphs play it; true when the room was passed and the party is back on the map.
 	bool PlayRoom(CharacterOverworld _cow, MiniHexDungeon _dungeon)
+	{
+		bool done = false;
+		int room = _dungeon.m_RoomIndex;
+		EnterRoom(_cow, _dungeon, new ContinueFSM(() => done = true, ContinueFSM.WaitClients.Self));
+		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.Enemy)
+			return false;
+		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.UnlockedChest)
+			OpenChest(_cow);
+		// The cave's rooms stay on screen for the party's next room.
+		Step(() => EncounterSession.Instance.m_FSM.Fsm.SentEvents.LastOrDefault() == "StartEndCombatSequenceDioramaRemain");
+		EncounterSession.Instance.OnEncounterSessionEnd();
+		Step(() => done);
+		return _dungeon.m_RoomIndex == room + 1;
+	}
+
+	// The camera zooms into the cave, the scroller moves to the next room and the session runs it.
+	static void EnterRoom(CharacterOverworld _cow, MiniHexDungeon _dungeon, ContinueFSM _cfsm)
 	{
 		for (int i = 0; i < 3; i++)
 			FTKHub.Instance.m_Dummies[i].GetComponent<CharacterDummy>().SetCharacterOverworld(FTKHub.Instance.GetCOWByTurnIndex(i).gameObject);
 		DioramaManager.Instance.m_LoadDioramaName = _dungeon.GetDioramaCode(0);
 		OverworldCamera.Instance.LoadDiorama();
 		OverworldCamera.Instance.EnterCombat();
-		bool done = false;
-		int room = _dungeon.m_RoomIndex;
 		List<string> flow = GameLogic.Instance.m_DungeonFlow.Fsm.SentEvents;
 		flow.Clear();
 		EncounterSession.Instance.m_FSM.Fsm.SentEvents.Clear();
-		_dungeon.Encounter(_cow.m_FTKPlayerID, new ContinueFSM(() => done = true, ContinueFSM.WaitClients.Self));
+		_dungeon.Encounter(_cow.m_FTKPlayerID, _cfsm);
 		Assert.Contains("Camera Encounter Battle", OverworldCamera.Instance.m_FSM.Fsm.SentEvents);
 		DungeonScroller scroller = GameLogic.Instance.m_DungeonScroller;
 		Step(() => scroller.m_EncounterType == _dungeon.m_EncounterType);
@@ -368,15 +433,6 @@ public class DungeonTests : GameTests
 		Assert.Equal("gotoComplete", flow.Last());
 		scroller.TransitionComplete();
 		Engine.Run(5);
-		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.Enemy)
-			return false;
-		if (_dungeon.m_EncounterType == MiniHexDungeon.EncounterType.UnlockedChest)
-			OpenChest(_cow);
-		// The cave's rooms stay on screen for the party's next room.
-		Step(() => EncounterSession.Instance.m_FSM.Fsm.SentEvents.LastOrDefault() == "StartEndCombatSequenceDioramaRemain");
-		EncounterSession.Instance.OnEncounterSessionEnd();
-		Step(() => done);
-		return _dungeon.m_RoomIndex == room + 1;
 	}
 
 	// The vote graph: the hero opens the chest; its loot is jobcombat's, whose graph then ends the

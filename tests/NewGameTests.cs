@@ -156,6 +156,53 @@ public class NewGameTests : GameTests
 		WaitForTurn(0);
 	}
 
+	// The tracker comes up once the game has begun (a graph switches it on; its Start needs the
+	// current player) and builds its chaos meter to the difficulty's maximum. Every fifth round
+	// chaos rises with a message from the game's general talker, which the player closes, and the
+	// rounds go on.
+	[Fact]
+	public void RoundsGoOnPastTheChaosEventsAndChaosRises()
+	{
+		StartNewGame();
+		Assert.Equal("Start Game", GameEventManager.Instance.m_QuestLoopFSM.Fsm.SentEvents.Last());
+		uiGameTrackerHUD.Instance.gameObject.SetActive(true);
+		Engine.Run(1);
+		Assert.Equal(6, uiGameTrackerHUD.Instance.m_ChaosMarkerIcons.Count);
+		List<int> chaos = new List<int>(), messages = new List<int>();
+		for (int round = 1; round <= 10; round++)
+		{
+			EndTurn(1);
+			EndTurn(2);
+			messages.Add(EndRound());
+			chaos.Add(GameFlow.Instance.m_Chaos);
+		}
+		Assert.Equal(10, GameFlow.Instance.m_RoundCount);
+		Assert.Equal(new[] { 0, 0, 0, 0, 1, 1, 1, 1, 1, 2 }, chaos);
+		Assert.Equal(new[] { 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 }, messages);
+		Assert.Equal(FTK_talkingHeadDB.Get(FTK_talkingHead.ID.queen).GetDisplayName(), FTKUI.Instance.m_PortraitMessage.m_Name.text);
+		Assert.Equal(2, uiGameTrackerHUD.Instance.m_ChaosMarkerIcons.Count(i => i.GetChild(0).gameObject.activeSelf));
+	}
+
+	// The last hero ends the round; the player closes each message that waits for a click.
+	int EndRound()
+	{
+		int clicks = 0;
+		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
+		uiEndTurnButton.Instance.m_Button.onClick.Invoke();
+		GameFlow.Instance.EndTurn();
+		Step(() =>
+		{
+			if (FTKClickAnywhere.Instance.m_HasInputFocus)
+			{
+				clicks++;
+				FTKClickAnywhere.Instance.m_Button.onClick.Invoke();
+			}
+			return FTKHub.Instance.GetCOWByTurnIndex(0).m_CharacterStats.m_IsMyTurn;
+		});
+		WaitForTurn(0);
+		return clicks;
+	}
+
 	// Plains has ten day rounds, two to each phase from dawn to dusk, then five night rounds; the
 	// round after the last night is dawn again.
 	[Fact]
