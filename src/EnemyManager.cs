@@ -234,7 +234,7 @@ public class EnemyManager : GameLogicManagerBase
                 float chance = 0;
                 if (currentCount > 0)
                 {
-                    chance = (1 / currentCount);
+                    chance = (1f / currentCount);
                     chance = Mathf.Clamp(chance, 0.25f, 1f);
                 }
                 if (newHoureRound)
@@ -823,7 +823,7 @@ public class EnemyManager : GameLogicManagerBase
         List<FTK_enemyCombat> enemy_entries = GameCache.Cache.Enemies.GetFromAll(_level);
         if (enemy_entries != null)
         {
-            enemy_entries.AddRange(enemy_entries);
+            enemy_entries = new List<FTK_enemyCombat>(enemy_entries);
 
             List<FTK_enemyCombat> foundEnemies = GameCache.Cache.Enemies.GetFromAll(_level + 1);
             if (foundEnemies != null)

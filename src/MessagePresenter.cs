@@ -537,9 +537,9 @@ public class MessagePresenter : MonoBehaviour
 					submitText = GameLogic.Instance.GetGameDef().GetUserModText(key, submitText);
 
 					if (string.IsNullOrEmpty(ev.m_UserNPC) == false)
-						m_Quest.SetMessageTalkerParam(ev.m_UserNPC);
+						subQ.SetMessageTalkerParam(ev.m_UserNPC);
 					else
-						m_Quest.SetMessageTalkerParam(ev.m_Talker);
+						subQ.SetMessageTalkerParam(ev.m_Talker);
 
 					submitText = string.Format(submitText, subQ.GetMessageParams());
 
