@@ -111,6 +111,8 @@ public static class BootScene
 		// A statue's tribute and a dungeon's way in.
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.StoneHero] = Menu("StoneHeroMenu", "OnPayTribute", "OnReadInscription");
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Dungeon] = Menu("DungeonMenu", "OnLoadParty");
+		// A port's boats for sale and its boat services.
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Utility] = Menu("UtilityMenu", "OnVisitShop", "OnTownService");
 		Get<uiLocationMenuDisplay>().m_LeaveOrEndTurnEntry = new uiLocationMenu.Entry { m_Func = "OnLeaveOrEndTurn", m_DisplayAs = "STR_buttonLeave" };
 		// The menu is on with its root hidden; its panel takes the input, its entries and portraits
 		// are templates, and the shop, quest board and services slide in over it.
@@ -193,6 +195,8 @@ public static class BootScene
 		logic.m_TownManager.m_BaseMeditationCost = 6;
 		logic.m_TownManager.m_BaseHealerCost = 8;
 		logic.m_TownManager.m_BasePriestCost = 10;
+		// The boats a port sells, by the realm stage's port boat levels.
+		logic.m_TownManager.m_BoatTiers = new[] { GridEditor.FTK_itembase.ID.boatA, GridEditor.FTK_itembase.ID.boatB };
 		// Weapon impact sounds, one and two handed, per weapon type.
 		foreach (Weapon.WeaponType type in Enum.GetValues(typeof(Weapon.WeaponType)))
 		{
@@ -378,6 +382,25 @@ public static class BootScene
 		StartGameFE.ResumeBrowser resume = Get<uiStartGame>().m_ResumeBrowser;
 		resume.m_EntryPrefab = Engine.CreatePrefab("Scene/ResumeBrowser/m_EntryPrefab").AddComponent<ResumeEntry>();
 		Fill(resume.m_EntryPrefab, 0);
+		// The encounter menu's panels and their buttons (a button calls its panel's method by name;
+		// a roll's button is a slot button), with the ways out under every panel; a panel is off
+		// until a hero meets its kind of place.
+		uiEncounterMenu encounter = Get<FTKUI>().m_EncounterMenu;
+		UnityEngine.Object.Destroy(encounter.m_SlotPanel.m_Owner.gameObject);
+		encounter.m_SlotPanel.m_Owner = encounter;
+		uiPoiButton poiButton = Get<FTKUI>().m_PoiButtonPrefab;
+		poiButton.gameObject.AddComponent<CanvasGroup>();
+		poiButton.gameObject.AddComponent<UnityEngine.UI.Image>();
+		Make("Text", poiButton.transform).AddComponent<UnityEngine.UI.Text>();
+		SubPanelBaseBase.ButtonInfo Button(SubPanelBaseBase.ButtonID _id, string _func, bool _slot = false) => new SubPanelBaseBase.ButtonInfo { m_ButtonType = _id, m_Func = _func, m_SlotButton = _slot, m_DisplayAs = "STR_button" + _id, m_Arguments = new SubPanelBaseBase.ButtonInfo.ButtonArguments() };
+		encounter.m_DefaultButtons = new[] { Button(SubPanelBaseBase.ButtonID.Leave, "UseLeaveOrEndTurnButton"), Button(SubPanelBaseBase.ButtonID.EndTurn, "UseLeaveOrEndTurnButton") };
+		encounter.m_SkillTestPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Attempt, "UseAttemptButton", true) };
+		encounter.m_WishingWellPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Drink, "UseDrinkWellButton", true), Button(SubPanelBaseBase.ButtonID.ThrowCoins, "UseThrowCoinsButton") };
+		encounter.m_GambleDenPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.BuyIn, "UseBuyInButton"), Button(SubPanelBaseBase.ButtonID.Attempt, "UseAttemptButton", true) };
+		encounter.m_ServicePanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Collect, "UseCollectButton"), Button(SubPanelBaseBase.ButtonID.Give, "UseGiveButton") };
+		encounter.m_DeadAdventurerPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Loot, "UseLootButton"), Button(SubPanelBaseBase.ButtonID.Journal, "UseJournalButton") };
+		foreach (SubPanelBaseBase panel in encounter.GetComponentsInChildren<SubPanelBaseBase>(true))
+			panel.gameObject.SetActive(false);
 		s_Scene.gameObject.SetActive(true);
 		while (s_Scene.childCount > 0)
 			s_Scene.GetChild(0).SetParent(null, true);

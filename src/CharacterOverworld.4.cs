@@ -427,8 +427,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		return m_HexLand && m_HexLand.m_POI is MiniHexBoat;
 	}
 
+	// The boat this move set out from (the one a fight from the water is fought on), else the one
+	// the hero is in.
 	public MiniHexBoat GetMyBoat()
 	{
+		if (m_BoatBeforeEncounter.m_WasOnBoat)
+		{
+			return m_BoatBeforeEncounter.m_WasBoatHex.GetHexLand().m_POI as MiniHexBoat;
+		}
 		return IsInBoat() ? (MiniHexBoat)m_HexLand.m_POI : null;
 	}
 
@@ -647,7 +653,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			transform.LookAt(look);
 		}
 		bool onGround = !IsInAir();
+		// A boat sailed onto open water carries the hero there.
+		MiniHexBoat boat = m_MovementMode != MovementMode.Attack && _dest.IsWater() && !_dest.HasPOI() ? GetMyBoat() : null;
 		m_HexLand.OnPlayerExit(this);
+		if (boat)
+		{
+			boat.PlaceAt(_dest.m_ParentIndex, _dest.m_Index, false, false);
+			m_BoatBeforeEncounter.m_WasBoatHex = _dest.GetHexLandID();
+		}
 		_dest.OnPlayerEnter(this, onGround);
 		if (_encounter != GameLogic.EncounterType.nothing)
 		{

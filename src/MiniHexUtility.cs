@@ -84,6 +84,29 @@ public class MiniHexUtility : MiniHexInfo
 		return m_ShopQuantities;
 	}
 
+	// A port stocks the boats of its realm stage's port levels when it is first visited.
+	public void OnVisitShop(CharacterOverworld _cow)
+	{
+		if (m_ID == FTK_utility.ID.Port && m_ShopItemStock.Count == 0)
+			GameLogic.Instance.m_TownManager.CreateNewShopInventoryForPOI(this, GetBoatItemsForSale(), new List<int>(), new List<TownManager.ShopType>(), false, false, false);
+		uiBuyMenuHud.Instance.EnableMenu(GetPOIDisplayValue(), null, this, _cow.m_FTKPlayerID);
+	}
+
+	public bool OnVisitShopCheck(CharacterOverworld _cow, bool _isStartOfTurn)
+	{
+		return m_ID == FTK_utility.ID.Port || CanSellItems();
+	}
+
+	public void OnTownService(CharacterOverworld _cow)
+	{
+		uiTownServiceMenu.Instance.EnableMenu(GetPOIDisplayValue(), null, this, _cow.m_FTKPlayerID);
+	}
+
+	public bool OnTownServiceCheck(CharacterOverworld _cow, bool _isStartOfTurn)
+	{
+		return GetServices().Count > 0;
+	}
+
 	public void PopulateShopItemsMC()
 	{
 		GenerateShopItems(false, true, false);

@@ -8,7 +8,9 @@ namespace GridEditor
 	{
 		public enum ID
 		{
-			None = -1
+			None = -1,
+			boatA,
+			boatB
 		}
 
 		public int m_BoatHealth;

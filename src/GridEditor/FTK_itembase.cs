@@ -37,7 +37,9 @@ namespace GridEditor
 			conGolfwaxit,
 			conCarnivalTicket,
 			lorebook,
-			pipeUpgrade
+			pipeUpgrade,
+			boatA,
+			boatB
 		}
 
 		public enum ObjectType

@@ -9,7 +9,12 @@ namespace GridEditor
 		public enum ID
 		{
 			None = -1,
-			Death
+			Death,
+			Nothing,
+			Damage,
+			Heal,
+			Gold,
+			Focus
 		}
 
 		public enum SlotSuccessLevel
