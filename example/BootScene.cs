@@ -392,13 +392,24 @@ public static class BootScene
 		poiButton.gameObject.AddComponent<CanvasGroup>();
 		poiButton.gameObject.AddComponent<UnityEngine.UI.Image>();
 		Make("Text", poiButton.transform).AddComponent<UnityEngine.UI.Text>();
-		SubPanelBaseBase.ButtonInfo Button(SubPanelBaseBase.ButtonID _id, string _func, bool _slot = false) => new SubPanelBaseBase.ButtonInfo { m_ButtonType = _id, m_Func = _func, m_SlotButton = _slot, m_DisplayAs = "STR_button" + _id, m_Arguments = new SubPanelBaseBase.ButtonInfo.ButtonArguments() };
+		SubPanelBaseBase.ButtonInfo Button(SubPanelBaseBase.ButtonID _id, string _func, bool _slot = false, string _enter = null, string _exit = null) => new SubPanelBaseBase.ButtonInfo { m_ButtonType = _id, m_Func = _func, m_SlotButton = _slot, m_EnterFunc = _enter, m_ExitFunc = _exit, m_DisplayAs = "STR_button" + _id, m_Arguments = new SubPanelBaseBase.ButtonInfo.ButtonArguments() };
 		encounter.m_DefaultButtons = new[] { Button(SubPanelBaseBase.ButtonID.Leave, "UseLeaveOrEndTurnButton"), Button(SubPanelBaseBase.ButtonID.EndTurn, "UseLeaveOrEndTurnButton") };
 		encounter.m_SkillTestPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Attempt, "UseAttemptButton", true) };
 		encounter.m_WishingWellPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Drink, "UseDrinkWellButton", true), Button(SubPanelBaseBase.ButtonID.ThrowCoins, "UseThrowCoinsButton") };
 		encounter.m_GambleDenPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.BuyIn, "UseBuyInButton"), Button(SubPanelBaseBase.ButtonID.Attempt, "UseAttemptButton", true) };
 		encounter.m_ServicePanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Collect, "UseCollectButton"), Button(SubPanelBaseBase.ButtonID.Give, "UseGiveButton") };
 		encounter.m_DeadAdventurerPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Loot, "UseLootButton"), Button(SubPanelBaseBase.ButtonID.Journal, "UseJournalButton") };
+		// An enemy's choices; hovering one tells of it, and a sneak's or an ambush's shows its roll's legend.
+		encounter.m_EnemyPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Fight, "UseFightButton", false, "OnFightMouseOver"), Button(SubPanelBaseBase.ButtonID.Ambush, "UseAmbushButton", true, "OnAmbushMouseOver", "OnMouseOff"),
+			Button(SubPanelBaseBase.ButtonID.Sneak, "UseSneakButton", true, "OnSneakMouseOver", "OnMouseOff"), Button(SubPanelBaseBase.ButtonID.Defend, "UseGotAmbushedButton", false, "OnDefendMouseOver"), Button(SubPanelBaseBase.ButtonID.Retreat, "UseRetreatButton", false, "OnRetreatMouseOver") };
+		// The world camera greys out what lies outside an enemy's range.
+		Get<OverworldCamera>().gameObject.AddComponent<Colorful.Grayscale>();
+		Get<OverworldCamera>().m_CompImage = Get<OverworldCamera>().gameObject.AddComponent<FTKCompImage>();
+		Get<uiPortraitHolderManager>().gameObject.AddComponent<CanvasGroup>();
+		// The enemy panel's portraits are made from a template whose level text sits in its level frame.
+		uiEnemyEncounterPortrait portrait = encounter.m_PortraitPrefab;
+		Fill(portrait, 0);
+		portrait.m_EnemyLevel.transform.SetParent(portrait.m_EnemyLevelParent.transform, false);
 		foreach (SubPanelBaseBase panel in encounter.GetComponentsInChildren<SubPanelBaseBase>(true))
 			panel.gameObject.SetActive(false);
 		s_Scene.gameObject.SetActive(true);

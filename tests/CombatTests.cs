@@ -228,12 +228,11 @@ public class CombatTests : GameTests
 		m_Cow.MoveTo(m_EnemyHex, 0, 1, true);
 		Assert.Equal(CharacterOverworld.MovementMode.Attack, m_Cow.m_MovementMode);
 		Step(() => movement.Fsm.SentEvents.Contains("MoveComplete"));
-		GameLogic.Instance.SetEnemyPOIMode("Arrive_EnemyPOI", m_Cow);
-		MessageCoordinator.Instance.RPCAllSelf("ShowEncounterMenu", true, false, m_EnemyHex.GetHexLandID(), uiEnemyPoiMenu.Mode.AttackEnemy, new ContinueFSM(movement.Fsm, null));
-		uiEncounterMenu menu = FTKUI.Instance.m_EncounterMenu;
-		Step(() => menu.m_MenuFSM.Fsm.SentEvents.Contains("initialize"));
-		menu.m_ContinueFSM.Continue("menuFight");
+		uiEnemyPoiMenu panel = OpenEnemyPanel("Arrive_EnemyPOI", new ContinueFSM(movement.Fsm, null));
+		Assert.True(panel.m_Buttons[SubPanelBaseBase.ButtonID.Fight].gameObject.activeSelf);
+		Press(SubPanelBaseBase.ButtonID.Fight);
 		Assert.Equal("menuFight", movement.Fsm.SentEvents.Last());
+		CloseEncounterMenu();
 		DioramaManager.Instance.m_LoadDioramaName = m_EnemyHex.m_POI.GetDioramaCode(0);
 		OverworldCamera.Instance.LoadDiorama();
 		GameFlow.Instance.LocalInitCombatSession(_combatType, new ContinueFSM(() => m_Finished = true));
@@ -243,6 +242,35 @@ public class CombatTests : GameTests
 		Step(() => camera.Fsm.SentEvents.Contains("EnterEncounterComplete"));
 		OverworldCamera.Instance.EnterCombat();
 		Step(() => MC.m_FightOrder != null && MC.m_FightOrder.Count > 0);
+	}
+
+	// The movement graph sets the panel's mode by how the hero arrived and has the encounter menu
+	// shown; the menu's graph builds the enemy panel and zooms it in.
+	uiEnemyPoiMenu OpenEnemyPanel(string _arrival, ContinueFSM _cfsm)
+	{
+		GameLogic.Instance.SetEnemyPOIMode(_arrival, m_Cow);
+		uiEncounterMenu menu = FTKUI.Instance.m_EncounterMenu;
+		menu.m_MenuFSM.Fsm.SentEvents.Clear();
+		FTKUI.Instance.EnableEncounterMenu(false, _cfsm);
+		Step(() => menu.m_MenuFSM.Fsm.SentEvents.Contains("initialize"));
+		menu.m_MenuFSM.Fsm.ActiveStateName = "EnableMenu";
+		menu.GenerateMenu(false);
+		Step(() => menu.m_ActiveSubPanel.m_ZoomFinished);
+		Assert.Same(menu.m_EnemyPanel, menu.m_ActiveSubPanel);
+		return menu.m_EnemyPanel;
+	}
+
+	static void Press(SubPanelBaseBase.ButtonID _id)
+	{
+		FTKUI.Instance.m_EncounterMenu.m_EnemyPanel.m_Buttons[_id].m_Button.onClick.Invoke();
+	}
+
+	// A choice made closes the panel; the menu's graph then closes the menu.
+	static void CloseEncounterMenu()
+	{
+		uiEncounterMenu menu = FTKUI.Instance.m_EncounterMenu;
+		Step(() => menu.m_MenuFSM.Fsm.SentEvents.Contains("menuFinished"));
+		menu.CloseMenu();
 	}
 
 	// The next combatant the engage graph gets "BattleEngage" for: it steps out and engages. The
