@@ -42,6 +42,8 @@ public static class BootScene
 		FTKHub hub = Add<FTKHub>("FTKHub");
 		hub.gameObject.AddComponent<DeveloperConsole>();
 		hub.gameObject.AddComponent<CommandLine>();
+		// The game's FSM actions, entered from the console (the graphs that hold them are absent).
+		Make("PlayMaker").AddComponent<FsmActionHost>();
 		hub.m_OverworldCamera = Get<OverworldCamera>().m_Camera;
 		hub.m_Dummies = new[] { Make("Dummy", Make("Dummies").transform) };
 		hub.m_TimeOfDayProperties = hub.gameObject.AddComponent<TimeOfDayProperties>();

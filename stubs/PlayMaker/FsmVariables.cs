@@ -37,6 +37,7 @@ namespace HutongGames.PlayMaker
 		public FsmInt GetFsmInt(string name) { return Get<FsmInt>(name); }
 		public FsmFloat GetFsmFloat(string name) { return Get<FsmFloat>(name); }
 		public FsmString GetFsmString(string name) { return Get<FsmString>(name); }
+		public FsmBool GetFsmBool(string name) { return Get<FsmBool>(name); }
 		public FsmGameObject GetFsmGameObject(string name) { return Get<FsmGameObject>(name); }
 		public FsmObject GetFsmObject(string name) { return Get<FsmObject>(name); }
 
