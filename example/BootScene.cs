@@ -169,10 +169,11 @@ public static class BootScene
 		hub.m_PlayerHudTarget.gameObject.AddComponent<uiHudScroller>();
 		hub.m_PlayerHudTarget.gameObject.AddComponent<CanvasGroup>();
 		hub.m_PlayerHudTarget.gameObject.AddComponent<uiCanvasGroupHideDuringSlot>();
-		// Overworld movement sits with its FSM.
+		// Overworld movement sits with its FSM and the graph's list of the hexes on the path.
 		Movement movement = hub.m_Movement.gameObject.AddComponent<Movement>();
 		movement.m_MovementFSM = hub.m_Movement;
 		movement.m_CursorHexRenderer = Make("Cursor", movement.transform).AddComponent<HexLandRenderer>();
+		movement.gameObject.AddComponent<PlayMakerArrayListProxy>().referenceName = "Move Path";
 		// The kinds of shop and the item types each one stocks.
 		GridEditor.FTK_itembase.ObjectType[] arms = { GridEditor.FTK_itembase.ObjectType.weapon, GridEditor.FTK_itembase.ObjectType.shield };
 		GridEditor.FTK_itembase.ObjectType[] armor = { GridEditor.FTK_itembase.ObjectType.armor, GridEditor.FTK_itembase.ObjectType.helmet, GridEditor.FTK_itembase.ObjectType.boots };

@@ -145,7 +145,23 @@ public class DeveloperConsole : MonoBehaviour
 			.Select(mi => path[0] + "." + path[1] + "." + mi.Name).Where(n => n.StartsWith(_s)).Distinct();
 	}
 
-	static GameObject Find(string _name) => FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == _name)?.gameObject;
+	// An object by name, or by a Parent/Child path as GameObject.Find takes it (from a parent anywhere);
+	// a hex, all named alike, by "big,small", the indices FTKHex.GetHexLand takes.
+	static GameObject Find(string _path)
+	{
+		string[] path = _path.Split('/', 2), ij = _path.Split(',');
+		if (ij.Length == 2 && int.TryParse(ij[0], out int big) && int.TryParse(ij[1], out int small))
+			return ((Component)((dynamic)FindObjectsOfType<Component>().First(c => c.GetType().Name == "FTKHex")).GetHexLand(big, small))?.gameObject;
+		return FindObjectsOfType<Transform>().Where(t => t.name == path[0]).Select(t => path.Length == 1 ? t : t.Find(path[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+	}
+
+	// A scene object parameter takes the object the argument names, or its component of the parameter's type.
+	static object Named(string _s, Type _type)
+	{
+		GameObject go = Find(_s);
+		object value = _type == typeof(GameObject) ? go : go?.GetComponents<Component>().FirstOrDefault(_type.IsInstanceOfType);
+		return value ?? throw new ArgumentException("No " + _type.Name + " " + _s);
+	}
 
 	static Component FindComponent(GameObject _go, string _typeName) => _go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == _typeName);
 
@@ -181,7 +197,7 @@ public class DeveloperConsole : MonoBehaviour
 		{
 			_value = _type == typeof(string) ? _s
 				: _type.IsEnum ? Enum.Parse(_type, _s, true)
-				: _type == typeof(GameObject) ? Find(_s)
+				: _type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type) ? Named(_s, _type)
 				: Convert.ChangeType(_s, _type, CultureInfo.InvariantCulture);
 			return true;
 		}

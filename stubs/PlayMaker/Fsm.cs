@@ -1,11 +1,13 @@
 // Stand-in for PlayMaker's Fsm and FsmEventTarget.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
 	// The state graph is scene data and is not here: events sent to an Fsm are recorded in
-	// SentEvents for the host to act on, and the host sets ActiveStateName and the sub FSMs.
+	// SentEvents for the host to act on and logged with the FSM's name (after its object's), and
+	// the host sets ActiveStateName and the sub FSMs.
 	[Serializable]
 	public class Fsm
 	{
@@ -15,10 +17,12 @@ namespace HutongGames.PlayMaker
 		public FsmVariables Variables = new FsmVariables();
 		public List<Fsm> SubFsmList = new List<Fsm>();
 		public List<string> SentEvents = new List<string>();
+		[NonSerialized] public MonoBehaviour Owner;
 
 		public void Event(string fsmEventName)
 		{
 			SentEvents.Add(fsmEventName);
+			Debug.Log("[FSM] " + ((Owner != null ? Owner.name + " " : "") + Name).Trim() + ": " + fsmEventName);
 		}
 
 		public void Event(FsmEventTarget eventTarget, string fsmEventName)

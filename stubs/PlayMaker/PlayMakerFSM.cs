@@ -7,13 +7,13 @@ public class PlayMakerFSM : MonoBehaviour
 	[SerializeField]
 	Fsm fsm = new Fsm();
 
-	public Fsm Fsm => fsm;
+	public Fsm Fsm { get { fsm.Owner = this; return fsm; } }
 	public string FsmName { get => fsm.Name; set => fsm.Name = value; }
 	public FsmVariables FsmVariables => fsm.Variables;
 	public string ActiveStateName => fsm.ActiveStateName;
 
 	public void SendEvent(string eventName)
 	{
-		fsm.Event(eventName);
+		Fsm.Event(eventName);
 	}
 }
