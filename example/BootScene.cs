@@ -150,6 +150,9 @@ public static class BootScene
 		defButton.AddComponent<UnityEngine.UI.Button>();
 		config.m_GameDefButtonPrefab = defButton.AddComponent<StartGameFE.GameDefButton>();
 		config.m_GameDefButtonPrefab.m_GameDefNameText = Make("Text", defButton.transform).AddComponent<UnityEngine.UI.Text>();
+		// The room name, password and region each sit on a row of their own, hidden for a single player game.
+		foreach (Transform field in new[] { config.m_RoomMessage.transform, config.m_Password.transform, config.m_RegionRoot.transform })
+			field.SetParent(Make(field.name + "Row", config.transform).transform, false);
 		Get<uiStartGame>().m_UseOnlineSinglePlayer = false;
 		// Character creation: the slot template, one target per seat and the tip.
 		uiCharacterCreateRoot create = Get<uiStartGame>().m_CreateCharacterRoot;
@@ -203,6 +206,17 @@ public static class BootScene
 		{
 			Get<AudioManager>().m_WeaponImpactOneHand[type] = new AkEventID { m_EventID = (int)AkSoundEngine.GetIDFromString("Play_com_imp_" + type + "_1h") };
 			Get<AudioManager>().m_WeaponImpactTwoHands[type] = new AkEventID { m_EventID = (int)AkSoundEngine.GetIDFromString("Play_com_imp_" + type + "_2h") };
+		}
+		// The title music, arrows, text, focus and loot stingers, and footsteps and body falls per ground.
+		AudioManager audio = Get<AudioManager>();
+		AkEventID Sound(string _name) => new AkEventID { m_EventID = (int)AkSoundEngine.GetIDFromString(_name) };
+		(audio.m_GameStartMusic, audio.m_ArrowHit, audio.m_ArrowMiss, audio.m_TextChangeSound, audio.m_FocusSound) = (Sound("Play_mus_main_menu"), Sound("Play_com_arrow_hit"), Sound("Play_com_arrow_miss"), Sound("Play_gui_ex_text_change"), Sound("Play_gui_ex_focus"));
+		foreach (AudioManager.LootLevel level in Enum.GetValues(typeof(AudioManager.LootLevel)))
+			audio.m_LootStingerLevels[level] = Sound("Play_mus_stinger_loot_" + level);
+		foreach (GridEditor.FTK_realm.GroundMaterial ground in Enum.GetValues(typeof(GridEditor.FTK_realm.GroundMaterial)))
+		{
+			audio.m_FootSteps[ground] = new AkFootStepID { m_FootStepID = (int)AkSoundEngine.GetIDFromString("Play_foley_footstep_" + ground) };
+			audio.m_BodyFall[ground] = new AkBodyFallID { m_BodyFallID = (int)AkSoundEngine.GetIDFromString("Play_foley_bodyfall_" + ground) };
 		}
 		// The heroes' rules: base health, the stat range, levels and slots.
 		GameFlow flow = Get<GameFlow>();
@@ -321,6 +335,9 @@ public static class BootScene
 		Fill(hudText, 0);
 		Make("Icon", Get<uiGameTrackerHUD>().m_ChaosMeterMarker).AddComponent<UnityEngine.UI.Image>();
 		Make("Icon", Get<uiGameTrackerHUD>().m_LifeMeterMarker).AddComponent<UnityEngine.UI.Image>();
+		// The quest loop graph switches the tracker on when a game starts or loads.
+		GameObject tracker = Get<uiGameTrackerHUD>().gameObject;
+		logic.m_GameEventManager.m_QuestLoopFSM.Fsm.OnEvent = _event => tracker.SetActive(true);
 		uiConveyorBelt belt = Get<uiGameTrackerHUD>().m_ConveyorBelt;
 		for (int i = 0; i < belt.m_SquareDisplayCount; i++)
 		{
@@ -427,7 +444,8 @@ public static class BootScene
 		for (Type t = _target.GetType(); t != null && t.Assembly == typeof(GameStart).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(_target) != null)
+				// A button's own Selectable is left for its Awake to take.
+				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(_target) != null || f == typeof(uiFTKButton).GetField("m_UnitySelectable"))
 					continue;
 				object value = Value(f.FieldType, f.Name, _target as Component, _depth);
 				if (value != null)

@@ -1,6 +1,6 @@
 // The host: builds the boot scene's objects (what the engine would load from the scene), starts
-// them, runs frames, and hands each line typed on stdin to the in-game developer console. The
-// services API is the local stand-in unless APIENDPOINT is given.
+// them, runs frames in real time, and hands each line typed on stdin to the in-game developer
+// console. The services API is the local stand-in unless APIENDPOINT is given.
 using System;
 using System.Collections.Concurrent;
 using System.Net;
@@ -17,9 +17,12 @@ public static class Program
 		BootScene.Load();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
-		while (!Engine.HasQuit)
+		// Frames are paced to real time.
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int frame = 1; !Engine.HasQuit; frame++)
 		{
 			Engine.Step();
+			Thread.Sleep(Math.Max(0, (int)(frame * Engine.FixedStep * 1000 - clock.ElapsedMilliseconds)));
 			while (lines.TryTake(out string line))
 				DeveloperConsole.Instance.Execute(line);
 			if (lines.IsCompleted && lines.Count == 0)

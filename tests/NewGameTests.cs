@@ -18,6 +18,7 @@ public class NewGameTests : GameTests
 		Assert.Equal(new[] { FTK_playerGameStart.ID.warrior, FTK_playerGameStart.ID.hunter, FTK_playerGameStart.ID.scholar }, FTKHub.Instance.m_CharacterOverworlds.Select(c => c.m_CharacterStats.m_CharacterClass));
 		Assert.Equal(0, GameFlow.Instance.m_RoundCount);
 		Assert.Equal(TimeOfDayProperties.TimeOfDay.Dawn, FTKHub.Instance.m_TimeOfDayProperties.m_CurrentTOD);
+		Assert.True(AkSoundEngine.RTPCValues["AMB_GOLDEN_PLAINS_VOLUME"] > 0);
 		// The hero stands in a town of the start realm with the class's starting kit.
 		Assert.IsType<MiniHexTown>(cow.m_HexLand.m_POI);
 		Assert.Equal(FTK_realm.ID.GoldenPlains, cow.m_HexLand.m_HexInfo.m_Realm);
@@ -49,10 +50,11 @@ public class NewGameTests : GameTests
 		Assert.True(actions >= 1);
 		HexLand from = cow.m_HexLand;
 		HexLand to = from.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI());
-		// The movement graph, tracking, walks the one hex path it drew to the clicked hex.
+		// The movement graph, tracking, walks the one hex path it drew to the clicked hex: its call,
+		// made from the console, names the hero and the hex.
 		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
 		cow.StartMovementCycle();
-		cow.MoveTo(to, 0, 1, true);
+		DeveloperConsole.Instance.Execute("\"" + cow.name + ".CharacterOverworld.MoveTo\" " + to.m_ParentIndex + "," + to.m_Index + " 0 1 true");
 		Step(() => Movement.Instance.m_MovementFSM.Fsm.SentEvents.Contains("MoveComplete"));
 		Assert.Same(to, cow.m_HexLand);
 		Assert.Same(from, cow.m_LastHexLand);
@@ -156,8 +158,8 @@ public class NewGameTests : GameTests
 		WaitForTurn(0);
 	}
 
-	// The tracker comes up once the game has begun (a graph switches it on; its Start needs the
-	// current player) and builds its chaos meter to the difficulty's maximum. Every fifth round
+	// The tracker comes up once the game has begun (the quest loop graph switches it on) and builds
+	// its chaos meter to the difficulty's maximum. Every fifth round
 	// chaos rises with a message from the game's general talker, which the player closes, and the
 	// rounds go on.
 	[Fact]
@@ -165,8 +167,6 @@ public class NewGameTests : GameTests
 	{
 		StartNewGame();
 		Assert.Equal("Start Game", GameEventManager.Instance.m_QuestLoopFSM.Fsm.SentEvents.Last());
-		uiGameTrackerHUD.Instance.gameObject.SetActive(true);
-		Engine.Run(1);
 		Assert.Equal(6, uiGameTrackerHUD.Instance.m_ChaosMarkerIcons.Count);
 		List<int> chaos = new List<int>(), messages = new List<int>();
 		for (int round = 1; round <= 10; round++)

@@ -95,6 +95,10 @@ public class SaveLoadTests : GameTests
 		Assert.True(File.Exists(file) && File.Exists(Path.ChangeExtension(file, ".jpg")));
 		Assert.Empty(FTKHub.Instance.m_CharacterOverworlds);
 
+		// Resumed in a new process.
+		Engine.Reset();
+		FreshProcess();
+		Boot();
 		MainScreen main = Title();
 		Assert.True(main.m_ResumeButton.gameObject.activeSelf);
 		CharacterOverworld cow = Resume(main.OnResume);

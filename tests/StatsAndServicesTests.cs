@@ -87,6 +87,7 @@ public class StatsAndServicesTests : GameTests
 		SteamManager.Initialized = true;
 		dialog.OnSubmit();
 		RunUntil(() => dialog.m_BugReport == null);
+		Assert.False(dialog.m_ButtonSubmit.GetComponent<UnityEngine.UI.Button>().interactable);
 		JObject report = ServicesApiServer.BugReports.Single();
 		string id = (string)report["Id"];
 		Assert.Equal("Boat sank twice", (string)report["Description"]);

@@ -225,6 +225,7 @@ public class TitleAndOptionsTests : GameTests
 		UI.ShowGameConfig();
 		GameConfig config = UI.m_GameConfig;
 		Assert.Same(config, uiScreen.gCurrent);
+		Assert.True(config.gameObject.activeInHierarchy);
 		Assert.Equal("DungeonCrawl", PlayerPrefs.GetString("GameDef"));
 		config.m_GameType.value = 1;
 		config.OnChangeValueGameType(1);
@@ -281,7 +282,7 @@ public class TitleAndOptionsTests : GameTests
 
 		chaos.m_Slider.value = 8;
 		life.m_Slider.value = 3;
-		inflation.m_Slider.value = 50;
+		DeveloperConsole.Instance.Execute("Slider(Clone)#1/m_Slider.Slider.value 50");
 		gold.m_Slider.value = 20;
 		GameFlow.Rules2 r = GameFlow.Instance.m_Rules;
 		Assert.Equal(8, r.m_ChaosFrequency);
@@ -362,6 +363,9 @@ public class TitleAndOptionsTests : GameTests
 		Assert.Contains("GetUserName: ", output.ToString());
 		Assert.Contains("Unknown command: m_GameOptions.uiOptionsGame.ToggleTurboMode", output.ToString());
 		Assert.Equal(0, PlayerPrefs.GetInt("TurboMode"));
+		// The lobby's graph starts the server warning by name; the lobby shows once it has come.
+		console.Execute("uiStartGame.uiStartGame.StartCoroutine WaitingForWebMessage");
+		Step(() => UI.m_FSM.Fsm.SentEvents.Last() == "ShowLobby");
 	}
 
 	[Fact]

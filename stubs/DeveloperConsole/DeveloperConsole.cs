@@ -72,7 +72,7 @@ public class DeveloperConsole : MonoBehaviour
 					continue;
 				object result = m.Invoke(m.IsStatic ? null : _component, values);
 				if (_logOutput && m.ReturnType != typeof(void))
-					PrintToConsole(_name + ": " + result);
+					PrintToConsole(_name + ": " + Show(result));
 				return;
 			}
 			FieldInfo field = type.GetField(_name, Flags);
@@ -85,7 +85,7 @@ public class DeveloperConsole : MonoBehaviour
 					else prop.SetValue(_component, value);
 				}
 				if (_logOutput)
-					PrintToConsole(_name + " = " + (field != null ? field.GetValue(_component) : prop.GetValue(_component)));
+					PrintToConsole(_name + " = " + Show(field != null ? field.GetValue(_component) : prop.GetValue(_component)));
 				return;
 			}
 		}
@@ -145,15 +145,27 @@ public class DeveloperConsole : MonoBehaviour
 			.Select(mi => path[0] + "." + path[1] + "." + mi.Name).Where(n => n.StartsWith(_s)).Distinct();
 	}
 
-	// An object by name, or by a Parent/Child path as GameObject.Find takes it (from a parent anywhere);
-	// a hex, all named alike, by "big,small", the indices FTKHex.GetHexLand takes.
+	// An active object by name or by a Parent/Child path (from a parent anywhere) as GameObject.Find
+	// takes it, a name with "#n" taking the n-th (from 0) of those so named there; a hex, all named
+	// alike, by "big,small", the indices FTKHex.GetHexLand takes.
 	static GameObject Find(string _path)
 	{
-		string[] path = _path.Split('/', 2), ij = _path.Split(',');
+		string[] ij = _path.Split(',');
 		if (ij.Length == 2 && int.TryParse(ij[0], out int big) && int.TryParse(ij[1], out int small))
 			return ((Component)((dynamic)FindObjectsOfType<Component>().First(c => c.GetType().Name == "FTKHex")).GetHexLand(big, small))?.gameObject;
-		return FindObjectsOfType<Transform>().Where(t => t.name == path[0]).Select(t => path.Length == 1 ? t : t.Find(path[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+		IEnumerable<Transform> found = null;
+		foreach (string[] step in _path.Split('/').Select(s => s.Split('#')))
+		{
+			found = (found?.SelectMany(t => t.Cast<Transform>()) ?? FindObjectsOfType<Transform>()).Where(t => t.name == step[0] && t.gameObject.activeInHierarchy);
+			if (step.Length > 1 && int.TryParse(step[1], out int n))
+				found = found.Skip(n).Take(1);
+		}
+		return found.FirstOrDefault()?.gameObject;
 	}
+
+	// A hex shows as it is named, and a list or array shows its items.
+	static string Show(object _value) => _value is Component c && c.GetType().Name == "HexLand" ? ((dynamic)c).m_ParentIndex + "," + ((dynamic)c).m_Index
+		: _value is System.Collections.IEnumerable list && !(_value is string) && !(_value is Component) ? string.Join(" ", list.Cast<object>().Select(Show)) : _value?.ToString();
 
 	// A scene object parameter takes the object the argument names, or its component of the parameter's type.
 	static object Named(string _s, Type _type)

@@ -31,11 +31,12 @@ public class PhotonView : Photon.MonoBehaviour
 {
 	static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
 	static readonly Dictionary<Type, MethodInfo[]> rpcMethods = new Dictionary<Type, MethodInfo[]>();
+	static readonly Dictionary<int, object[]> instantiating = new Dictionary<int, object[]>();
 
 	public int viewIdField;
 	public int ownerId;
 	public bool isRuntimeInstantiated;
-	public object[] instantiationDataField;
+	[NonSerialized] public object[] instantiationDataField;
 
 	public int viewID
 	{
@@ -49,7 +50,8 @@ public class PhotonView : Photon.MonoBehaviour
 		}
 	}
 
-	public object[] instantiationData { get { return instantiationDataField; } set { instantiationDataField = value; } }
+	// Not serialized: while a clone wakes, its data is fetched by view id, as PUN fetches it by instantiation id.
+	public object[] instantiationData { get { return instantiationDataField ?? (instantiating.TryGetValue(viewIdField, out object[] data) ? data : null); } set { instantiationDataField = value; } }
 
 	public PhotonPlayer owner { get { return PhotonNetwork.playerList.FirstOrDefault(p => p.ID == ownerId); } }
 
@@ -61,9 +63,10 @@ public class PhotonView : Photon.MonoBehaviour
 
 	internal void Prepare(int id, object[] data)
 	{
+		instantiating.Remove(viewIdField);
 		viewIdField = id;
 		ownerId = id / PhotonNetwork.MAX_VIEW_IDS;
-		instantiationDataField = data;
+		if (data != null) instantiating[id] = data;
 	}
 
 	internal void Unregister()

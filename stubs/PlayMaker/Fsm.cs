@@ -6,8 +6,8 @@ using UnityEngine;
 namespace HutongGames.PlayMaker
 {
 	// The state graph is scene data and is not here: events sent to an Fsm are recorded in
-	// SentEvents for the host to act on and logged with the FSM's name (after its object's), and
-	// the host sets ActiveStateName and the sub FSMs.
+	// SentEvents and logged with the FSM's name (after its object's) for the host to act on (a step
+	// of the graph the host plays goes in OnEvent), and the host sets ActiveStateName and the sub FSMs.
 	[Serializable]
 	public class Fsm
 	{
@@ -18,11 +18,13 @@ namespace HutongGames.PlayMaker
 		public List<Fsm> SubFsmList = new List<Fsm>();
 		public List<string> SentEvents = new List<string>();
 		[NonSerialized] public MonoBehaviour Owner;
+		[NonSerialized] public Action<string> OnEvent;
 
 		public void Event(string fsmEventName)
 		{
 			SentEvents.Add(fsmEventName);
 			Debug.Log("[FSM] " + ((Owner != null ? Owner.name + " " : "") + Name).Trim() + ": " + fsmEventName);
+			OnEvent?.Invoke(fsmEventName);
 		}
 
 		public void Event(FsmEventTarget eventTarget, string fsmEventName)

@@ -1,6 +1,7 @@
 // Stand-in for the engine's MonoBehaviour: the base of scripts, with lifecycle state and coroutines.
 using System;
 using System.Collections;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,6 +21,13 @@ namespace UnityEngine
 			Engine.s_Coroutines.Add(c);
 			Engine.Resume(c);
 			return c;
+		}
+
+		// By the name of this script's coroutine method, with its one argument if it takes one.
+		public Coroutine StartCoroutine(string methodName, object value = null)
+		{
+			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
 		}
 
 		public void StopCoroutine(IEnumerator routine)
