@@ -86,7 +86,9 @@ public static class BootScene
 		overlay.AddComponent<FTKBlendImage>();
 		overlay.AddComponent<OverlayCamera>();
 		hub.m_OverlayCamera = overlay.GetComponent<Camera>();
-		Make("Help", Get<FTKHelp.Encyclopedia>().m_PageRoot).AddComponent<FTKHelp.Page>();
+		// The encyclopedia's pages, named by the page ids of the places.
+		foreach (string page in new[] { "Town", "Dungeon", "Sanctum", "StoneHero", "Haunt", "MiniEncounter", "Utility", "Portal", "AirShip", "AlluringPool" })
+			Make(page, Get<FTKHelp.Encyclopedia>().m_PageRoot).AddComponent<FTKHelp.Page>().m_PageName = page;
 		Get<OverworldCamera>().m_TitleCamera.m_TitleSet.gameObject.AddComponent<Diorama>();
 		Fill(Get<uiStartGame>().m_LoreStore.m_CardPrefab, 0);
 		Fill(hub.m_FTKVersionPrefab, 0);

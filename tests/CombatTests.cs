@@ -186,6 +186,28 @@ public class CombatTests : GameTests
 		Assert.Equal(hunter.FID, actor.m_CurrentVictimID);
 	}
 
+	// The warrior's discipline: its killing blow gives each ally out of focus a point back.
+	[Fact]
+	public void TheWarriorsDisciplineKillGivesAnAllyOutOfFocusAPoint()
+	{
+		m_Cow = StartNewGame();
+		StartFight("banditA", "fight");
+		EnemyDummy bandit = Session.m_EnemyDummies.Values.Single();
+		bandit.m_CurrentHealth = 1000;
+		CharacterDummy actor;
+		while ((actor = NextActor()) != m_Cow.m_CurrentDummy)
+			FinishTurn(actor, uiBattleButton.BattleButtonType.attack);
+		bandit.m_CurrentHealth = 1;
+		bandit.ToggleDodgeCoolDown(true);
+		CharacterStats scholar = FTKHub.Instance.GetCOWByTurnIndex(2).m_CharacterStats;
+		scholar.UpdateFocusPoints(-scholar.m_FocusPoints, true);
+		// Focus on every slot makes the blow land.
+		m_Cow.m_CharacterStats.SpentFocus = 3;
+		FinishTurn(actor, uiBattleButton.BattleButtonType.attack);
+		Assert.False(bandit.m_IsAlive);
+		Assert.Equal(1, scholar.m_FocusPoints);
+	}
+
 	// XP raises the level at each threshold of the table (the XP the next level needs); the level
 	// up keeps the damage taken and adds to the hero's health.
 	[Fact]

@@ -29,6 +29,11 @@ public class DungeonTests : GameTests
 		Assert.All(FTKHub.Instance.m_CharacterOverworlds.Where(c => c != cow), c => Assert.Equal(0, c.m_CharacterStats.m_PlayerXP));
 		Assert.True(statue.m_Deactivated);
 		Assert.False(statue.ShowLocationMenu());
+		// The statue's own talker tells of the tribute; read, its message closes the menu.
+		Step(() => FTKUI.Instance.m_PortraitMessage.m_IsFullyOpened);
+		Assert.Equal(FTK_talkingHeadDB.Get(statue.GetIDString()).GetDisplayName(), FTKUI.Instance.m_PortraitMessage.m_Name.text);
+		FTKClickAnywhere.Instance.m_Button.onClick.Invoke();
+		Assert.Equal("Shutdown", uiLocationMenuDisplay.Instance.m_FSM.Fsm.SentEvents.Last());
 		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(FTK_statistic.ID.STAT_HERO_STATUES_TRIBUTED).Value.Value);
 	}
 
@@ -280,8 +285,19 @@ public class DungeonTests : GameTests
 		Assert.Equal(haunt.m_HexLand.GetHexLandID(), awakening.m_HexlandID);
 		Assert.Equal(GameFlow.Instance.RoundsPerDay, awakening.m_RoundCount);
 		Assert.False(HauntManager.IsScourgeActive(HauntManager.Scourge.BanditKing));
-		// The awakening's turn comes.
-		haunt.ActivateHaunt();
+		// The awakening, moved to the next round, comes: the haunt's own talker tells of it, and
+		// once read the round goes on to the first hero's turn.
+		GameLogic.Instance.m_ScheduleEvents.Remove(awakening);
+		GameLogic.Instance.QueueEvent(GameLogic.EventType.Scourge, 1, awakening.m_HexlandID);
+		EndTurn(1);
+		EndTurn(2);
+		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
+		uiEndTurnButton.Instance.m_Button.onClick.Invoke();
+		GameFlow.Instance.EndTurn();
+		Step(() => FTKUI.Instance.m_PortraitMessage.m_IsFullyOpened);
+		Assert.Equal(FTK_talkingHeadDB.Get(FTK_talkingHead.ID.Haunt01).GetDisplayName(), FTKUI.Instance.m_PortraitMessage.m_Name.text);
+		FTKClickAnywhere.Instance.m_Button.onClick.Invoke();
+		WaitForTurn(0);
 		Assert.True(HauntManager.IsScourgeActive(HauntManager.Scourge.BanditKing));
 		Assert.False(haunt.m_Hidden);
 		List<MiniHexSanctum> sanctums = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Sanctum).Cast<MiniHexSanctum>().ToList();

@@ -26,6 +26,19 @@ public class NewGameTests : GameTests
 		Assert.True(cow.m_CharacterStats.m_HealthCurrent > 5 && cow.m_CharacterStats.m_HealthCurrent == cow.m_CharacterStats.MaxHealth);
 	}
 
+	// The setup screen starts the game at the difficulty last chosen there: the hard one's life
+	// pool, chaos meter and chaos rounds.
+	[Fact]
+	public void TheChosenDifficultysValuesReachTheGame()
+	{
+		PlayerPrefs.SetInt("DungeonCrawl:GameDiff", (int)GameDifficulty.DifficultyType.Hard);
+		StartNewGame();
+		Assert.Equal(GameDifficulty.DifficultyType.Hard, GameFlow.Instance.m_GameDifficultyType);
+		Assert.Equal(3, GameFlow.Instance.m_LifePool);
+		Assert.Equal(5, GameFlow.Instance.MaxChaosCounter);
+		Assert.Equal(3, GameLogic.Instance.m_ScheduleEvents.First(e => e.m_Type == GameLogic.EventType.Chaos).m_RoundCount);
+	}
+
 	[Fact]
 	public void EndTurnHandsTheTurnToTheNextHeroAndTheLastStartsTheNextRound()
 	{

@@ -32,6 +32,38 @@ public class TownTests : GameTests
 		Assert.Equal(1, cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.herbGodsbeard1));
 	}
 
+	// The town's pipe upgrade raises the buyer's pipe a step at each purchase.
+	[Fact]
+	public void BuyingThePipeUpgradeRaisesTheHerosPipe()
+	{
+		CharacterOverworld cow = StartNewGame();
+		cow.m_CharacterStats.ChangeGold(190);
+		OpenShop(cow, cow.m_HexLand.m_POI);
+		Buy("STR_pipeUpgrade");
+		Assert.Equal(FTK_pipe.ID.pipe2, cow.m_CharacterStats.m_Pipe);
+		// The market restocks when the tier rises.
+		GameFlow.Instance.m_RoundCount = 30;
+		GameLogic.Instance.m_TownManager.UpdateTurnMC(GameLogic.Instance.GetGameDef(), true);
+		uiBuyMenuHud.Instance.Refresh();
+		Buy("STR_pipeUpgrade");
+		Assert.Equal(FTK_pipe.ID.pipe3, cow.m_CharacterStats.m_Pipe);
+		Assert.False(cow.HasInventoryItem(FTK_itembase.ID.pipeUpgrade));
+	}
+
+	// The menu's more info (its button calls OnMoreInfo) opens the encyclopedia at the place's page.
+	[Fact]
+	public void MoreInfoOpensThePlacesPageOfTheEncyclopedia()
+	{
+		CharacterOverworld cow = StartNewGame();
+		OpenMenu(cow, cow.m_HexLand.m_POI);
+		Assert.True(uiLocationMenuDisplay.Instance.m_MoreInfoButton.gameObject.activeSelf);
+		uiLocationMenuDisplay.Instance.OnMoreInfo();
+		FTKHelp.Encyclopedia help = FTKHelp.Encyclopedia.Instance;
+		Assert.Same(help, FTKInput.Instance.GetFocus());
+		Assert.Equal("Town", help.m_CurrentPage.m_PageName);
+		Assert.True(help.m_CurrentPage.gameObject.activeSelf);
+	}
+
 	[Fact]
 	public void HeroRestsAtTheInnAndIsHealedAtTheHealer()
 	{
@@ -113,6 +145,25 @@ public class TownTests : GameTests
 		Assert.Equal(1, cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.swordShort));
 		Assert.Equal(0, cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.axeHand));
 		Assert.Equal("axeHand", cow.m_Avatar.m_Weapon.name.Replace("(Clone)", ""));
+	}
+
+	// Armour, helmet, boots and shield each add their defence to the hero's armour while worn.
+	[Fact]
+	public void WornArmourRaisesTheHerosArmour()
+	{
+		CharacterOverworld cow = StartNewGame();
+		int armor = cow.m_CharacterStats.TotalArmor;
+		FTK_itembase.ID[] gear = { FTK_itembase.ID.armorLeather, FTK_itembase.ID.helmetLeather, FTK_itembase.ID.bootsLeather, FTK_itembase.ID.shieldWooden };
+		foreach (FTK_itembase.ID item in gear)
+			cow.AddItemToBackpack(item, false);
+		uiPlayerInventory.Instance.ShowCharacterInventory(cow, false);
+		foreach (FTK_itembase.ID item in gear)
+			ItemMenu(item).m_EquipButton.onClick.Invoke();
+		Assert.Equal(armor + 6, cow.m_CharacterStats.TotalArmor);
+		// A two handed bow puts the shield away, and its defence with it.
+		cow.AddItemToBackpack(FTK_itembase.ID.bowHunting, false);
+		cow.ForceEquip(FTK_itembase.ID.bowHunting, false);
+		Assert.Equal(armor + 4, cow.m_CharacterStats.TotalArmor);
 	}
 
 	[Fact]

@@ -1005,7 +1005,15 @@ namespace GridEditor
 
 			trinketSeeingAstronomer,
 
-			helmetDeathKnight
+			helmetDeathKnight,
+
+			armorLeather,
+
+			helmetLeather,
+
+			bootsLeather,
+
+			shieldWooden
 		}
 
 		/// <summary>

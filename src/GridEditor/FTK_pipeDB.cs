@@ -9,9 +9,12 @@ namespace GridEditor
 			return IsContain(next) ? next : FTK_pipe.ID.None;
 		}
 
+		// The row of the current hero's next pipe when this item buys it; null for another item and
+		// past the last pipe.
 		public FTK_pipe GetPipeEntryFromItem(FTK_itembase.ID _item)
 		{
-			return System.Array.Find(m_Array, _p => _p.m_PipeItem == _item);
+			FTK_pipe.ID next = GetNextPipe(GameLogic.Instance.GetCurrentCOW());
+			return next != FTK_pipe.ID.None && GetEntry(next).m_PipeItem == _item ? GetEntry(next) : null;
 		}
 	}
 }
