@@ -152,6 +152,9 @@ public static class BootScene
 		defButton.AddComponent<UnityEngine.UI.Button>();
 		config.m_GameDefButtonPrefab = defButton.AddComponent<StartGameFE.GameDefButton>();
 		config.m_GameDefButtonPrefab.m_GameDefNameText = Make("Text", defButton.transform).AddComponent<UnityEngine.UI.Text>();
+		// The online game's room message, password and region each sit on a row of their own.
+		foreach (Transform row in new[] { config.m_RoomMessage.transform, config.m_Password.transform, config.m_RegionRoot.transform })
+			row.SetParent(Make(row.name + "Row", config.transform).transform, false);
 		Get<uiStartGame>().m_UseOnlineSinglePlayer = false;
 		// Character creation: the slot template, one target per seat and the tip.
 		uiCharacterCreateRoot create = Get<uiStartGame>().m_CreateCharacterRoot;

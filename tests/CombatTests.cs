@@ -186,24 +186,23 @@ public class CombatTests : GameTests
 		Assert.Equal(hunter.FID, actor.m_CurrentVictimID);
 	}
 
-	// The warrior's discipline: its killing blow gives each ally out of focus a point back.
+	// The warrior's discipline: its killing blow gives each ally out of focus a point back. (Its
+	// ambush has it strike first.)
 	[Fact]
 	public void TheWarriorsDisciplineKillGivesAnAllyOutOfFocusAPoint()
 	{
 		m_Cow = StartNewGame();
-		StartFight("banditA", "fight");
+		StartFight("banditA", "ambush");
 		EnemyDummy bandit = Session.m_EnemyDummies.Values.Single();
-		bandit.m_CurrentHealth = 1000;
-		CharacterDummy actor;
-		while ((actor = NextActor()) != m_Cow.m_CurrentDummy)
-			FinishTurn(actor, uiBattleButton.BattleButtonType.attack);
 		bandit.m_CurrentHealth = 1;
 		bandit.ToggleDodgeCoolDown(true);
 		CharacterStats scholar = FTKHub.Instance.GetCOWByTurnIndex(2).m_CharacterStats;
 		scholar.UpdateFocusPoints(-scholar.m_FocusPoints, true);
+		CharacterDummy warrior = NextActor();
+		Assert.Same(m_Cow.m_CurrentDummy, warrior);
 		// Focus on every slot makes the blow land.
 		m_Cow.m_CharacterStats.SpentFocus = 3;
-		FinishTurn(actor, uiBattleButton.BattleButtonType.attack);
+		FinishTurn(warrior, uiBattleButton.BattleButtonType.attack);
 		Assert.False(bandit.m_IsAlive);
 		Assert.Equal(1, scholar.m_FocusPoints);
 	}
