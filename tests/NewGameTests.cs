@@ -1,7 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using GridEditor;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +62,47 @@ public class NewGameTests : GameTests
 		Assert.DoesNotContain(cow, from.m_PlayersInHex);
 		Assert.Equal(actions - 1, cow.m_CharacterStats.m_ActionPoints);
 		Assert.False(cow.m_IsMoving);
+	}
+
+	// The movement graph, tracking, draws the path to a hex: the steps within the hero's action
+	// points in the movement list, the rest apart. A click within them hands the path to the graph
+	// in its "Move Path" list; a click beyond them moves nothing and sounds the invalid action.
+	[Fact]
+	public void AClickedHexWithinTheActionPointsBecomesTheMovePathAndOneBeyondIsRefused()
+	{
+		CharacterOverworld cow = StartNewGame();
+		FTKUI.Instance.m_MovementSlots.ComputeActionSlotResults(cow);
+		int actions = cow.m_CharacterStats.m_ActionPoints;
+		Movement movement = Movement.Instance;
+		Fsm graph = movement.m_MovementFSM.Fsm;
+		ArrayList movePath = FTKUtil.GetPlaymakerListByName(movement.m_MovementFSM.gameObject, "Move Path")._arrayList;
+		graph.ActiveStateName = "Tracking";
+		HexLand near = HexStepsAway(cow.m_HexLand, 2);
+		movement.ClickHex(near);
+		Assert.Equal(2, movePath.Count);
+		Assert.Same(near, movePath[1]);
+		Assert.Equal(movement.m_HexList, movePath.Cast<HexLand>());
+		Assert.Empty(movement.m_HexListPartial);
+		Assert.Equal("Move", graph.SentEvents.Last());
+		HexLand far = HexStepsAway(cow.m_HexLand, actions + 1);
+		int sent = graph.SentEvents.Count;
+		movement.ClickHex(far);
+		Assert.Equal(actions, movement.m_HexList.Count);
+		Assert.Same(far, Assert.Single(movement.m_HexListPartial));
+		Assert.Equal(FTKHex.ActiveMode.OutOfRange, movement.m_LastDrawPathMode);
+		Assert.Same(near, movePath[1]);
+		Assert.Equal(sent, graph.SentEvents.Count);
+		Assert.Equal(AkSoundEngine.GetIDFromString("Play_gui_ex_invalid_action"), AkSoundEngine.PostedEvents.Last());
+	}
+
+	// A land hex that the game's path finder reaches from _from in _steps steps over empty hexes.
+	static HexLand HexStepsAway(HexLand _from, int _steps)
+	{
+		return FTKHex.Instance.m_AllLandHexes.First(h =>
+		{
+			List<HexLand> path = null;
+			return HexLand.FindPath(_from, h, HexLand.PathFindingStartState.OnLand, ref path) && path.Count == _steps + 1 && path.Skip(1).All(p => !p.HasPOI());
+		});
 	}
 
 	// The seeded path must give the same range as the engine's: min inclusive, max exclusive.
