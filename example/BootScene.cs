@@ -177,6 +177,8 @@ public static class BootScene
 		movement.m_MovementFSM = hub.m_Movement;
 		movement.m_CursorHexRenderer = Make("Cursor", movement.transform).AddComponent<HexLandRenderer>();
 		movement.gameObject.AddComponent<PlayMakerArrayListProxy>().referenceName = "Move Path";
+		// The movement graph's turn start ends in its "Tracking" state, where it follows the hovered hex.
+		hub.m_Movement.Fsm.OnEvent = _event => { if (_event == "startTurn") hub.m_Movement.Fsm.ActiveStateName = "Tracking"; };
 		// The kinds of shop and the item types each one stocks.
 		GridEditor.FTK_itembase.ObjectType[] arms = { GridEditor.FTK_itembase.ObjectType.weapon, GridEditor.FTK_itembase.ObjectType.shield };
 		GridEditor.FTK_itembase.ObjectType[] armor = { GridEditor.FTK_itembase.ObjectType.armor, GridEditor.FTK_itembase.ObjectType.helmet, GridEditor.FTK_itembase.ObjectType.boots };
