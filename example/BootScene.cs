@@ -113,6 +113,16 @@ public static class BootScene
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Dungeon] = Menu("DungeonMenu", "OnLoadParty");
 		// A port's boats for sale and its boat services.
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Utility] = Menu("UtilityMenu", "OnVisitShop", "OnTownService");
+		// A haunt's fight (its minions' portraits unknown), a pool's and a portal's way on, an
+		// airship's boarding and flights (each with its own check), a sanctum's lore and the way out.
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Haunt] = Menu("HauntMenu", "OnFight");
+		Get<FTKUI>().m_EncounterUnknown = new Sprite();
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.AlluringPool] = Menu("AlluringPoolMenu", "OnEnterPool");
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Portal] = Menu("PortalMenu", "OnEnterPortal");
+		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Sanctum] = Menu("SanctumMenu");
+		uiLocationMenu airship = Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.AirShip] = Menu("AirShipMenu", "OnLoadParty", "OnLoadPartyAndLaunch", "OnLaunch", "OnLand");
+		foreach ((uiLocationMenu.Entry entry, string check) in airship.m_Entries.Zip(new[] { "CheckLoadPartyButton", "CheckLoadAndLaunchButton", "CheckLaunchButton", "CheckLandButton" }))
+			entry.m_CheckFunc = check;
 		Get<uiLocationMenuDisplay>().m_LeaveOrEndTurnEntry = new uiLocationMenu.Entry { m_Func = "OnLeaveOrEndTurn", m_DisplayAs = "STR_buttonLeave" };
 		// The menu is on with its root hidden; its panel takes the input, its entries and portraits
 		// are templates, and the shop, quest board and services slide in over it.
@@ -247,7 +257,8 @@ public static class BootScene
 		statusIcons.m_FirstPrefab = Make("StatusIcons", statusIcons.transform).AddComponent<CharacterDummyStatusIcons>();
 		Fill(Get<FTKUI>().m_RewardWindow.GetComponent<uiRewardWindowHUD>(), 0);
 		Fill(Add<uiStaticMessageHud>("uiStaticMessageHud", canvas), 0);
-		// The heroes' and the foes' slot rollers and the hero's attack and flee buttons.
+		// The heroes' and the foes' slot rollers and the hero's combat actions, one button each
+		// (attackcrit has no action); the hub's graphs name the same stance object.
 		foreach (string roller in new[] { "m_PlayerSlots", "m_EnemySlots" })
 		{
 			SlotControl slots = Make(roller, canvas).AddComponent<SlotControl>();
@@ -255,7 +266,9 @@ public static class BootScene
 			typeof(FTKUI).GetField(roller).SetValue(Get<FTKUI>(), slots);
 		}
 		uiBattleStanceButtons stance = Get<FTKUI>().m_BattleStanceButtons;
-		foreach (uiBattleButton.BattleButtonType type in new[] { uiBattleButton.BattleButtonType.attack, uiBattleButton.BattleButtonType.flee })
+		UnityEngine.Object.Destroy(hub.m_BattleStanceButtons);
+		hub.m_BattleStanceButtons = stance.gameObject;
+		foreach (uiBattleButton.BattleButtonType type in Enum.GetValues(typeof(uiBattleButton.BattleButtonType)).Cast<uiBattleButton.BattleButtonType>().Where(t => t != uiBattleButton.BattleButtonType.attackcrit))
 		{
 			GameObject go = Make(type.ToString(), stance.transform);
 			go.AddComponent<UnityEngine.UI.Image>();
@@ -402,6 +415,8 @@ public static class BootScene
 		// An enemy's choices; hovering one tells of it, and a sneak's or an ambush's shows its roll's legend.
 		encounter.m_EnemyPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Fight, "UseFightButton", false, "OnFightMouseOver"), Button(SubPanelBaseBase.ButtonID.Ambush, "UseAmbushButton", true, "OnAmbushMouseOver", "OnMouseOff"),
 			Button(SubPanelBaseBase.ButtonID.Sneak, "UseSneakButton", true, "OnSneakMouseOver", "OnMouseOff"), Button(SubPanelBaseBase.ButtonID.Defend, "UseGotAmbushedButton", false, "OnDefendMouseOver"), Button(SubPanelBaseBase.ButtonID.Retreat, "UseRetreatButton", false, "OnRetreatMouseOver") };
+		// A fallen hero met on a hex may be revived.
+		encounter.m_RevivalPanel.m_ButtonInfos = new[] { Button(SubPanelBaseBase.ButtonID.Revive0, "OnRevive") };
 		// The world camera greys out what lies outside an enemy's range.
 		Get<OverworldCamera>().gameObject.AddComponent<Colorful.Grayscale>();
 		Get<OverworldCamera>().m_CompImage = Get<OverworldCamera>().gameObject.AddComponent<FTKCompImage>();

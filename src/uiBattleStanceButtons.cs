@@ -150,11 +150,13 @@ public class uiBattleStanceButtons : FTKInputFocus, IFocusSlotCallBack
 		FTKUI.Instance.m_PlayerSlots.ComputeShieldTauntSlotResults(CombatCow, true);
 	}
 
-	// The choice menu equips the weapon; its cancel brings these buttons back.
+	// The choice menu equips the weapon, which takes the hero's turn; its cancel brings these
+	// buttons back.
 	public void EngageEquipWeapon()
 	{
+		CharacterDummy dummy = CombatDummy;
 		BattleButtonsOff(false);
-		FTKUI.Instance.m_ChooseRewardMenu.InitializeEquipWeaponCombat(CombatCow, null);
+		FTKUI.Instance.m_ChooseRewardMenu.InitializeEquipWeaponCombat(CombatCow, new ContinueFSM(_v => uiChooseRewardMenu.AcceptChooseReward(_v, new ContinueFSM(() => FTKUI.Instance.m_PlayerSlots.BypassCombatSlots(dummy, false, false, false)))));
 	}
 
 	// The heal takes the hero's turn.

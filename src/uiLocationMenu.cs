@@ -2,7 +2,8 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-// The entries a kind of place offers: each calls On<Name>(CharacterOverworld) of the place, when its On<Name>Check allows.
+// The entries a kind of place offers: each calls On<Name>(CharacterOverworld) of the place, when its
+// check (m_CheckFunc, or else On<Name>Check) allows.
 public class uiLocationMenu : MonoBehaviour
 {
 	[Serializable]
@@ -10,6 +11,7 @@ public class uiLocationMenu : MonoBehaviour
 	{
 		public string m_Func;
 		public string m_DisplayAs;
+		public string m_CheckFunc;
 	}
 
 	public static string SetAppearanceFunc = "SetMenuEntryAppearance";
@@ -33,7 +35,7 @@ public class uiLocationMenu : MonoBehaviour
 		{
 			return;
 		}
-		MethodInfo check = _poi.GetType().GetMethod(_entry.m_Func + "Check");
+		MethodInfo check = _poi.GetType().GetMethod(string.IsNullOrEmpty(_entry.m_CheckFunc) ? _entry.m_Func + "Check" : _entry.m_CheckFunc);
 		if (check != null && !(bool)check.Invoke(_poi, new object[] { _cow, _isStartOfTurn }))
 		{
 			return;

@@ -99,9 +99,29 @@ public class uiPlayerMiniInventory : MonoBehaviour
 		m_Talent.text = (m_InventoryOwner.m_CharacterStats.Talent*100).ToString();
 	}
 
+	// The panel follows the hero's containers while it shows and opens on the hero's last category.
 	public void ShowCharacterMiniInventory(CharacterOverworld _cow)
 	{
-		
+		CloseMiniInventory();
+		m_InventoryOwner = _cow;
+		PlayerInventory playerInventory = m_InventoryOwner.m_PlayerInventory;
+		playerInventory.m_ContainerBackpack.ChangeEvent += BackpackChangeEvent;
+		playerInventory.m_ContainerHead.ChangeEvent += HeadChangeEvent;
+		playerInventory.m_ContainerBody.ChangeEvent += BodyChangeEvent;
+		playerInventory.m_ContainerFoot.ChangeEvent += FootChangeEvent;
+		playerInventory.m_ContainerLeftHand.ChangeEvent += LeftHandChangeEvent;
+		playerInventory.m_ContainerRightHand.ChangeEvent += RightHandChangeEvent;
+		playerInventory.m_ContainerTrinket.ChangeEvent += TrinketChangeEvent;
+		gameObject.SetActive(true);
+		UpdateStatsText();
+		RightHandChangeEvent(playerInventory.m_ContainerRightHand);
+		LeftHandChangeEvent(playerInventory.m_ContainerLeftHand);
+		HeadChangeEvent(playerInventory.m_ContainerHead);
+		BodyChangeEvent(playerInventory.m_ContainerBody);
+		FootChangeEvent(playerInventory.m_ContainerFoot);
+		UpdateTrinketsUI();
+		UpdateBackpackUI();
+		SetBackpackCatagory(_cow.m_SelectedBackpackCategory.ToString());
 	}
 
 

@@ -122,6 +122,70 @@ public class CombatTests : GameTests
 		Assert.Equal(CharacterDummy.AttackResponse.Death, hit.m_AttackResponse);
 	}
 
+	// A hero on an enemy's hex may retreat from the enemy panel: the focus put on a roll comes back
+	// and the movement graph is told to take the hero back; the enemy stays.
+	[Fact]
+	public void AHeroRetreatsFromTheEnemyPanelAndGetsItsFocusBack()
+	{
+		m_Cow = StartNewGame();
+		PlayMakerFSM movement = WalkOntoEnemy("banditA");
+		CharacterStats stats = m_Cow.m_CharacterStats;
+		stats.UpdateFocusPoints(-1);
+		stats.SpentFocus = 1;
+		uiEnemyPoiMenu panel = OpenEnemyPanel("Arrive_EnemyPOI", new ContinueFSM(movement.Fsm, null));
+		Assert.True(panel.m_Buttons[SubPanelBaseBase.ButtonID.Retreat].gameObject.activeSelf);
+		Press(SubPanelBaseBase.ButtonID.Retreat);
+		Assert.Equal("menuRetreat", movement.Fsm.SentEvents.Last());
+		CloseEncounterMenu();
+		Assert.Equal(0, stats.SpentFocus);
+		Assert.Equal(stats.MaxFocus, stats.m_FocusPoints);
+		Assert.IsType<MiniHexEnemy>(m_EnemyHex.m_POI);
+	}
+
+	// A hero who reaches a fallen hero's hex is offered to revive it; the revival brings the fallen
+	// hero back and the movement graph goes on.
+	[Fact]
+	public void AHeroRevivesAFallenHeroItMeets()
+	{
+		m_Cow = StartNewGame();
+		CharacterOverworld fallen = FTKHub.Instance.GetCOWByTurnIndex(1);
+		fallen.m_WaitForRespawn = true;
+		uiEncounterMenu menu = FTKUI.Instance.m_EncounterMenu;
+		ContinueFSM cfsm = new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, null);
+		FTKUI.Instance.EnableEncounterMenu(true, cfsm);
+		Step(() => menu.m_MenuFSM.Fsm.SentEvents.Contains("initializeRevival"));
+		menu.m_MenuFSM.Fsm.ActiveStateName = "Revival Menu";
+		menu.GenerateMenu(true);
+		Assert.True(menu.m_RevivalPanel.m_Buttons[SubPanelBaseBase.ButtonID.Revive0].gameObject.activeSelf);
+		menu.m_RevivalPanel.m_Buttons[SubPanelBaseBase.ButtonID.Revive0].m_Button.onClick.Invoke();
+		// The hero's animator graph plays the revive clip back to idle.
+		Engine.Step();
+		fallen.m_Avatar.m_Animator.Play("Idle");
+		Step(() => Movement.Instance.m_MovementFSM.Fsm.SentEvents.LastOrDefault() == "reviveFinished");
+		Assert.False(fallen.m_WaitForRespawn);
+	}
+
+	// A hero with a second weapon in its pack may take it up in the fight from its stance buttons:
+	// the choice list equips it and the hero's turn passes without an attack.
+	[Fact]
+	public void AHeroTakesUpAnotherWeaponInTheFightInsteadOfAttacking()
+	{
+		m_Cow = StartNewGame();
+		m_Cow.AddItemToBackpack(FTK_itembase.ID.axeHand, false);
+		StartFight("banditA", "fightsolo");
+		CharacterDummy hero = m_Cow.m_CurrentDummy, actor;
+		while ((actor = NextActor()) != hero)
+			FinishTurn(actor, uiBattleButton.BattleButtonType.attack);
+		Assert.True(FTKUI.Instance.m_BattleStanceButtons.m_Buttons.Single(b => b.m_ButtonType == uiBattleButton.BattleButtonType.equipweapon).gameObject.activeSelf);
+		Click(uiBattleButton.BattleButtonType.equipweapon);
+		uiChooseRewardButton axe = FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetComponentsInChildren<uiChooseRewardButton>().First();
+		axe.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.Equal(FTK_itembase.ID.axeHand, m_Cow.m_WeaponID);
+		Step(() => hero.m_CharacterDummyFSM.Fsm.SentEvents.Contains("SkipFinished"));
+		Assert.DoesNotContain("StanceSelected", hero.m_CharacterDummyFSM.Fsm.SentEvents);
+		Assert.Equal(16, Session.m_EnemyDummies.Values.Single().m_CurrentHealth);
+	}
+
 	// Attack up (the glory orb) multiplies a hero's maximum damage by one plus its value and wears
 	// off after its turns on the timeline.
 	[Fact]
@@ -218,16 +282,7 @@ public class CombatTests : GameTests
 	{
 		for (int i = 0; i < FTKHub.Instance.m_CharacterOverworlds.Count; i++)
 			FTKHub.Instance.m_Dummies[i].GetComponent<CharacterDummy>().SetCharacterOverworld(FTKHub.Instance.GetCOWByTurnIndex(i).gameObject);
-		m_EnemyHex = m_Cow.m_HexLand.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI());
-		GameFlowMC.Instance.RPC("SpawnEnemyHex", m_EnemyHex.m_ParentIndex, m_EnemyHex.m_Index, _enemy);
-		Step(() => m_EnemyHex.m_POI is MiniHexEnemy);
-		PlayMakerFSM movement = Movement.Instance.m_MovementFSM;
-		FTKUI.Instance.m_MovementSlots.ComputeActionSlotResults(m_Cow);
-		movement.Fsm.ActiveStateName = "Tracking";
-		m_Cow.StartMovementCycle();
-		m_Cow.MoveTo(m_EnemyHex, 0, 1, true);
-		Assert.Equal(CharacterOverworld.MovementMode.Attack, m_Cow.m_MovementMode);
-		Step(() => movement.Fsm.SentEvents.Contains("MoveComplete"));
+		PlayMakerFSM movement = WalkOntoEnemy(_enemy);
 		uiEnemyPoiMenu panel = OpenEnemyPanel("Arrive_EnemyPOI", new ContinueFSM(movement.Fsm, null));
 		Assert.True(panel.m_Buttons[SubPanelBaseBase.ButtonID.Fight].gameObject.activeSelf);
 		Press(SubPanelBaseBase.ButtonID.Fight);
@@ -242,6 +297,21 @@ public class CombatTests : GameTests
 		Step(() => camera.Fsm.SentEvents.Contains("EnterEncounterComplete"));
 		OverworldCamera.Instance.EnterCombat();
 		Step(() => MC.m_FightOrder != null && MC.m_FightOrder.Count > 0);
+	}
+
+	PlayMakerFSM WalkOntoEnemy(string _enemy)
+	{
+		m_EnemyHex = m_Cow.m_HexLand.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI());
+		GameFlowMC.Instance.RPC("SpawnEnemyHex", m_EnemyHex.m_ParentIndex, m_EnemyHex.m_Index, _enemy);
+		Step(() => m_EnemyHex.m_POI is MiniHexEnemy);
+		PlayMakerFSM movement = Movement.Instance.m_MovementFSM;
+		FTKUI.Instance.m_MovementSlots.ComputeActionSlotResults(m_Cow);
+		movement.Fsm.ActiveStateName = "Tracking";
+		m_Cow.StartMovementCycle();
+		m_Cow.MoveTo(m_EnemyHex, 0, 1, true);
+		Assert.Equal(CharacterOverworld.MovementMode.Attack, m_Cow.m_MovementMode);
+		Step(() => movement.Fsm.SentEvents.Contains("MoveComplete"));
+		return movement;
 	}
 
 	// The movement graph sets the panel's mode by how the hero arrived and has the encounter menu

@@ -301,6 +301,27 @@ public class DungeonTests : GameTests
 		Assert.False(haunt.ShowLocationMenu());
 	}
 
+	// The forest haunt's menu offers its fight: the party goes against the haunt's enemy set.
+	[Fact]
+	public void PartyFightsTheHauntFromItsMenu()
+	{
+		CharacterOverworld cow = StartNewGame();
+		MiniHexHaunt haunt = (MiniHexHaunt)FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.Haunt).Single();
+		StandAt(cow, haunt);
+		OpenMenu(cow, haunt);
+		Assert.Equal(new[] { "OnFight", "OnLeaveOrEndTurn" }, uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>().Select(e => e.m_MethodInfo.Name));
+		// The dummy graphs bind each hero to a dummy; the camera graph loads the diorama inside the
+		// event it gets, so the test loads it first.
+		for (int i = 0; i < FTKHub.Instance.m_CharacterOverworlds.Count; i++)
+			FTKHub.Instance.m_Dummies[i].GetComponent<CharacterDummy>().SetCharacterOverworld(FTKHub.Instance.GetCOWByTurnIndex(i).gameObject);
+		DioramaManager.Instance.m_LoadDioramaName = haunt.GetDioramaCode(0);
+		OverworldCamera.Instance.LoadDiorama();
+		Click("OnFight");
+		Assert.Equal("Camera Encounter Battle", OverworldCamera.Instance.m_FSM.Fsm.SentEvents.Last());
+		Assert.Equal(FTK_enemySetDB.Get(haunt.GetHauntDBEntry().m_EnemySet).GetEnemySet().Select(e => e.ToString()), EncounterSessionMC.Instance.m_SessionData.EncounterDatas.Single().EnemyTypes);
+		Assert.Equal("Shutdown", uiLocationMenuDisplay.Instance.m_FSM.Fsm.SentEvents.Last());
+	}
+
 	// Chaos spreads over the map: each round adds chaos hexes, a few at a time, toward the map's
 	// hex count times the chaos level and the difficulty's share; without chaos they decay away.
 	[Fact]

@@ -101,6 +101,20 @@ public class SeaTests : GameTests
 		Assert.Equal(water.Count, port.GetNearbyBoats().Count);
 	}
 
+	// A landed airship offers the flights its state allows: with the party near, boarding them,
+	// boarding and lifting off, or lifting off alone; no landing while it stands on land.
+	[Fact]
+	public void ALandedAirshipOffersBoardingAndLiftOffButNoLanding()
+	{
+		CharacterOverworld cow = StartNewGame();
+		HexLand field = cow.m_HexLand.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI());
+		GameFlowMC.Instance.RPC("SpawnAirShipMiniHex", field.m_ParentIndex, field.m_Index, cow.m_CharacterStats.m_ColorMain, MiniHexAirShip.State.Landed);
+		MiniHexAirShip airship = Assert.IsType<MiniHexAirShip>(field.m_POI);
+		cow.SnapTo(field, false, true);
+		OpenMenu(cow, airship);
+		Assert.Equal(new[] { "OnLoadParty", "OnLoadPartyAndLaunch", "OnLaunch", "OnLeaveOrEndTurn" }, Entries().Select(e => e.m_MethodInfo.Name));
+	}
+
 	// A hero attacks a foe on the water from its boat and the fight is fought on that boat; when
 	// the fight sinks it, the crew is washed up on a free shore and the boat is gone.
 	[Fact]

@@ -115,6 +115,28 @@ public class TownTests : GameTests
 		Assert.Equal("axeHand", cow.m_Avatar.m_Weapon.name.Replace("(Clone)", ""));
 	}
 
+	// The mini inventory shows the hero's name, gear and backpack by category, and follows the
+	// hero's containers while it shows.
+	[Fact]
+	public void HeroShowsItsMiniInventoryWhichFollowsItsPack()
+	{
+		CharacterOverworld cow = StartNewGame();
+		uiPlayerMiniInventory mini = FTKUI.Instance.m_PlayerMiniInventory;
+		mini.ShowCharacterMiniInventory(cow);
+		Assert.True(mini.gameObject.activeSelf);
+		Assert.Equal(cow.m_CharacterStats.m_CharacterName, mini.m_playerNameDisplay.text);
+		Assert.Equal(FTK_itembase.ID.swordShort, mini.m_RightHandUIContainer.GetItemIcon().m_ItemName);
+		Assert.Equal(1, mini.m_BackpackUIContainer.GetItemCountInCat(uiPlayerInventory.BackpackCatagory.Herbs));
+		mini.SetBackpackCatagory("Weapons");
+		Assert.True(mini.m_EmptyListMessage.gameObject.activeSelf);
+		cow.AddItemToBackpack(FTK_itembase.ID.axeHand, false);
+		Engine.Step();
+		Assert.Equal(1, mini.m_BackpackUIContainer.GetItemCountInCat(uiPlayerInventory.BackpackCatagory.Weapons));
+		Assert.False(mini.m_EmptyListMessage.gameObject.activeSelf);
+		cow.ForceEquip(FTK_itembase.ID.axeHand, false);
+		Assert.Equal(FTK_itembase.ID.axeHand, mini.m_RightHandUIContainer.GetItemIcon().m_ItemName);
+	}
+
 	[Fact]
 	public void HeroUsesAHealingHerbFromTheBackpack()
 	{
