@@ -145,14 +145,16 @@ public class DeveloperConsole : MonoBehaviour
 			.Select(mi => path[0] + "." + path[1] + "." + mi.Name).Where(n => n.StartsWith(_s)).Distinct();
 	}
 
-	// An object by name, or by a Parent/Child path as GameObject.Find takes it (from a parent anywhere);
-	// a hex, all named alike, by "big,small", the indices FTKHex.GetHexLand takes.
+	// An object by name (an active one first, else a hidden child of an active one, such as a combat
+	// dummy before its fight), or by a Parent/Child path as GameObject.Find takes it (from a parent
+	// anywhere); a hex, all named alike, by "big,small", the indices FTKHex.GetHexLand takes.
 	static GameObject Find(string _path)
 	{
 		string[] path = _path.Split('/', 2), ij = _path.Split(',');
 		if (ij.Length == 2 && int.TryParse(ij[0], out int big) && int.TryParse(ij[1], out int small))
 			return ((Component)((dynamic)FindObjectsOfType<Component>().First(c => c.GetType().Name == "FTKHex")).GetHexLand(big, small))?.gameObject;
-		return FindObjectsOfType<Transform>().Where(t => t.name == path[0]).Select(t => path.Length == 1 ? t : t.Find(path[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+		Transform[] live = FindObjectsOfType<Transform>();
+		return live.Concat(live.SelectMany(t => t.Cast<Transform>())).Where(t => t.name == path[0]).Select(t => path.Length == 1 ? t : t.Find(path[1])).Where(t => t != null).OrderBy(t => !t.gameObject.activeInHierarchy).FirstOrDefault()?.gameObject;
 	}
 
 	// A scene object parameter takes the object the argument names, or its component of the parameter's type.
@@ -162,6 +164,9 @@ public class DeveloperConsole : MonoBehaviour
 		object value = _type == typeof(GameObject) ? go : go?.GetComponents<Component>().FirstOrDefault(_type.IsInstanceOfType);
 		return value ?? throw new ArgumentException("No " + _type.Name + " " + _s);
 	}
+
+	// A continuation (a game type made from a graph) goes on in the graph of the object the argument names.
+	static object Continuation(ConstructorInfo _ctor, string _s) => _ctor.Invoke(_ctor.GetParameters().Select((p, i) => i == 0 ? ((PlayMakerFSM)Named(_s, typeof(PlayMakerFSM))).Fsm : p.HasDefaultValue ? p.DefaultValue : null).ToArray());
 
 	static Component FindComponent(GameObject _go, string _typeName) => _go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == _typeName);
 
@@ -198,6 +203,7 @@ public class DeveloperConsole : MonoBehaviour
 			_value = _type == typeof(string) ? _s
 				: _type.IsEnum ? Enum.Parse(_type, _s, true)
 				: _type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type) ? Named(_s, _type)
+				: _type.GetConstructors().FirstOrDefault(c => c.GetParameters().FirstOrDefault()?.ParameterType == typeof(HutongGames.PlayMaker.Fsm)) is ConstructorInfo graph ? Continuation(graph, _s)
 				: Convert.ChangeType(_s, _type, CultureInfo.InvariantCulture);
 			return true;
 		}

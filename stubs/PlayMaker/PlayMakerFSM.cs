@@ -12,6 +12,12 @@ public class PlayMakerFSM : MonoBehaviour
 	public FsmVariables FsmVariables => fsm.Variables;
 	public string ActiveStateName => fsm.ActiveStateName;
 
+	// The host (its console) takes the graph to the state that the graph would reach.
+	public void SetState(string stateName)
+	{
+		fsm.ActiveStateName = stateName;
+	}
+
 	public void SendEvent(string eventName)
 	{
 		Fsm.Event(eventName);
