@@ -146,8 +146,9 @@ public class DeveloperConsole : MonoBehaviour
 	}
 
 	// An active object by name or by a Parent/Child path (from a parent anywhere) as GameObject.Find
-	// takes it, a name with "#n" taking the n-th (from 0) of those so named there; a hex, all named
-	// alike, by "big,small", the indices FTKHex.GetHexLand takes.
+	// takes it, a name with "#n" taking the n-th (from 0) of those so named there, else a hidden child
+	// of an active object by its name (a combat dummy before its fight); a hex, all named alike, by
+	// "big,small", the indices FTKHex.GetHexLand takes.
 	static GameObject Find(string _path)
 	{
 		string[] ij = _path.Split(',');
@@ -160,7 +161,7 @@ public class DeveloperConsole : MonoBehaviour
 			if (step.Length > 1 && int.TryParse(step[1], out int n))
 				found = found.Skip(n).Take(1);
 		}
-		return found.FirstOrDefault()?.gameObject;
+		return (found.FirstOrDefault() ?? FindObjectsOfType<Transform>().SelectMany(t => t.Cast<Transform>()).FirstOrDefault(t => t.name == _path))?.gameObject;
 	}
 
 	// A hex shows as it is named, and a list or array shows its items.
@@ -174,6 +175,9 @@ public class DeveloperConsole : MonoBehaviour
 		object value = _type == typeof(GameObject) ? go : go?.GetComponents<Component>().FirstOrDefault(_type.IsInstanceOfType);
 		return value ?? throw new ArgumentException("No " + _type.Name + " " + _s);
 	}
+
+	// A continuation (a game type made from a graph) goes on in the graph of the object the argument names.
+	static object Continuation(ConstructorInfo _ctor, string _s) => _ctor.Invoke(_ctor.GetParameters().Select((p, i) => i == 0 ? ((PlayMakerFSM)Named(_s, typeof(PlayMakerFSM))).Fsm : p.HasDefaultValue ? p.DefaultValue : null).ToArray());
 
 	static Component FindComponent(GameObject _go, string _typeName) => _go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == _typeName);
 
@@ -210,6 +214,7 @@ public class DeveloperConsole : MonoBehaviour
 			_value = _type == typeof(string) ? _s
 				: _type.IsEnum ? Enum.Parse(_type, _s, true)
 				: _type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type) ? Named(_s, _type)
+				: _type.GetConstructors().FirstOrDefault(c => c.GetParameters().FirstOrDefault()?.ParameterType == typeof(HutongGames.PlayMaker.Fsm)) is ConstructorInfo graph ? Continuation(graph, _s)
 				: Convert.ChangeType(_s, _type, CultureInfo.InvariantCulture);
 			return true;
 		}
