@@ -129,8 +129,10 @@ public static class BootScene
 			entry.m_CheckFunc = check;
 		Get<uiLocationMenuDisplay>().m_LeaveOrEndTurnEntry = new uiLocationMenu.Entry { m_Func = "OnLeaveOrEndTurn", m_DisplayAs = "STR_buttonLeave" };
 		// The menu is on with its root hidden; its panel takes the input, its entries and portraits
-		// are templates, and the shop, quest board and services slide in over it.
+		// are templates, and the shop, quest board and services slide in over it. Its more-info
+		// button opens the place's page.
 		Get<uiLocationMenuDisplay>().m_MenuPanel.gameObject.AddComponent<FTKInputFocus>();
+		Get<uiLocationMenuDisplay>().m_MoreInfoButton.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(Get<uiLocationMenuDisplay>().OnMoreInfo);
 		Fill(Get<uiLocationMenuDisplay>().m_EntryPrefab, 0);
 		Fill(Get<uiLocationMenuDisplay>().m_PortraitPrefab, 0);
 		Fill(Get<FTKUI>().m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab, 0);

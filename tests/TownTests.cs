@@ -50,14 +50,14 @@ public class TownTests : GameTests
 		Assert.False(cow.HasInventoryItem(FTK_itembase.ID.pipeUpgrade));
 	}
 
-	// The menu's more info (its button calls OnMoreInfo) opens the encyclopedia at the place's page.
+	// The menu's more-info button opens the encyclopedia at the place's page.
 	[Fact]
 	public void MoreInfoOpensThePlacesPageOfTheEncyclopedia()
 	{
 		CharacterOverworld cow = StartNewGame();
 		OpenMenu(cow, cow.m_HexLand.m_POI);
 		Assert.True(uiLocationMenuDisplay.Instance.m_MoreInfoButton.gameObject.activeSelf);
-		uiLocationMenuDisplay.Instance.OnMoreInfo();
+		uiLocationMenuDisplay.Instance.m_MoreInfoButton.GetComponent<Button>().onClick.Invoke();
 		FTKHelp.Encyclopedia help = FTKHelp.Encyclopedia.Instance;
 		Assert.Same(help, FTKInput.Instance.GetFocus());
 		Assert.Equal("Town", help.m_CurrentPage.m_PageName);
