@@ -118,7 +118,7 @@ public static class BootScene
 		// A port's boats for sale and its boat services.
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Utility] = Menu("UtilityMenu", "OnVisitShop", "OnTownService");
 		// A haunt's fight (its minions' portraits unknown), a pool's and a portal's way on, an
-		// airship's boarding and flights (each with its own check), a sanctum's lore and the way out.
+		// airship's boarding and flights (each with its own check), and a sanctum's way out alone.
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.Haunt] = Menu("HauntMenu", "OnFight");
 		Get<FTKUI>().m_EncounterUnknown = new Sprite();
 		Get<uiLocationMenuDisplay>().m_MenuDefinitions[MiniHexInfo.MiniHexType.AlluringPool] = Menu("AlluringPoolMenu", "OnEnterPool");
