@@ -497,15 +497,4 @@ public class DungeonTests : GameTests
 		Assert.Same(_poi.m_HexLand, _cow.m_HexLand);
 	}
 
-	static void OpenMenu(CharacterOverworld _cow, MiniHexInfo _poi)
-	{
-		_poi.ShowLocationMenu(_cow, true, new ContinueFSM(ContinueFSM.WaitClients.Self));
-		Assert.True(uiLocationMenuDisplay.Instance.IsShowing());
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
-	}
-
-	static void Click(string _entry)
-	{
-		uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>().Single(e => e.m_MethodInfo.Name == _entry).GetComponent<Button>().onClick.Invoke();
-	}
 }

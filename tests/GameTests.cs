@@ -100,6 +100,39 @@ public abstract class GameTests : IDisposable
 		return cow;
 	}
 
+	// The movement graph shows the place's menu once the hero stops there; the menu's graph then
+	// shows the entries.
+	protected static void OpenMenu(CharacterOverworld _cow, MiniHexInfo _poi)
+	{
+		_poi.ShowLocationMenu(_cow, true, new ContinueFSM(ContinueFSM.WaitClients.Self));
+		Assert.True(uiLocationMenuDisplay.Instance.IsShowing());
+		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+	}
+
+	// The entry asks the menu's graph for the sub-menu; the graph slides the main menu out.
+	protected static void OpenSubMenu(string _entry, GeneralMenuBase _sub)
+	{
+		Click(_entry);
+		Assert.Equal("ShowSubMenu", uiLocationMenuDisplay.Instance.m_FSM.Fsm.SentEvents.Last());
+		uiLocationMenuDisplay.Instance.SlideOutMainMenu();
+		Step(() => _sub.gameObject.activeSelf);
+	}
+
+	protected static uiLocationMenuEntry[] Entries()
+	{
+		return uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>();
+	}
+
+	protected static void Click(string _entry)
+	{
+		Entries().Single(e => e.m_MethodInfo.Name == _entry).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+	}
+
+	protected static UnityEngine.UI.Button Row(Transform _list, string _name)
+	{
+		return _list.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponentInChildren<UnityEngine.UI.Text>().text.StartsWith(_name + " ")).Select(t => t.GetComponent<UnityEngine.UI.Button>()).SingleOrDefault();
+	}
+
 	protected static void Step(System.Func<bool> _until, int _frames = 600)
 	{
 		for (int i = 0; i < _frames && !_until(); i++)

@@ -243,36 +243,6 @@ public class SeaTests : GameTests
 		Assert.Same(_to, _cow.m_HexLand);
 	}
 
-	static void OpenSubMenu(string _entry, GeneralMenuBase _sub)
-	{
-		Click(_entry);
-		Assert.Equal("ShowSubMenu", uiLocationMenuDisplay.Instance.m_FSM.Fsm.SentEvents.Last());
-		uiLocationMenuDisplay.Instance.SlideOutMainMenu();
-		Step(() => _sub.gameObject.activeSelf);
-	}
-
-	static void OpenMenu(CharacterOverworld _cow, MiniHexInfo _poi)
-	{
-		_poi.ShowLocationMenu(_cow, true, new ContinueFSM(ContinueFSM.WaitClients.Self));
-		Assert.True(uiLocationMenuDisplay.Instance.IsShowing());
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
-	}
-
-	static uiLocationMenuEntry[] Entries()
-	{
-		return uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>();
-	}
-
-	static void Click(string _entry)
-	{
-		Entries().Single(e => e.m_MethodInfo.Name == _entry).GetComponent<Button>().onClick.Invoke();
-	}
-
-	static Button Row(Transform _list, string _name)
-	{
-		return _list.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text.StartsWith(_name + " ")).Select(t => t.GetComponent<Button>()).SingleOrDefault();
-	}
-
 	static void Buy(string _name)
 	{
 		Row(uiBuyMenuHud.Instance.m_ListRoot, _name).onClick.Invoke();

@@ -358,39 +358,6 @@ public class TownTests : GameTests
 		OpenSubMenu("OnTownService", uiTownServiceMenu.Instance);
 	}
 
-	// The entry asks the menu's graph for the sub-menu; the graph slides the main menu out.
-	static void OpenSubMenu(string _entry, GeneralMenuBase _sub)
-	{
-		Click(_entry);
-		Assert.Equal("ShowSubMenu", uiLocationMenuDisplay.Instance.m_FSM.Fsm.SentEvents.Last());
-		uiLocationMenuDisplay.Instance.SlideOutMainMenu();
-		Step(() => _sub.gameObject.activeSelf);
-	}
-
-	// The movement graph shows the place's menu once the hero stops there; the menu's graph then
-	// shows the entries.
-	static void OpenMenu(CharacterOverworld _cow, MiniHexInfo _poi)
-	{
-		_poi.ShowLocationMenu(_cow, true, new ContinueFSM(ContinueFSM.WaitClients.Self));
-		Assert.True(uiLocationMenuDisplay.Instance.IsShowing());
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
-	}
-
-	static uiLocationMenuEntry[] Entries()
-	{
-		return uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>();
-	}
-
-	static void Click(string _entry)
-	{
-		Entries().Single(e => e.m_MethodInfo.Name == _entry).GetComponent<Button>().onClick.Invoke();
-	}
-
-	static Button Row(Transform _list, string _name)
-	{
-		return _list.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text.StartsWith(_name + " ")).Select(t => t.GetComponent<Button>()).SingleOrDefault();
-	}
-
 	static Button ShopRow(string _name)
 	{
 		return Row(uiBuyMenuHud.Instance.m_ListRoot, _name);
