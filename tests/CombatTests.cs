@@ -415,41 +415,6 @@ public class CombatTests : GameTests
 		return _victim.m_DamageInfo;
 	}
 
-	static List<string> LootItems()
-	{
-		return FTKUtil.GetPlaymakerListByName(MC.gameObject, "lootDropItems").arrayList.Cast<string>().ToList();
-	}
-
-	// The loot graph: each living hero's XP and gold with its banner, the chaos change, then each
-	// drop shown to the winner, who collects it; then the encounter is finished.
-	void CollectLoot()
-	{
-		PlayMakerFSM loot = MC.m_LootCollectionFSM;
-		int xp = loot.FsmVariables.GetFsmInt("xpCount").Value, gold = loot.FsmVariables.GetFsmInt("goldCount").Value;
-		loot.Fsm.SentEvents.Clear();
-		for (MC.CheckShowXPGold(xp, gold); !loot.Fsm.SentEvents.Remove("Continue"); MC.CheckShowXPGold(xp, gold))
-		{
-			Assert.Equal("toggleVictoryBanner", Session.m_ShowXPGoldFSM.Fsm.SentEvents.Last());
-			Session.ShowVictorBannerFinished();
-			Step(() => loot.Fsm.SentEvents.Contains("nextPlayer"));
-			loot.Fsm.SentEvents.Clear();
-		}
-		MC.CheckShowChaos(loot.FsmVariables.GetFsmInt("chaosCount").Value);
-		Assert.True(loot.Fsm.SentEvents.Remove("Continue"));
-		foreach (string item in LootItems())
-		{
-			Session.DisplayLootItemAllClient(item);
-			MC.VotePrepare();
-			Assert.True(loot.Fsm.SentEvents.Remove("singlePlayer"));
-			MC.RPC("VoteButtonClick", MC.m_WinningPlayerID, VoteButton.VoteOption.Collect);
-			Step(() => loot.Fsm.SentEvents.Contains("accept"));
-			loot.Fsm.SentEvents.Clear();
-			MC.VoteAccept(false);
-			Session.HideLootItemAllClient();
-		}
-		MC.RPC("EncounterFinished", true, false);
-	}
-
 	// The end graph, on "StartEndCombatSequence": the camera leaves the diorama, which is put
 	// away, and the session ends; the hero whose turn it is then finishes the encounter on the map.
 	void ReturnToOverworld()

@@ -100,6 +100,45 @@ public abstract class GameTests : IDisposable
 		return cow;
 	}
 
+	// The loot graph: each living hero's XP and gold with its banner, the chaos change, then each
+	// drop shown to the winner, who collects it; then the encounter is finished. Gives the drops.
+	protected static List<string> CollectLoot()
+	{
+		EncounterSessionMC mc = EncounterSessionMC.Instance;
+		EncounterSession session = EncounterSession.Instance;
+		PlayMakerFSM loot = mc.m_LootCollectionFSM;
+		int xp = loot.FsmVariables.GetFsmInt("xpCount").Value, gold = loot.FsmVariables.GetFsmInt("goldCount").Value;
+		loot.Fsm.SentEvents.Clear();
+		for (mc.CheckShowXPGold(xp, gold); !loot.Fsm.SentEvents.Remove("Continue"); mc.CheckShowXPGold(xp, gold))
+		{
+			Assert.Equal("toggleVictoryBanner", session.m_ShowXPGoldFSM.Fsm.SentEvents.Last());
+			session.ShowVictorBannerFinished();
+			Step(() => loot.Fsm.SentEvents.Contains("nextPlayer"));
+			loot.Fsm.SentEvents.Clear();
+		}
+		mc.CheckShowChaos(loot.FsmVariables.GetFsmInt("chaosCount").Value);
+		Assert.True(loot.Fsm.SentEvents.Remove("Continue"));
+		List<string> items = LootItems();
+		foreach (string item in items)
+		{
+			session.DisplayLootItemAllClient(item);
+			mc.VotePrepare();
+			Assert.True(loot.Fsm.SentEvents.Remove("singlePlayer"));
+			mc.RPC("VoteButtonClick", mc.m_WinningPlayerID, VoteButton.VoteOption.Collect);
+			Step(() => loot.Fsm.SentEvents.Contains("accept"));
+			loot.Fsm.SentEvents.Clear();
+			mc.VoteAccept(false);
+			session.HideLootItemAllClient();
+		}
+		mc.RPC("EncounterFinished", true, false);
+		return items;
+	}
+
+	protected static List<string> LootItems()
+	{
+		return FTKUtil.GetPlaymakerListByName(EncounterSessionMC.Instance.gameObject, "lootDropItems").arrayList.Cast<string>().ToList();
+	}
+
 	// The movement graph shows the place's menu once the hero stops there; the menu's graph then
 	// shows the entries.
 	protected static void OpenMenu(CharacterOverworld _cow, MiniHexInfo _poi)

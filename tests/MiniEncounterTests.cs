@@ -74,7 +74,7 @@ public class MiniEncounterTests : GameTests
 		chest.m_Identified = true;
 		int gold = Stats.m_Gold;
 		Click(SubPanelBaseBase.ButtonID.Collect);
-		string drop = CollectLoot().Single(i => i.StartsWith("_gold_"));
+		string drop = CollectOwnLoot().Single(i => i.StartsWith("_gold_"));
 		Assert.Equal(gold + int.Parse(drop.Substring(6)), Stats.m_Gold);
 		Assert.Equal("continueMove", MovementFSM.Fsm.SentEvents.Last());
 		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(FTK_statistic.ID.STAT_TREASURE_CHESTS_OPENED).Value.Value);
@@ -98,7 +98,7 @@ public class MiniEncounterTests : GameTests
 		int gold = Stats.m_Gold;
 		Click(SubPanelBaseBase.ButtonID.Loot);
 		Assert.True(corpse.m_Looted);
-		List<string> drops = CollectLoot();
+		List<string> drops = CollectOwnLoot();
 		Assert.Contains("herbGodsbeard1", drops);
 		Assert.Equal(2, m_Cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.herbGodsbeard1));
 		Assert.Equal(gold + int.Parse(drops.Single(i => i.StartsWith("_gold_")).Substring(6)), Stats.m_Gold);
@@ -208,37 +208,13 @@ public class MiniEncounterTests : GameTests
 		Assert.Same(_to, m_Cow.m_HexLand);
 	}
 
-	// The loot graph: the hero's gold and XP, the chaos, then each item offered to the hero, who
-	// collects it; then the encounter is finished. Gives the drops.
-	static List<string> CollectLoot()
+	// The loot graph, once the other heroes' loot screen is up; then the encounter ends. Gives the
+	// drops.
+	static List<string> CollectOwnLoot()
 	{
-		EncounterSessionMC mc = EncounterSessionMC.Instance;
-		PlayMakerFSM loot = mc.m_LootCollectionFSM;
-		Step(() => loot.Fsm.SentEvents.Contains("initializeOtherLootScreen"));
-		loot.Fsm.SentEvents.Clear();
-		int xp = loot.FsmVariables.GetFsmInt("xpCount").Value, gold = loot.FsmVariables.GetFsmInt("goldCount").Value;
-		for (mc.CheckShowXPGold(xp, gold); !loot.Fsm.SentEvents.Remove("Continue"); mc.CheckShowXPGold(xp, gold))
-		{
-			EncounterSession.Instance.ShowVictorBannerFinished();
-			Step(() => loot.Fsm.SentEvents.Contains("nextPlayer"));
-			loot.Fsm.SentEvents.Clear();
-		}
-		mc.CheckShowChaos(loot.FsmVariables.GetFsmInt("chaosCount").Value);
-		Assert.True(loot.Fsm.SentEvents.Remove("Continue"));
-		List<string> items = FTKUtil.GetPlaymakerListByName(mc.gameObject, "lootDropItems").arrayList.Cast<string>().ToList();
-		foreach (string item in items)
-		{
-			EncounterSession.Instance.DisplayLootItemAllClient(item);
-			mc.VotePrepare();
-			Assert.True(loot.Fsm.SentEvents.Remove("singlePlayer"));
-			mc.RPC("VoteButtonClick", mc.m_WinningPlayerID, VoteButton.VoteOption.Collect);
-			Step(() => loot.Fsm.SentEvents.Contains("accept"));
-			loot.Fsm.SentEvents.Clear();
-			mc.VoteAccept(false);
-			EncounterSession.Instance.HideLootItemAllClient();
-		}
-		mc.RPC("EncounterFinished", true, false);
-		Step(() => !mc.m_IsInCombat);
+		Step(() => EncounterSessionMC.Instance.m_LootCollectionFSM.Fsm.SentEvents.Contains("initializeOtherLootScreen"));
+		List<string> items = CollectLoot();
+		Step(() => !EncounterSessionMC.Instance.m_IsInCombat);
 		return items;
 	}
 

@@ -429,34 +429,4 @@ public class QuestTests : GameTests
 			_enter(sent[_seen]);
 		return _seen;
 	}
-
-	// The loot graph: each hero's XP and gold, the chaos change, then each item offered to the
-	// winner, who collects it; then the encounter is finished.
-	static void CollectLoot()
-	{
-		EncounterSessionMC mc = EncounterSessionMC.Instance;
-		PlayMakerFSM loot = mc.m_LootCollectionFSM;
-		int xp = loot.FsmVariables.GetFsmInt("xpCount").Value, gold = loot.FsmVariables.GetFsmInt("goldCount").Value;
-		loot.Fsm.SentEvents.Clear();
-		for (mc.CheckShowXPGold(xp, gold); !loot.Fsm.SentEvents.Remove("Continue"); mc.CheckShowXPGold(xp, gold))
-		{
-			EncounterSession.Instance.ShowVictorBannerFinished();
-			Step(() => loot.Fsm.SentEvents.Contains("nextPlayer"));
-			loot.Fsm.SentEvents.Clear();
-		}
-		mc.CheckShowChaos(loot.FsmVariables.GetFsmInt("chaosCount").Value);
-		Assert.True(loot.Fsm.SentEvents.Remove("Continue"));
-		foreach (string item in FTKUtil.GetPlaymakerListByName(mc.gameObject, "lootDropItems").arrayList.Cast<string>().ToList())
-		{
-			EncounterSession.Instance.DisplayLootItemAllClient(item);
-			mc.VotePrepare();
-			Assert.True(loot.Fsm.SentEvents.Remove("singlePlayer"));
-			mc.RPC("VoteButtonClick", mc.m_WinningPlayerID, VoteButton.VoteOption.Collect);
-			Step(() => loot.Fsm.SentEvents.Contains("accept"));
-			loot.Fsm.SentEvents.Clear();
-			mc.VoteAccept(false);
-			EncounterSession.Instance.HideLootItemAllClient();
-		}
-		mc.RPC("EncounterFinished", true, false);
-	}
 }
