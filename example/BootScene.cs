@@ -28,10 +28,10 @@ public static class BootScene
 		Add<GridEditor.TableManager>("TableManager");
 		Add<VisualParams>("VisualParams");
 		Transform onOff = Add<OnOffManager>("OnOffManager").transform;
-		// The screens under it start switched off; the game turns them on.
+		// The screens under it start switched off, but the camera and the quest markers; the game turns them on.
 		foreach (Type t in typeof(GameStart).Assembly.GetTypes())
 			if (typeof(OnOffManager.ISingleton).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(uiStartGame))
-				Add(t, t.Name, onOff).gameObject.SetActive(t == typeof(OverworldCamera));
+				Add(t, t.Name, onOff).gameObject.SetActive(t == typeof(OverworldCamera) || t == typeof(uiQuestMarkerManager));
 		Networked<uiStartGame>("uiStartGame", onOff);
 		GameObject cam = Get<OverworldCamera>().gameObject;
 		Get<OverworldCamera>().m_Camera = cam.AddComponent<Camera>();
@@ -135,6 +135,8 @@ public static class BootScene
 		Get<uiLocationMenuDisplay>().m_MoreInfoButton.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(Get<uiLocationMenuDisplay>().OnMoreInfo);
 		Fill(Get<uiLocationMenuDisplay>().m_EntryPrefab, 0);
 		Fill(Get<uiLocationMenuDisplay>().m_PortraitPrefab, 0);
+		// The roll legend's row template.
+		Fill(Get<uiSlotLegend>().m_EntryPrefab, 0);
 		Fill(Get<FTKUI>().m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab, 0);
 		Component[] subs = new[] { typeof(uiBuyMenuHud), typeof(uiGetQuestMenu), typeof(uiTownServiceMenu) }.Select(t => Make(t.Name, Get<uiLocationMenuDisplay>().transform).AddComponent(t)).ToArray();
 		foreach (Component sub in subs)
@@ -166,6 +168,11 @@ public static class BootScene
 		defButton.AddComponent<UnityEngine.UI.Button>();
 		config.m_GameDefButtonPrefab = defButton.AddComponent<StartGameFE.GameDefButton>();
 		config.m_GameDefButtonPrefab.m_GameDefNameText = Make("Text", defButton.transform).AddComponent<UnityEngine.UI.Text>();
+		// The setup's dropdowns and the lore store's purchase call their handlers.
+		config.m_GameType.onValueChanged.AddListener(config.OnChangeValueGameType);
+		config.m_Difficulty.onValueChanged.AddListener(config.OnChangeValueDiff);
+		config.m_Region.onValueChanged.AddListener(config.OnChangeValueRegion);
+		Get<uiStartGame>().m_LoreStore.m_PurchaseButton.onClick.AddListener(Get<uiStartGame>().m_LoreStore.OnPurchase);
 		// The room name, password and region each sit on a row of their own, hidden for a single player game.
 		foreach (Transform field in new[] { config.m_RoomMessage.transform, config.m_Password.transform, config.m_RegionRoot.transform })
 			field.SetParent(Make(field.name + "Row", config.transform).transform, false);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GridEditor;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // Encounters and combat: a hero walks onto an enemy on the map and fights it in the diorama. The
@@ -133,6 +134,10 @@ public class CombatTests : GameTests
 		stats.UpdateFocusPoints(-1);
 		stats.SpentFocus = 1;
 		uiEnemyPoiMenu panel = OpenEnemyPanel("Arrive_EnemyPOI", new ContinueFSM(movement.Fsm, null));
+		// Hovering the ambush shows its roll's legend, a row per number of successes.
+		panel.m_Buttons[SubPanelBaseBase.ButtonID.Ambush].OnPointerEnter(new PointerEventData(null));
+		Assert.True(uiSlotLegend.Instance.m_LegendOn);
+		Assert.NotEmpty(uiSlotLegend.Instance.m_EntryRoot.GetComponentsInChildren<uiSlotLegendEntry>());
 		Assert.True(panel.m_Buttons[SubPanelBaseBase.ButtonID.Retreat].gameObject.activeSelf);
 		Press(SubPanelBaseBase.ButtonID.Retreat);
 		Assert.Equal("menuRetreat", movement.Fsm.SentEvents.Last());

@@ -52,7 +52,7 @@ public class QuestTests : GameTests
 		Assert.Equal("Go from town to town and do what is asked of you.", m_Pages[1]);
 		Assert.Equal(new[] { "First visit " + town.m_POI.GetPOIDisplayValue() + ".", "STR_QuestObjectives", "STR_Visit_OneLine" }, m_Pages[2].Split('\n').Select(l => l.Trim()).Where(l => l != ""));
 		Assert.Equal(0, visit.m_CommenceAtRound);
-		Assert.True(town.m_POI.m_QuestMarkers.ContainsKey(visit.m_QuestID));
+		Assert.True(town.m_POI.m_QuestMarkers[visit.m_QuestID].gameObject.activeInHierarchy);
 		WalkAndCheck(cow, town);
 		Assert.True(visit.m_IsCompleted);
 		Assert.False(town.m_POI.m_QuestMarkers.ContainsKey(visit.m_QuestID));

@@ -184,7 +184,7 @@ public class TitleAndOptionsTests : GameTests
 		LorePersistence.Instance.SetLore(10);
 		main.ShowLoreStore();
 		uiLoreCard card = UI.m_LoreStore.m_SelectedCard;
-		UI.m_LoreStore.OnPurchase();
+		UI.m_LoreStore.m_PurchaseButton.onClick.Invoke();
 		Assert.True(card.m_LoreItem.IsPurchased());
 		Assert.Equal(10 - card.m_LoreItem.m_LoreCost, LorePersistence.Instance.GetLore());
 		UI.m_LoreStore.OnBack();
@@ -228,10 +228,9 @@ public class TitleAndOptionsTests : GameTests
 		Assert.True(config.gameObject.activeInHierarchy);
 		Assert.Equal("DungeonCrawl", PlayerPrefs.GetString("GameDef"));
 		config.m_GameType.value = 1;
-		config.OnChangeValueGameType(1);
-		config.OnChangeValueDiff(0);
+		config.m_Difficulty.value = 1;
 		Assert.Equal((int)GameLogic.GameMode.Multiplayer, PlayerPrefs.GetInt("DungeonCrawl:GameType"));
-		Assert.Equal((int)GameDifficulty.DifficultyType.Medium, PlayerPrefs.GetInt("DungeonCrawl:GameDiff"));
+		Assert.Equal((int)GameDifficulty.DifficultyType.Hard, PlayerPrefs.GetInt("DungeonCrawl:GameDiff"));
 		Assert.True(config.m_RoomMessage.transform.parent.gameObject.activeSelf);
 		config.m_RoomMessage.text = "  Rook's   table ";
 		config.OnRoomMessageChange();

@@ -97,6 +97,27 @@ public class TownTests : GameTests
 		Assert.Equal(16 - 10 - 6, stats.m_Gold);
 	}
 
+	// With the pools' lore bought, each forest realm holds an alluring pool; a hero stopping at one
+	// enters it and comes out at the other.
+	[Fact]
+	public void AHeroEntersAnAlluringPoolAndComesOutAtTheOther()
+	{
+		Boot();
+		LorePersistence.Instance.Purchase(FTK_loreItemDB.Get(FTK_loreItem.ID.AlluringPools));
+		Engine.Reset();
+		FreshProcess();
+		CharacterOverworld cow = StartNewGame();
+		MiniHexInfo[] pools = FTKHex.Instance.GetPOIList(MiniHexInfo.MiniHexType.AlluringPool).ToArray();
+		Assert.Equal(2, pools.Length);
+		cow.SnapToRPC(pools[0].m_HexLand.m_ParentIndex, pools[0].m_HexLand.m_Index, false, true);
+		OpenMenu(cow, pools[0]);
+		Click("OnEnterPool");
+		uiChooseRewardButton[] choices = FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetComponentsInChildren<uiChooseRewardButton>();
+		Assert.Equal(2, choices.Length);
+		choices[0].GetComponent<Button>().onClick.Invoke();
+		Step(() => cow.m_HexLand == pools[1].m_HexLand);
+	}
+
 	[Fact]
 	public void HeroPaysATrainerMetOnTheMapAndChoosesItsTraining()
 	{

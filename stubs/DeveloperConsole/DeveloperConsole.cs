@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public class DeveloperConsole : MonoBehaviour
 {
@@ -65,16 +66,18 @@ public class DeveloperConsole : MonoBehaviour
 		Type type = _component.GetType();
 		try
 		{
-			foreach (MethodInfo m in type.GetMethods(Flags).Where(m => m.Name == _name))
-			{
-				object[] values = ConvertArgs(m.GetParameters(), _args);
-				if (values == null)
-					continue;
-				object result = m.Invoke(m.IsStatic ? null : _component, values);
-				if (_logOutput && m.ReturnType != typeof(void))
-					PrintToConsole(_name + ": " + Show(result));
-				return;
-			}
+			// A method declared on a base class, private ones too, is found on the derived one.
+			for (Type t = type; t != null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(Flags | BindingFlags.DeclaredOnly).Where(m => m.Name == _name))
+				{
+					object[] values = ConvertArgs(m.GetParameters(), _args);
+					if (values == null)
+						continue;
+					object result = m.Invoke(m.IsStatic ? null : _component, values);
+					if (_logOutput && m.ReturnType != typeof(void))
+						PrintToConsole(_name + ": " + Show(result));
+					return;
+				}
 			FieldInfo field = type.GetField(_name, Flags);
 			PropertyInfo prop = field == null ? type.GetProperty(_name, Flags) : null;
 			if (field != null || prop != null)
@@ -213,7 +216,9 @@ public class DeveloperConsole : MonoBehaviour
 		{
 			_value = _type == typeof(string) ? _s
 				: _type.IsEnum ? Enum.Parse(_type, _s, true)
-				: _type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type) ? Named(_s, _type)
+				: _type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type) || _type.IsInterface ? Named(_s, _type)
+				: _type == typeof(PointerEventData) ? new PointerEventData(EventSystem.current) { button = (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), _s, true) }
+				: _s.Split(':') is string[] pair && pair.Length == 2 && _type.GetConstructor(new[] { typeof(int), typeof(int) }) is ConstructorInfo two ? two.Invoke(new object[] { int.Parse(pair[0]), int.Parse(pair[1]) })
 				: _type.GetConstructors().FirstOrDefault(c => c.GetParameters().FirstOrDefault()?.ParameterType == typeof(HutongGames.PlayMaker.Fsm)) is ConstructorInfo graph ? Continuation(graph, _s)
 				: Convert.ChangeType(_s, _type, CultureInfo.InvariantCulture);
 			return true;

@@ -15,6 +15,8 @@ namespace HutongGames.PlayMaker
 	public class FsmVar<T> : NamedVariable
 	{
 		public T Value;
+
+		public override string ToString() { return Value?.ToString() ?? ""; }
 	}
 
 	[Serializable] public class FsmString : FsmVar<string> { public FsmString() { Value = ""; } }
@@ -51,5 +53,8 @@ namespace HutongGames.PlayMaker
 			}
 			return v;
 		}
+
+		// Its variables by name with their values, as the console shows them.
+		public override string ToString() { return string.Join(" ", m_Variables.ConvertAll(v => v.Name + "=" + v)); }
 	}
 }

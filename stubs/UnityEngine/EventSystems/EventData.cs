@@ -10,7 +10,7 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1 }
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
 		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
