@@ -100,6 +100,7 @@ public static class BootScene
 		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
 			Fill(Make(t.Name, canvas).AddComponent(t), 0);
 		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
+		canvas.GetComponentInChildren<uiToolTipManager>(true).m_ToolTip.gameObject.SetActive(false);
 		// The location menu's entries for a town and a mini encounter, and the way out under every menu.
 		uiLocationMenu Menu(string _name, params string[] _funcs)
 		{
@@ -173,7 +174,9 @@ public static class BootScene
 		config.m_Difficulty.onValueChanged.AddListener(config.OnChangeValueDiff);
 		config.m_Region.onValueChanged.AddListener(config.OnChangeValueRegion);
 		Get<uiStartGame>().m_LoreStore.m_PurchaseButton.onClick.AddListener(Get<uiStartGame>().m_LoreStore.OnPurchase);
-		// The room name, password and region each sit on a row of their own, hidden for a single player game.
+		// The room name, password and region each sit on a row of their own, hidden for a single player game;
+		// the region dropdown sits in the region's root.
+		config.m_Region.transform.SetParent(config.m_RegionRoot.transform, false);
 		foreach (Transform field in new[] { config.m_RoomMessage.transform, config.m_Password.transform, config.m_RegionRoot.transform })
 			field.SetParent(Make(field.name + "Row", config.transform).transform, false);
 		Get<uiStartGame>().m_UseOnlineSinglePlayer = false;
@@ -355,8 +358,10 @@ public static class BootScene
 			tag.m_Prefab.m_Button = Make("Button", tag.m_Prefab.transform).AddComponent<UnityEngine.UI.Image>();
 			tag.m_Prefab.m_Text = Make("Text", tag.m_Prefab.transform).AddComponent<UnityEngine.UI.Text>();
 		}
-		// The hero's mini inventory opens on demand.
+		// The hero's mini and full inventories open on demand.
 		Get<FTKUI>().m_PlayerMiniInventory.gameObject.SetActive(false);
+		Get<FTKUI>().m_PlayerInventory.transform.SetParent(Get<FTKUI>().transform, false);
+		Get<FTKUI>().m_PlayerInventory.gameObject.SetActive(false);
 		// Floating texts, the tracker's chaos and life markers, and the timeline's squares.
 		HudTextManager hudText = Add<HudTextManager>("HudTextManager");
 		hudText.m_OverWorldCamera = hub.m_OverworldCamera;

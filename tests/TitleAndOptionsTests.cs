@@ -227,7 +227,10 @@ public class TitleAndOptionsTests : GameTests
 		Assert.Same(config, uiScreen.gCurrent);
 		Assert.True(config.gameObject.activeInHierarchy);
 		Assert.Equal("DungeonCrawl", PlayerPrefs.GetString("GameDef"));
+		// The region's dropdown shows only for an online game.
+		Assert.False(config.m_Region.gameObject.activeInHierarchy);
 		config.m_GameType.value = 1;
+		Assert.True(config.m_Region.gameObject.activeInHierarchy);
 		config.m_Difficulty.value = 1;
 		Assert.Equal((int)GameLogic.GameMode.Multiplayer, PlayerPrefs.GetInt("DungeonCrawl:GameType"));
 		Assert.Equal((int)GameDifficulty.DifficultyType.Hard, PlayerPrefs.GetInt("DungeonCrawl:GameDiff"));

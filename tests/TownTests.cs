@@ -159,9 +159,20 @@ public class TownTests : GameTests
 	{
 		CharacterOverworld cow = StartNewGame();
 		cow.AddItemToBackpack(FTK_itembase.ID.axeHand, false);
+		// The full inventory is hidden until opened, and opens again after it closes.
+		Assert.False(uiPlayerInventory.Instance.gameObject.activeSelf);
 		uiPlayerInventory.Instance.ShowCharacterInventory(cow, false);
+		uiPlayerInventory.Instance.CloseInventory();
+		DeveloperConsole.Instance.Execute("m_PlayerInventory.uiPlayerInventory.ShowCharacterInventory \"" + cow.name + "\" false");
+		Assert.True(uiPlayerInventory.Instance.m_IsShowing);
 		ItemMenu(FTK_itembase.ID.axeHand).m_EquipButton.onClick.Invoke();
 		Assert.Equal(FTK_itembase.ID.axeHand, cow.m_WeaponID);
+		// The weapon's tooltip names it once the hover has lasted the open delay.
+		uiToolTipManager tips = uiToolTipManager.Instance;
+		tips.ClientOnPointerEnter(cow.m_UIPlayMainHud.m_WeaponContainer, new PointerEventData(null));
+		Assert.False(tips.m_ToolTip.gameObject.activeSelf);
+		Step(() => tips.m_ToolTip.gameObject.activeSelf);
+		Assert.Equal("STR_axeHand", tips.m_Text.text);
 		Assert.Equal(FTK_itembase.ID.axeHand, cow.m_PlayerInventory.m_ContainerRightHand.GetOne());
 		Assert.Equal(1, cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.swordShort));
 		Assert.Equal(0, cow.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.axeHand));
