@@ -99,8 +99,9 @@ public static class BootScene
 		canvas.gameObject.AddComponent<CanvasGroup>();
 		foreach (Type t in new[] { typeof(DebugOptionMenu), typeof(FTKDebug), typeof(uiToolTipManager), typeof(MouseVisibility) })
 			Fill(Make(t.Name, canvas).AddComponent(t), 0);
-		canvas.GetComponentInChildren<uiToolTipManager>(true).gameObject.AddComponent<CanvasGroup>();
-		canvas.GetComponentInChildren<uiToolTipManager>(true).m_ToolTip.gameObject.SetActive(false);
+		uiToolTipManager tips = canvas.GetComponentInChildren<uiToolTipManager>(true);
+		tips.gameObject.AddComponent<CanvasGroup>();
+		tips.m_ToolTip.gameObject.SetActive(false);
 		// The location menu's entries for a town and a mini encounter, and the way out under every menu.
 		uiLocationMenu Menu(string _name, params string[] _funcs)
 		{
