@@ -836,8 +836,8 @@ public class AudioManager : BaseBehavior {
 			foreach ( FTK_realm.ID id in m_RealmHexDist.Keys )
 			{
 				// Each realm's share of the total weight as a percentage. If no distances were
-				// added, the total is 0 and the result is NaN.
-				float new_rtpc = m_RealmRTPCRaw[id] / rtpc_norm;
+				// added, the total is 0 and the current value is kept.
+				float new_rtpc = rtpc_norm > 0f ? m_RealmRTPCRaw[id] / rtpc_norm : m_RealmRTPC[id] / 100f;
 				new_rtpc *= 100f;
 
 				// Exponential smoothing. With speed 0.8, a previous value of 50 and a target of
