@@ -472,8 +472,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         {
           m_Shield = new CharacterOverworld.CombatReviveDetached(avatar.m_Shield, avatar.GetShieldHandTransform(), false);
         }
-        // The backpack is built with the backpack flag false, so it gets no rotation offset.
-        m_Backpack = new CharacterOverworld.CombatReviveDetached(avatar.m_Backpack, avatar.m_TargetChest, false);
+        // The backpack is built with the backpack flag true, so it gets the rotation offset.
+        m_Backpack = new CharacterOverworld.CombatReviveDetached(avatar.m_Backpack, avatar.m_TargetChest, true);
       }
 
       public int Lerp(float _alpha)
