@@ -79,7 +79,7 @@ public class CommandLine : MonoBehaviour
         
         if(filename != string.Empty)
         {
-            _s = _s.Replace(filename, string.Empty);
+            _s = _s.Substring(0, _s.Length - filename.Length);
         }
 
         try
