@@ -90,7 +90,7 @@ public class DaltaRiaApi {
 		var output = new DaltaRiaApiServerWarningResponse();
 		output = JsonConvert.DeserializeObject<DaltaRiaApiServerWarningResponse>(_www.text);
 		// The caller is only called back when success is true. Otherwise it hears nothing.
-		if (output.success) {
+		if (output != null && output.success) {
 			var localeCode = FTKHub.Instance.m_Language.ToString();
 			// Strips a leading underscore from the language name so it matches the locale keys in
 			// data.
