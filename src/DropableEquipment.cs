@@ -208,6 +208,9 @@ public class DropableEquipment                              /// <summary>A "drop
             m_Rigidbody.transform.localRotation = m_InitialRotation;
             // Setting the body kinematic again makes IsDetach report false.
             m_Rigidbody.isKinematic = true;
+            Renderer _renderer = m_Rigidbody.gameObject.GetComponent<Renderer>();
+            if (_renderer)
+                _renderer.enabled = true;
         }
     }
 
