@@ -2477,6 +2477,7 @@ public class EncounterSession : FTKNetworkNonMC
         int tries = 5;
         while( count != revivedDummies.Count )
         {
+            count = 0;
             foreach( CharacterDummy dummy in revivedDummies )
             {
                 if( dummy.CheckIsReturnToIdle() )
