@@ -976,6 +976,7 @@ public class EncounterSessionMC : FTKNetworkMC
         m_EnemyStatuses.Clear();
         m_EnemyStatuses[new FTKPlayerID(0, -1)] = new EnemyStatus(_enemy.ToString(), null, true, 0);
         m_CombatInitiative = GameFlow.CombatType.Defend;
+        m_EncounterContext = -1;
 
         m_WaitForClientAck = new WaitForClientAcknowledge(m_AllClientAtEncounterStart, this);
         m_WaitForClientAck.Wait("CommenceBattle", "Ready Reveal Battle");
