@@ -469,7 +469,7 @@ public class EnemyDummy : EnemyInfo
                 FTKUtil.Shuffle(m_AttackScheduleList, null);
                 // The new order is pushed to the other clients so every copy reads the same list
                 // at the same index.
-                SyncAttackSchedule();
+                RPCAllButSelf("SyncAttackScheduleRPC", FTKUtil.ListToArray(m_AttackScheduleList));
             }
         }
 
