@@ -648,19 +648,14 @@ public class FTKHub : MonoBehaviour
 				if (FTK_itemsDB.GetDB().IsItemUnlocked(iD) && (!_endDungeon || !item.m_FilterEndDungeon) && (gameDef.m_DontDropItems == null || !gameDef.m_DontDropItems.Contains(iD)) && _level >= item.m_MinLevel && _level <= item.m_MaxLevel)
 				{
 					bool flag = true;
-					// Every eligible artifact is added to the active set while filtering, even if
-					// it is not the one picked. An artifact already active is skipped, so each can
-					// drop at most once.
+					// Only the artifact that is picked is added to the active set. An artifact
+					// already active is skipped, so each can drop at most once.
 					if (item.m_ItemRarity == FTK_itemRarityLevel.ID.artifact)
 					{
 						FTK_itembase.ID item2 = FTK_itembase.GetEnum(item.m_ID);
 						if (GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Contains(item2))
 						{
 							flag = false;
-						}
-						else
-						{
-							GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Add(item2);
 						}
 					}
 					if (flag)
@@ -674,7 +669,12 @@ public class FTKHub : MonoBehaviour
 		{
 			object[] array = GameLogic.BuildItemStringWeightArray(list);
 			string text = FTKUtil.RandomStringWeighted(null, array).ToString();
-			return FTK_itembase.GetEnum(text);
+			FTK_itembase.ID picked = FTK_itembase.GetEnum(text);
+			if (FTK_itembase.GetItemBase(picked).m_ItemRarity == FTK_itemRarityLevel.ID.artifact)
+			{
+				GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Add(picked);
+			}
+			return picked;
 		}
 		Debug.Log("Error - not enough items of type " + _cat.ToString().ToUpper());
 		return FTK_itembase.ID.None;
