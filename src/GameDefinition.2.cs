@@ -110,6 +110,12 @@ public class GameDefinitionPreview : GameDefinitionBase
 
 	public GameDefinition GetNewGameDefInstance()
 	{
+		// Type names in a mod file are checked before anything is built from them, as for quest
+		// data from the network.
+		if (!GameLogic._hasOnlyGameTypeNames(m_FullFileData))
+		{
+			throw new JsonSerializationException("Type is not permitted in game definition: " + m_SaveFileName);
+		}
 		JsonSerializerSettings jsonSettings = new JsonSerializerSettings()
 		{
 			TypeNameHandling = TypeNameHandling.Auto

@@ -420,7 +420,7 @@ public class GameLogic : FTKNetworkMC
         }
     }
 
-    private static bool _hasOnlyGameTypeNames(string _json)
+    internal static bool _hasOnlyGameTypeNames(string _json)
     {
         // A bare value is not a container, so it holds no "$type" properties and passes.
         var _root = JToken.Parse(_json) as JContainer;
