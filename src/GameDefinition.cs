@@ -429,10 +429,9 @@ public partial class GameDefinition : GameDefinitionBase
                     }
                     break;
                 case MiniHexInfo.MiniHexType.Dungeon:
-                    // This case searches allPOIs rather than the filtered pois, so the start-realm
-                    // filter does not apply when it picks a main dungeon. Only the fallback uses
-                    // pois.
-                    foreach (MiniHexDungeon a in allPOIs)
+                    // This case searches the filtered pois, so the start-realm filter applies when
+                    // it picks a main dungeon.
+                    foreach (MiniHexDungeon a in pois)
                     {
                         if (a.m_Type == MiniHexDungeon.DungeonType.Main)
                         {
