@@ -341,6 +341,7 @@ public class GameEventManager : GameLogicManagerBase
 		// Any call after the first means the previous story quest has finished, so the statistic
 		// is counted before moving on.
 		FTKGameStats.Inst.m_QuestCompleted++;
+		var prevStageID = m_GameDefData.m_StageID;
 
 		if (!_advanceStoryQuest())
 		{
@@ -353,9 +354,9 @@ public class GameEventManager : GameLogicManagerBase
 			return false;
 		}
 
-		// true tells clients that the stage changed. This may not match _advanceStoryQuest, which
-		// only completes the stage when the stage ID differs.
-		SyncProgress (true);
+		// true tells clients that the stage changed, matching _advanceStoryQuest, which only
+		// completes the stage when the stage ID differs.
+		SyncProgress (m_GameDefData.m_StageID != prevStageID);
 
 		m_StartMessageQuestID = m_CurrentQuestID;
 		return true;
@@ -678,6 +679,7 @@ public class GameEventManager : GameLogicManagerBase
 	int m_CallerID;
 
 	ContinueFSM _tmpCFSM;
+	float _tmpTimeScale = 1f;
 
 
 	public void CheckQuestStatus2(ContinueFSM _cfsm)
@@ -1704,6 +1706,7 @@ public class GameEventManager : GameLogicManagerBase
 				new FTKUI.ScreenFadeInfo(1f, 0f, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate(){ waitDone = true; }, ContinueFSM.WaitClients.Self))
 			};
 			// Time is stopped, so the fade and the wait use real time.
+			_tmpTimeScale = Time.timeScale;
 			Time.timeScale = 0f;
 			FTKUI.Instance.ScreenFadeRealtime(Color.black, fadeInfos);
 
@@ -1769,6 +1772,7 @@ public class GameEventManager : GameLogicManagerBase
 
 	void FinalClickContinue()
 	{
+		Time.timeScale = _tmpTimeScale;
 		FTKHelp.CreditScreen.Instance.Close();
 
 		FTKUI.Instance.m_MainCanvas.GetComponent<CanvasGroup>().alpha = 1f;
