@@ -212,17 +212,27 @@ public class GenerateHexGrid : MonoBehaviour
             List<string> allowedMainDungeonsInRealmStages = new List<string>();
             if (_gameDefinition.m_LimitMainDungeons)
             {
-                // Loops until enough distinct stages with a main dungeon are picked; if fewer such
-                // stages exist than the limit, this never ends, and a stage with null properties
-                // throws here.
-                while (allowedMainDungeonsInRealmStages.Count < _gameDefinition.m_LimitMainDungeonsAmount)
+                // Loops until enough distinct stages with a main dungeon are picked, capped at the
+                // number of such stages; stages with null properties are skipped.
+                int mainDungeonStages = 0;
+                foreach (string key in realmStageIds)
+                {
+                    string[] keySplit = PreGenHexInfo.SplitRealmStageKey(key);
+                    RealmProperties keyProperties = _gameDefinition.GetRealmProperties(FTK_realm.GetEnum(keySplit[0]), int.Parse(keySplit[1]));
+                    if (keyProperties != null && keyProperties.m_MainDungeon != FTK_dungeonEncounter.ID.None)
+                    {
+                        mainDungeonStages++;
+                    }
+                }
+                while (allowedMainDungeonsInRealmStages.Count < Math.Min(_gameDefinition.m_LimitMainDungeonsAmount, mainDungeonStages))
                 {
                     int randomStageKey = UnityEngine.Random.Range(0, realmStageIds.Count);
                     string selectedKey = newRandom.GetRandomElementFromList(realmStageIds);
                     string[] realmSplit = PreGenHexInfo.SplitRealmStageKey(selectedKey);
                     FTK_realm.ID realmId = FTK_realm.GetEnum(realmSplit[0]);
                     int stageIndex = int.Parse(realmSplit[1]);
-                    if (!allowedMainDungeonsInRealmStages.Contains(selectedKey) && _gameDefinition.GetRealmProperties(realmId, stageIndex).m_MainDungeon != FTK_dungeonEncounter.ID.None)
+                    RealmProperties stageProperties = _gameDefinition.GetRealmProperties(realmId, stageIndex);
+                    if (!allowedMainDungeonsInRealmStages.Contains(selectedKey) && stageProperties != null && stageProperties.m_MainDungeon != FTK_dungeonEncounter.ID.None)
                     {
                         allowedMainDungeonsInRealmStages.Add(selectedKey);
                     }
