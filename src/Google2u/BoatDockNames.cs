@@ -147,7 +147,7 @@ namespace Google2u {
 		,"조용하고 작은 만"
 		));
 		Rows.Add(new BoatDockNamesRow("dock10"
-		,"Kiszakadt kikötő"
+		,"Frayed Mooring"
 		,"Mouillage abimé"
 		,"Attracco consunto"
 		,"Zerfaserte Vertäuung"
