@@ -134,9 +134,8 @@ public class HexLand : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// Recurses once per ring. A batch that comes out empty still recurses with no work until
-		/// MaxIterations is reached. With no cap, it stops only through the empty-batch loop
-		/// running out of stack.
+		/// Recurses once per ring. The search stops when a batch comes out empty or MaxIterations
+		/// is reached.
 		/// </summary>
 		void _checkCurrentBatch(){
 			if(MaxIterations == -1 || _numIterations < MaxIterations){
@@ -167,6 +166,10 @@ public class HexLand : MonoBehaviour {
 				}
 				this._currentBatch = new List<HexLand>(this._nextBatch);
 				this._nextBatch.Clear();
+				if(this._currentBatch.Count == 0){
+					this._afterLocate();
+					return;
+				}
 				this._checkCurrentBatch();
 			}else{
 				Debug.Log("[HexLand.Locator] Max Iterations reached: " + this._numIterations);
@@ -990,8 +993,7 @@ public class HexLand : MonoBehaviour {
 
 
 	/// <summary>
-	/// Intended to yield the band between the two radii. Equal radii are logged and leave _list
-	/// unchanged.
+	/// Yields the band between the two radii. Equal radii are logged and leave _list unchanged.
 	/// </summary>
 	public void GetDestSpeicalQuestBounty(int _minRadius, int _maxRadius, List<HexLand> _list) {
 		if (_minRadius == _maxRadius) {
@@ -1006,7 +1008,7 @@ public class HexLand : MonoBehaviour {
 		GetRangeEmptyHex(_maxRadius, outer);
 
 		foreach (HexLand thl in inner)
-			outer.Remove(thl);
+			outer.RemoveAll(x => x == thl);
 
 		_list.Clear();
 		_list.AddRange(outer);
@@ -1014,7 +1016,7 @@ public class HexLand : MonoBehaviour {
 
 	public bool IsNextToSameRealmType(HexLand _hl)
 	{
-		bool isWater = IsWaterOrOceanRealm();
+		bool isWater = _hl.IsWaterOrOceanRealm();
 
 		for (int i = 0; i < m_NeighborCount; i++)
 		{
