@@ -33,7 +33,7 @@ public class WeaponAnimTriggerID
     public string m_ID;
 
     public override int GetHashCode() { return this.m_ID.GetHashCode(); }
-    public override bool Equals(object obj) { return this.Equals(obj as ProficiencyID); }
+    public override bool Equals(object obj) { WeaponAnimTriggerID _other = obj as WeaponAnimTriggerID; return _other != null && _other.m_ID == this.m_ID; }
     public bool Equals(ProficiencyID obj) {
         return obj != null && obj.m_ID == this.m_ID;
     }
@@ -216,10 +216,11 @@ public class HitEffect :
                 } else {
                     _pos = _diorama.GetCenterTargetEnemy().position;
                 }
-            }
-            
-            Play(LayerMask.NameToLayer("Overlay"),
+                Play(LayerMask.NameToLayer("Overlay"), _pos, _cel.transform.rotation, _cel.m_WwiseObject);
+            } else {
+                Play(LayerMask.NameToLayer("Overlay"),
                         _cel);
+            }
         }
     }
 
