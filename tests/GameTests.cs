@@ -58,6 +58,11 @@ public abstract class GameTests : IDisposable
 	protected CharacterOverworld StartNewGame()
 	{
 		Boot();
+		return StartNewGameFromTitle();
+	}
+
+	protected CharacterOverworld StartNewGameFromTitle()
+	{
 		uiStartGame ui = uiStartGame.Instance;
 		ui.ShowStartPage();
 		ui.m_MainScreen.OnNewGame();

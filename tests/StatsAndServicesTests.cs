@@ -254,12 +254,13 @@ public class StatsAndServicesTests : GameTests
 		Assert.Equal(HttpStatusCode.NotFound, route.status);
 		Assert.Equal(404, (int)JObject.Parse(route.body)["code"]);
 		JObject run = JObject.Parse(Get("/api/currentrun").body);
-		Assert.Equal(200, (int)run["code"]);
-		Assert.Equal(-1, (int)run["data"]["Round"]);
-		GameLogic.Instance.SetActiveGameDef(GameCache.Cache.GameDefinitions.GetPreview("DungeonCrawl").GetNewGameDefInstance());
+		Assert.Equal(500, (int)run["code"]);
+		Assert.StartsWith("There was a problem getting information for the current run", (string)run["message"]);
+		StartNewGameFromTitle();
 		run = JObject.Parse(Get("/api/currentrun").body);
+		Assert.Equal(200, (int)run["code"]);
 		Assert.Equal("DungeonCrawl", (string)run["data"]["Adventure"]);
-		Assert.Equal(0, (int)run["data"]["Round"]);
+		Assert.Equal(GameFlow.Instance.m_RoundCount, (int)run["data"]["Round"]);
 	}
 
 	[Fact]

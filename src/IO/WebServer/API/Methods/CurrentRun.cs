@@ -16,13 +16,14 @@ namespace IO.WebServer.API.Methods
             var autoEvent = new AutoResetEvent(false);
 
             var r = new RunData();
+            Exception error = null;
 
             // Game objects are read on the main thread, where Unity allows engine calls, not on
             // the request thread.
             FTKHub.QueueWebserverActionOnMainThread(() =>
             {
-                // If any step throws, fields after it keep their defaults: Round and StagePercent
-                // stay -1, and the rest stay null or their zero value.
+                // If any step throws, the error is kept and thrown on the request thread, so the
+                // client gets its code and message instead of the partly filled data.
                 try
                 {
                     var g = GameLogic.Instance.GetGameDef();
@@ -46,11 +47,13 @@ namespace IO.WebServer.API.Methods
                         r.Haunts.Add(((MiniHexHaunt)hh).m_ID.ToString());
                     }
 
-                    r.ClosestHauntToActivate = GameLogic.Instance.m_HauntManager.GetClosestHauntToActivate().m_ID.ToString();
+                    // No haunt may be left to wake, as at the start of a run; the field stays null.
+                    var ch = GameLogic.Instance.m_HauntManager.GetClosestHauntToActivate();
+                    r.ClosestHauntToActivate = ch != null ? ch.m_ID.ToString() : null;
                 }
                 catch (Exception e)
                 {
-                    throw new ServiceException(
+                    error = new ServiceException(
                         "There was a problem getting information for the current run: " + e.Message +
                         ", this could be because we're not in a run perhaps",
                         HttpStatusCode.InternalServerError,
@@ -67,6 +70,9 @@ namespace IO.WebServer.API.Methods
             // No timeout is given, so the request waits for as long as the main thread takes to
             // run the action.
             autoEvent.WaitOne();
+
+            if (error != null)
+                throw error;
 
             return r;
         }
