@@ -98,8 +98,9 @@ namespace IO.WebServer.API
 
         /// <summary>
         /// Error mapping: a ServiceException keeps its own code (400 by default). Exceptions from
-        /// the routed method arrive wrapped in TargetInvocationException and give 500. Anything
-        /// else, such as argument binding or mismatch, gives 400.
+        /// the routed method arrive wrapped in TargetInvocationException; a wrapped ServiceException
+        /// keeps its own code, and any other gives 500. Anything else, such as argument binding or
+        /// mismatch, gives 400.
         /// </summary>
         private static Response CallGet(ServiceDefinition pMethod, HttpListenerContext pContext)
         {
@@ -118,8 +119,9 @@ namespace IO.WebServer.API
                 }
                 catch (TargetInvocationException e)
                 {
-                    r.code = HttpStatusCode.InternalServerError;
-                    r.message = "Could not execute post method: " + e.InnerException.Message;
+                    ServiceException se = e.InnerException as ServiceException;
+                    r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
+                    r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
                 }
                 catch (Exception e)
                 {
@@ -142,8 +144,9 @@ namespace IO.WebServer.API
                 }
                 catch (TargetInvocationException e)
                 {
-                    r.code = HttpStatusCode.InternalServerError;
-                    r.message = "Could not execute post method: " + e.InnerException.Message;
+                    ServiceException se = e.InnerException as ServiceException;
+                    r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
+                    r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
                 }
                 catch (Exception e)
                 {
@@ -169,8 +172,9 @@ namespace IO.WebServer.API
                 r.message = e.Message;
             }catch (TargetInvocationException e)
             {
-                r.code = HttpStatusCode.InternalServerError;
-                r.message = "Could not execute post method: " + e.InnerException.Message;
+                ServiceException se = e.InnerException as ServiceException;
+                r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
+                r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
             }
             catch (Exception e)
             {
