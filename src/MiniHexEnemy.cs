@@ -327,6 +327,8 @@ public class MiniHexEnemy : MiniHexInfo
         if (isASpecialBossEnemy)
         {
             nearbyEnemiesList.Clear();
+            hexLandIDList.Clear();
+            _enemyPOI.Clear();
             nearbyEnemiesList.Add(m_EnemyType);
             hexLandIDList.Add(new HexLandID(m_HexLand));
             enemyCount = 0;
