@@ -258,9 +258,12 @@ public class MiniHexHaunt : MiniHexInfo
 	[PunRPC]
 	public void HauntEngageRPC(bool _doCoolDown)
 	{
-		// Engaging restarts the cooldown at the DB value. UpdateTurnMC counts it down by one each
-		// turn, never below zero.
-		m_ScourgeTurnCoolDown = GetHauntDBEntry().m_AbilityTurnCoolDown;
+		// When _doCoolDown is set, engaging restarts the cooldown at the DB value. UpdateTurnMC
+		// counts it down by one each turn, never below zero.
+		if (_doCoolDown)
+		{
+			m_ScourgeTurnCoolDown = GetHauntDBEntry().m_AbilityTurnCoolDown;
+		}
 		m_ThisScourgeEntry.HighlightEntry();
 		AudioManager.Instance.AudioEvent("Play_sfx_gui_sourage_ability");
 	}
