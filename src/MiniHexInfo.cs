@@ -225,9 +225,9 @@ public abstract class MiniHexInfo : FTKNetworkNonMC, ISeller
 			foreach (int questID in m_DestForQuests)
 			{
 				QuestLogicBase questLogic = GameLogic.Instance.GetQuestByID(questID);
-				if (questLogic != null)
+				if (questLogic != null && questLogic.IsExpiredSideQuest())
 				{
-					return questLogic.IsExpiredSideQuest();
+					return true;
 				}
 			}
 		}
@@ -570,13 +570,13 @@ public abstract class MiniHexInfo : FTKNetworkNonMC, ISeller
 
         // HEX RESCUE CHECK
         var hexPosition = FTKHex.Instance.GetHexLand(new HexLandID(index1, index2));
-        if (hexPosition != null && hexPosition.GetPOI() != null || 
+        if (hexPosition == null || hexPosition.GetPOI() != null || 
             (!(this is MiniHexAirShip) && hexPosition.m_Type == HexLand.Type.Blocked))
         {
             _deserializeError = true;
             _attemptedHexLand = hexPosition;
             
-            var replacedPOI = hexPosition.GetPOI();
+            var replacedPOI = hexPosition != null ? hexPosition.GetPOI() : null;
             if (replacedPOI != null && replacedPOI.IsOnLand() == this.IsOnLand())
             {
                 Debug.LogError("[MiniHexInfo.Awake2] WARNING: " + GetPOIDisplayValue() + " is attempting to occupy: " + replacedPOI.GetPOIDisplayValue());
