@@ -400,11 +400,11 @@ public class MiniHexTown : MiniHexInfo
 							}
 							break;
 					}
-					// Also runs for keys whose assignment did not match, because stapleRewardType
-					// keeps the value from an earlier key within this pass.
+					// The first matching key is taken for this pass and the search stops there.
 					if (stapleRewardType != QuestLogicBase.Reward.None)
 					{
 						stapleQuestTypeUsed.Add(stapleRewardType);
+						break;
 					}
 				}
 			}
