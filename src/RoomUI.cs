@@ -158,7 +158,7 @@ public class RoomUI : MonoBehaviour
 
 		bool isCompatible = (_roomInfo.CustomProperties.ContainsKey("ver") && _roomInfo.CustomProperties["ver"].ToString() == FTKVersion.Instance.GetVersion());
 
-		m_VersionOutput.text = _roomInfo.CustomProperties["ver"].ToString();
+		m_VersionOutput.text = _roomInfo.CustomProperties.ContainsKey("ver") ? _roomInfo.CustomProperties["ver"].ToString() : string.Empty;
 
 		if (!isCompatible)
 		{
