@@ -315,7 +315,7 @@ public class SanctumManager : GameLogicManagerBase
 	public void UnclaimSanctum(FTK_sanctumStats.ID _id)
 	{
 		MiniHexSanctum sanctumByID = this.GetSanctumByID(_id);
-		if (sanctumByID.m_DevotedPlayer != FTKPlayerID.Null)
+		if (sanctumByID && sanctumByID.m_DevotedPlayer != FTKPlayerID.Null)
 		{
 			CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(sanctumByID.m_DevotedPlayer);
 			characterOverworldByFID.m_CharacterStats.RemoveSanctum();
