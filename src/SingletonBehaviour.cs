@@ -15,9 +15,9 @@ public abstract class SingletonBehaviour<T> : MonoBehaviour where T: class
     {
         get 
         {
-            // Since T is only constrained to class, this is a plain reference check, so a
-            // destroyed object stays cached.
-            if (gInstance == null)
+            // Since T is only constrained to class, compare as a Unity object so a
+            // destroyed object is treated as null.
+            if ((gInstance as UnityEngine.Object) == null)
             {
                 gInstance = GameObject.FindObjectOfType(typeof(T)) as T;
             }    
