@@ -37,6 +37,10 @@ public class SlotProperty : MonoBehaviour
         if (_isFocused)
         {
             tintColor = VisualParams.Instance.m_ColorTints.m_Gold;
+            if (_deadSlot)
+            {
+                _slotToShow = "deadslot";
+            }
         }
         else if (_ghost || _deadSlot)
         {
