@@ -445,9 +445,11 @@ namespace StartGameFE
 					pRoomID = pRoomID == null ? string.Empty : pRoomID.Trim();
 					qRoomID = qRoomID == null ? string.Empty : qRoomID.Trim();
 
-					if (System.Text.RegularExpressions.Regex.Replace(pRoomID, @"\s+", string.Empty) == string.Empty)
+					bool pEmpty = System.Text.RegularExpressions.Regex.Replace(pRoomID, @"\s+", string.Empty) == string.Empty;
+					bool qEmpty = System.Text.RegularExpressions.Regex.Replace(qRoomID, @"\s+", string.Empty) == string.Empty;
+					if (pEmpty || qEmpty)
 					{
-						return 1;
+						return pEmpty == qEmpty ? 0 : (pEmpty ? 1 : -1);
 					}
 					return pRoomID.CompareTo(qRoomID);
 
