@@ -43,6 +43,7 @@ public class SteamHelper
 
     private static SteamHelper m_instance;
     private Action<AuthSessionTicketStringResponse> m_callbackMethod;
+    private Callback<GetAuthSessionTicketResponse_t> m_authTicketResponseCallback;
     private string m_steamAuthSessionTicketString = string.Empty;
 
     private SteamHelper() { }
@@ -116,7 +117,7 @@ public class SteamHelper
         {
             Instance.m_callbackMethod = _callbackMethod;
             // Registered before the ticket is requested so that the response is caught.
-            var dispatchResponse = Callback<GetAuthSessionTicketResponse_t>.Create(Instance.GetSteamAuthSessionTicketString_callback);
+            var dispatchResponse = Instance.m_authTicketResponseCallback ?? (Instance.m_authTicketResponseCallback = Callback<GetAuthSessionTicketResponse_t>.Create(Instance.GetSteamAuthSessionTicketString_callback));
 
 
             var ticket = new byte[1024];
