@@ -221,12 +221,18 @@ public class VisitQuestLogic : QuestLogicBase
                         hexLandsWithPois.Add(hexLand);
                 }
 
-                // This throws when no eligible POI exists in the realm, because Range(0, 0)
-                // returns 0 and the empty list is then indexed.
-                MiniHexInfo chosenPOI = hexLandsWithPois[UnityEngine.Random.Range(0, hexLandsWithPois.Count)].m_POI;
-                chosenPOI.m_TakenForQuest = true;
+                // When no eligible POI exists in the realm, no destination is chosen.
+                if (hexLandsWithPois.Count > 0)
+                {
+                    MiniHexInfo chosenPOI = hexLandsWithPois[UnityEngine.Random.Range(0, hexLandsWithPois.Count)].m_POI;
+                    chosenPOI.m_TakenForQuest = true;
 
-                m_Destination2 = m_Destination = chosenPOI.m_HexLand.GetHexLandID();
+                    m_Destination2 = m_Destination = chosenPOI.m_HexLand.GetHexLandID();
+                }
+                else
+                {
+                    Debug.LogError("No eligible POI for quest destination in realm " + m_DestRealm);
+                }
                 break;
 
             case DestinationType.RealmMiniEncounter:
