@@ -183,9 +183,8 @@ public class uiButtonPromptTag : MonoBehaviour
 		
 		Rewired.ControllerType _controllerType = Rewired.ControllerType.Mouse;
 		
-		// Reads _cow before the null check below, so a null _cow throws here despite the default
-		// parameter.
-		bool _networkedACS = (_cow.m_FTKPlayerID.IsLocal() == false);
+		// A null _cow is treated as a local slot.
+		bool _networkedACS = (_cow != null && _cow.m_FTKPlayerID.IsLocal() == false);
 		ControllerModel _controllerModel = ControllerModel.Unknown;
 		
 		if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
