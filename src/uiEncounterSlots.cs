@@ -157,10 +157,13 @@ public class uiEncounterSlots : SlotSystemBase
 		FTKGameStats.Inst.m_EncounterFocus += _cow.m_CharacterStats.SpentFocus;
 
 		uiSlotLegend.SlotOutput output = uiSlotLegend.Instance.GetSlotOutputResult( _slotSuccess, _slotOutputID, progression );
-		FTK_slotOutputMeaning.ID meaning = output.m_Meaning;
+		FTK_slotOutputMeaning.ID meaning = output != null ? output.m_Meaning : default(FTK_slotOutputMeaning.ID);
 		yield return new WaitForSeconds( VisualParams.Instance.m_EncounterSlotDelaySpeed );
 
-		ApplyQuickSlotOutputMeaning( _cow, output );
+		if ( output != null )
+		{
+			ApplyQuickSlotOutputMeaning( _cow, output );
+		}
 
 		// Focus and XP are changed only on the owning client, so each change is applied once.
 		if ( _cow.IsOwner )
