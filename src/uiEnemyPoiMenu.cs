@@ -291,13 +291,14 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
     public void UseAmbushButton()
     {
         FTKUI.Instance.m_EncounterMenu.m_ContinueFSM.Continue("menuAmbush");
-        // A ghost passes the check at once through AmbushCallBack, yet execution still falls
-        // through to the slot roll below.
+        // A ghost passes the check at once through AmbushCallBack and skips the slot roll
+        // below.
         if (CurrentCow.m_CharacterStats.IsGhost)
         {
             uiSlotLegend.SlotOutput slotOutput = new uiSlotLegend.SlotOutput();
             slotOutput.m_Passed = true;
             this.AmbushCallBack(slotOutput);
+            return;
         }
         FTK_slotOutput.ID ambushType = this._getAmbushType(this.ThisHex(), CurrentCow);
         FTK_weaponStats2.SkillType testSkill = FTK_slotOutputDB.Get(ambushType).m_TestSkill;

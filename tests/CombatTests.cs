@@ -147,6 +147,23 @@ public class CombatTests : GameTests
 		Assert.IsType<MiniHexEnemy>(m_EnemyHex.m_POI);
 	}
 
+	// A ghost's ambush passes at once: no roll follows that could fail it into a fight.
+	[Fact]
+	public void AGhostsAmbushPassesWithoutARoll()
+	{
+		m_Cow = StartNewGame();
+		PlayMakerFSM movement = WalkOntoEnemy("banditA");
+		m_Cow.m_CharacterStats.m_GhostPoints = 1;
+		GameCheat.Instance.m_FailSkillRoll = true;
+		OpenEnemyPanel("Arrive_EnemyPOI", new ContinueFSM(movement.Fsm, null));
+		Press(SubPanelBaseBase.ButtonID.Ambush);
+		Assert.Equal("menuAmbush", movement.Fsm.SentEvents.Last());
+		// The graph hands the menu its next continuation.
+		FTKUI.Instance.m_EncounterMenu.m_ContinueFSM = new ContinueFSM(movement.Fsm, null);
+		Engine.Run(600);
+		Assert.DoesNotContain("menuFightDefend", movement.Fsm.SentEvents);
+	}
+
 	// A hero who reaches a fallen hero's hex is offered to revive it; the revival brings the fallen
 	// hero back and the movement graph goes on.
 	[Fact]
