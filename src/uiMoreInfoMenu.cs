@@ -104,13 +104,13 @@ public class uiMoreInfoMenu : FTKClickAnywhereFocus
 
     private void OkayButton()
     {
-        if (m_ContinueFSM != null)
-        {
-            m_ContinueFSM.Continue();
-        }
-
-        // Cleared after use so a second dismissal can't continue the flow twice.
+        // Cleared before use so a second dismissal can't continue the flow twice.
+        ContinueFSM cfsm = m_ContinueFSM;
         m_ContinueFSM = null;
+        if (cfsm != null)
+        {
+            cfsm.Continue();
+        }
     }
 
     private void OnCancelFunc()
