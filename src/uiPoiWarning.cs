@@ -67,7 +67,7 @@ public class uiPoiWarning : MonoBehaviour
 
 	public void UpdateIsEnemyHex (HexLand _hl)
 	{
-		m_Enemy.gameObject.SetActive (false);
+		m_Enemy.gameObject.SetActive (true);
 		
 		m_Enemy.rectTransform.localPosition			= GetScreenPos (_hl);
 
