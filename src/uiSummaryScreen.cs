@@ -31,6 +31,7 @@ public class uiSummaryScreen : FTKClickAnywhereFocus {
     private bool m_CheckClick;
     private ContinueFSM m_ContinueFSM;
     private bool m_IsNewRecord;
+    private uiSummaryTorch[] m_Torches;
 
     public static uiSummaryScreen Instance
     {
@@ -107,7 +108,17 @@ public class uiSummaryScreen : FTKClickAnywhereFocus {
                 m_RoomCount = m_TestRoomCount;
             }
 
+            if (m_Torches != null)
+            {
+                foreach (uiSummaryTorch vT in m_Torches)
+                {
+                    if (vT != null)
+                        Destroy(vT.gameObject);
+                }
+            }
+
             uiSummaryTorch[] vAllTorches = new uiSummaryTorch[m_RoomCount];
+            m_Torches = vAllTorches;
 
             for (int i = 0; i < m_RoomCount; i++)
             {
