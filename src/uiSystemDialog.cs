@@ -158,6 +158,7 @@ public class uiSystemDialog : FTKInputFocus, OnOffManager.ISingleton
 
 		// Reset
 		m_InputCallback = null;
+		m_CurrentGameDef = null;
 
 		// The email from the last submission is refilled here.
 		string lastEmail = (string.IsNullOrEmpty(PlayerPrefs.GetString("FTK_BUG_FORM_EMAIL"))) ? string.Empty : PlayerPrefs.GetString("FTK_BUG_FORM_EMAIL");
@@ -519,11 +520,12 @@ public class uiSystemDialog : FTKInputFocus, OnOffManager.ISingleton
         m_BugFormNoticeText.text = "Sending...";
         m_BugFormNoticeText.color = new Color(0.88f, 0.82f, 0.78f, 1);
 
-        // Throws after the buttons are disabled. Exceptions thrown here are outside OnSubmit's
-        // try, so they do not reach BugForm_ExceptionHandler.
+        // Exceptions thrown here are outside OnSubmit's try, so a missing privacy acceptance
+        // goes to BugForm_ExceptionHandler directly.
         if (!m_BugFormPrivacyPolicyAccept.isOn)
         {
-            throw new Exception(FTKHub.Localized<Google2u.TextMenu>("STR_PrivacyPolicyAcceptanceRequired"));
+            BugForm_ExceptionHandler(new Exception(FTKHub.Localized<Google2u.TextMenu>("STR_PrivacyPolicyAcceptanceRequired")));
+            return;
         }
 
 		m_BugReport.m_Email = m_Email.text;
@@ -534,8 +536,8 @@ public class uiSystemDialog : FTKInputFocus, OnOffManager.ISingleton
 		GameLogic.GameMode[] modes = gdPreview.GetSupportedGameMode();
 
 		// The mode dropdown index is read against the selected definition's supported modes, the
-		// same list FillGameModeDropdown shows.
-		m_BugReport.m_GameMode = modes[m_GameMode.value];
+		// same list FillGameModeDropdown shows, or against the full enum list if it was not filled.
+		m_BugReport.m_GameMode = (m_CurrentGameDef != null) ? modes[m_GameMode.value] : (GameLogic.GameMode)m_GameMode.value;
 
 		if (gdPreview != null)
         {
