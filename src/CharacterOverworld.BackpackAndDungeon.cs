@@ -386,7 +386,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     /// Orders hits by distance, nearest first. Both values must be non-null, since .Value throws on
     /// null.
     /// </summary>
-    private static int re(RaycastHit? x, RaycastHit? y)
+    private static int CompareHitDistance(RaycastHit? x, RaycastHit? y)
     {
       return x.Value.distance.CompareTo(y.Value.distance);
     }
