@@ -410,7 +410,7 @@ public class GameEventManager : GameLogicManagerBase
 
 	public void ShowQuestStartMessage()
 	{
-		// PC14011: Check that the ones we start in on are initialized
+		// Check that the ones we start in on are initialized
 		{
 			// A master quest ID of 0 means there is no master quest.
 			QuestLogicBase qlb = (GetStartMessageQuest().m_MasterQuestID == 0) ? null : GameLogic.Instance.GetQuestByID(GetStartMessageQuest().m_MasterQuestID);
