@@ -238,9 +238,9 @@ public class QuestLogicBase
     /// </summary>
     public HexLand GetHexLandDestination(bool _forceRefresh = false)
     {
-        if (this._hexLandDestination == (UnityEngine.Object) null || _forceRefresh)
+        if (this._hexLandDestination == null || _forceRefresh)
             this._hexLandDestination = this.m_Destination.GetHexLand();
-        if (this._hexLandDestination2 == (UnityEngine.Object) null || _forceRefresh)
+        if (this._hexLandDestination2 == null || _forceRefresh)
             this._hexLandDestination2 = this.m_Destination2.GetHexLand();
         return this.m_IsItemPickedUp ? this._hexLandDestination2 : this._hexLandDestination;
     }
@@ -248,7 +248,7 @@ public class QuestLogicBase
     public bool HasDestination()
     {
         // Forces a refresh so a stale cached hex is not reported.
-        return this.GetHexLandDestination(true) != (UnityEngine.Object) null;
+        return this.GetHexLandDestination(true) != null;
     }
 
     public void OverrideHexLandDestination(HexLandID _newHex)
@@ -485,8 +485,8 @@ public class QuestLogicBase
             MiniHexDungeon.RoomInfo encounter = this.m_QuestDef.GetEncounter(pEncounterIndex, difficulty);
             if (encounter != null)
             {
-                OnlineText pOnlineWinMessage = (OnlineText) null;
-                OnlineText pOnlineWinMessageFriend = (OnlineText) null;
+                OnlineText pOnlineWinMessage = null;
+                OnlineText pOnlineWinMessageFriend = null;
                 if (pEncounterIndex == encounterCount - 1)
                 {
                     pOnlineWinMessage = new OnlineText(FTK.TextMisc.STR_lootQuestSuccess);
@@ -514,7 +514,7 @@ public class QuestLogicBase
         }
         else
         {
-            if (!((UnityEngine.Object) this.GetHexLandDestination() != (UnityEngine.Object) null) || !((UnityEngine.Object) this.GetHexLandDestination().GetPOI() != (UnityEngine.Object) null) || !(this.GetHexLandDestination().GetPOI() is MiniHexEnemy))
+            if (this.GetHexLandDestination() == null || this.GetHexLandDestination().GetPOI() == null || !(this.GetHexLandDestination().GetPOI() is MiniHexEnemy))
                 return;
             MiniHexEnemy poi = this.GetHexLandDestination().GetPOI() as MiniHexEnemy;
             this.m_Encounters = new List<EncounterData>();
@@ -537,7 +537,7 @@ public class QuestLogicBase
             Debug.Log((object) ("RealmProperties do not exist yet for " + this.GetType().ToString() + ", " + this.m_QuestDef.m_StoryQuestID));
         // The start hex must exist, because hexLand is used below without a null check.
         HexLand hexLand = FTKHex.Instance.GetHexLand(this.m_StartHex);
-        if ((bool) ((UnityEngine.Object) hexLand.m_POI))
+        if (hexLand.m_POI)
             this.SetMessageParam(0, hexLand.m_POI.GetPOIDisplayValue(), true);
         else
             this.SetMessageParam(0, string.Empty, true);
@@ -558,16 +558,16 @@ public class QuestLogicBase
         if (realmProperties1.m_MainDungeon != FTK_dungeonEncounter.ID.None)
         {
             MiniHexDungeon specificDungeon = FTKHex.Instance.GetSpecificDungeon(realmProperties1.m_MainDungeon, hexLand.m_HexInfo.m_Realm, hexLand.m_HexInfo.m_StageIndex);
-            if ((UnityEngine.Object) specificDungeon != (UnityEngine.Object) null)
+            if (specificDungeon != null)
                 this.SetMessageParam(8, specificDungeon.GetPOIDisplayValue(), true);
         }
-        if (!HexLandID.IsNull(this.m_Destination) && (bool) ((UnityEngine.Object) this.m_Destination.GetHexLand().GetPOI()))
+        if (!HexLandID.IsNull(this.m_Destination) && this.m_Destination.GetHexLand().GetPOI())
             this.SetMessageParam(1, this.m_Destination.GetHexLand().GetPOI().GetPOIDisplayValue(), true);
         // The key is built from the realm enum name, so renaming an enum value breaks the lookup.
         string str = "STR_" + this.m_DestRealm.ToString() + "Display";
         this.SetMessageParam(5, FTKHub.Localized<Google2u.TextLore>(str), true);
         MiniHexDungeon endDungeon = FTKHex.Instance.GetEndDungeon();
-        this.SetMessageParam(11, !((UnityEngine.Object) endDungeon == (UnityEngine.Object) null) ? endDungeon.GetPOIDisplayValue() : string.Empty, true);
+        this.SetMessageParam(11, endDungeon != null ? endDungeon.GetPOIDisplayValue() : string.Empty, true);
     }
 
     private bool _isMultiMainDungeonsSub()
@@ -674,7 +674,7 @@ public class QuestLogicBase
     {
         if (this.m_QuestDef != null)
             return this.m_QuestDef.m_DioramaOverride;
-        return (string) null;
+        return null;
     }
 
     /// <summary>
@@ -778,7 +778,7 @@ public class QuestLogicBase
         catch
         {
             Debug.Log((object) ("Could not get StoryQuest by HashID: " + this.m_StoryQuestID.ToString()));
-            return (QuestDefBase) null;
+            return null;
         }
     }
 
@@ -857,7 +857,7 @@ public class QuestLogicBase
 
     public string GetLocalizedOneLineDesc()
     {
-        string pMessageKey = (string) null;
+        string pMessageKey = null;
         if (this.IsMultiOne() && this.GetMultiOneCurrent() != null)
             return this.GetMultiOneCurrent().GetLocalizedOneLineDesc();
         // Random-pick quests take their text from the first sub quest. An empty sub list throws.
@@ -951,9 +951,9 @@ public class QuestLogicBase
         if (this.m_CommenceAtRound == -1)
             return false;
         CharacterOverworld currentCow = GameLogic.Instance.GetCurrentCOW();
-        if ((UnityEngine.Object) currentCow == (UnityEngine.Object) null)
+        if (currentCow == null)
             Debug.Log((object) "CheckIsCompleteNotSet: cow == null");
-        if ((UnityEngine.Object) currentCow.m_HexLand == (UnityEngine.Object) null)
+        if (currentCow.m_HexLand == null)
             Debug.Log((object) "CheckIsCompleteNotSet: cow.m_HexLand == null");
         return this.IsCompleteState(currentCow);
     }
@@ -1042,11 +1042,11 @@ public class QuestLogicBase
             if (questDef.m_SpawnNearPlayers)
             {
                 HexLand hexNearPlayers = FTKHex.Instance.GetRandomHexNearPlayers(10f, 5f, true, false, true, true, true, _realm);
-                if ((UnityEngine.Object) hexNearPlayers != (UnityEngine.Object) null)
+                if (hexNearPlayers != null)
                     return hexNearPlayers;
             }
         }
-        HexLand pOriginHex = (HexLand) null;
+        HexLand pOriginHex = null;
         // Ocean realms also allow Sea hexes and use the stricter target check.
         bool pAllowTile = gameDef.GetOceanRealmID() != _realm;
         List<HexLand.Type> pHexTypes = new List<HexLand.Type>() { HexLand.Type.Land };
@@ -1061,7 +1061,7 @@ public class QuestLogicBase
             HexInfo pInfo = FTKHex.Instance.m_StoryQuestRealmStageQueue[_stageIndex][_realm][index];
             List<HexLand> list = FTKUtil.ArrayToList<HexLand>(pInfo.m_HexLands);
             pOriginHex = FTKHex.Instance.GetRandomHexSpaceOut(list, pAllowTile, _avoidList, _awayFromAvoid);
-            if ((bool) ((UnityEngine.Object) pOriginHex))
+            if (pOriginHex)
             {
                 FTKHex.Instance.m_StoryQuestRealmStageQueue[_stageIndex][_realm].RemoveAt(index);
                 return pOriginHex;
@@ -1069,10 +1069,10 @@ public class QuestLogicBase
         }
         List<HexLand> pOriginList = new List<HexLand>((IEnumerable<HexLand>) FTKHex.Instance.m_HexLandInRealmStage[_stageIndex][_realm]);
         pOriginHex = FTKHex.GetPoiTargetFromList(pOriginList, 3, pHexTypes, fnValidTarget);
-        if ((bool) ((UnityEngine.Object) pOriginHex))
+        if (pOriginHex)
             return pOriginHex;
         Debug.LogError((object) ("There is no HexLand destination that meets these requirements. " + (object) _realm + "." + (object) _stageIndex));
-        return (HexLand) null;
+        return null;
     }
 
     /// <summary>
@@ -1137,7 +1137,7 @@ public class QuestLogicBase
                             }
                         }
                         HexLand hexSpaceOut = FTKHex.Instance.GetRandomHexSpaceOut(realmStageHexList, true, hexLandList1, true);
-                        if ((bool) ((UnityEngine.Object) hexSpaceOut))
+                        if (hexSpaceOut)
                             this.m_Destination2 = this.m_Destination = hexSpaceOut.GetHexLandID();
                         else
                             Debug.Log((object) ("Special bounty quest finding hex failed " + this.m_QuestTemplateID.ToString()));
@@ -1183,7 +1183,7 @@ public class QuestLogicBase
         }
         try
         {
-            GameStage gameStage = (GameStage) null;
+            GameStage gameStage = null;
             if (this.HasQuestDef())
             {
                 QuestDefBase questDef = this.GetQuestDef();
@@ -1304,7 +1304,7 @@ public class QuestLogicBase
                 return questById;
             }
         }
-        return (QuestLogicBase) null;
+        return null;
     }
 
     public QuestLogicBase GetFirstSubQuest()
@@ -1315,7 +1315,7 @@ public class QuestLogicBase
         }
         catch
         {
-            return (QuestLogicBase) null;
+            return null;
         }
     }
 
@@ -1375,7 +1375,7 @@ public class QuestLogicBase
         if (!(this is MultiQuestLogic))
         {
             MiniHexInfo poi = this.GetHexLandDestination().GetPOI();
-            if ((bool) ((UnityEngine.Object) poi) && poi.m_QuestMarkers.ContainsKey(this.m_QuestID))
+            if (poi && poi.m_QuestMarkers.ContainsKey(this.m_QuestID))
                 poi.SetQuestMarker(false, this.m_QuestID);
         }
         if (this.HasQuestDefID())
@@ -1536,7 +1536,7 @@ public class QuestLogicBase
                 return typeof (ArenaQuestLogic);
             default:
                 Debug.LogError((object) (pQuestType.ToString() + " not accounted for!"));
-                return (System.Type) null;
+                return null;
         }
     }
 
@@ -1580,13 +1580,13 @@ public class QuestLogicBase
                     return JsonConvert.DeserializeObject<ArenaQuestLogic>(stringToDeserialize);
                 default:
                     Debug.LogError((object) (pOldQuestLogic.GetQuestType().ToString() + " not accounted for!"));
-                    return (QuestLogicBase) null;
+                    return null;
             }
         }
         catch (System.Exception ex)
         {
             Debug.LogError((object) ("Could not create a new instance of QuestLogicBase because: " + ex.Message));
-            return (QuestLogicBase) null;
+            return null;
         }
     }
 
@@ -1602,7 +1602,7 @@ public class QuestLogicBase
         catch (System.Exception ex)
         {
             Debug.LogError((object) ("Error when trying to create quest logic for quest type of " + (object) _questType + " because: " + ex.Message));
-            return (QuestLogicBase) null;
+            return null;
         }
     }
 
@@ -1626,7 +1626,7 @@ public class QuestLogicBase
         catch (System.Exception ex)
         {
             Debug.LogError((object) ("Error when trying to create quest logic for quest type of " + (object) _sideQuestProperties.m_QuestType + " because: " + ex.Message));
-            return (QuestLogicBase) null;
+            return null;
         }
     }
 
