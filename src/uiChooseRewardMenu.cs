@@ -100,7 +100,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	/// </summary>
 	private void BaseInitialize(string _title, RewardType _rType, CharacterOverworld _cow, bool _interactable, ContinueFSM _continueFSM)
 	{
-		if ((UnityEngine.Object)m_CanvasGroup == (UnityEngine.Object)null)
+		if (m_CanvasGroup == null)
 		{
 			m_CanvasGroup = this.GetComponent<CanvasGroup>();
 		}
@@ -113,7 +113,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 		m_DisplayTitle.text = _title;
 		// Input focus is set up once: in-game UI mode, with the main game canvas group made
 		// non-interactive while this menu has focus.
-		if ((UnityEngine.Object)m_InputFocus == (UnityEngine.Object)null)
+		if (m_InputFocus == null)
 		{
 			m_InputFocus = this.GetComponent<FTKInputFocus>();
 			m_InputFocus.m_InputMode = FTKInput.InputMode.InGameUI;
@@ -368,7 +368,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 			int buttonIndex = 0;
 			foreach (CharacterOverworld player in _cow.m_HexLand.m_PlayersInHex)
 			{
-				if (player.m_WaitForRespawn && (UnityEngine.Object)player != (UnityEngine.Object)_cow)
+				if (player.m_WaitForRespawn && player != _cow)
 				{
 					RewardButtonInfo rbi = new RewardButtonInfo(buttonIndex++, player.m_CharacterStats.m_CharacterName, "ClickReviveSelect", 0f, RewardType.ReviveSelect);
 					m_CowSelectButtons.Add(InstantiateRewardButton(rbi, this), player);
@@ -416,7 +416,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	{
 		foreach (uiChooseRewardButton allButton in m_AllButtons)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object)((Component)allButton).gameObject);
+			UnityEngine.Object.Destroy(allButton.gameObject);
 		}
 		m_AllButtons.Clear();
 		m_RespawnTownButtons.Clear();
@@ -607,7 +607,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	{
 		// For a real town the respawn RPC is sent with a continuation that calls Close again once
 		// all clients finish; Cancel only closes.
-		if ((UnityEngine.Object)m_RespawnTownButtons[_button] != (UnityEngine.Object)null)
+		if (m_RespawnTownButtons[_button] != null)
 		{
 			_currentCow.RPCAllSelf("RespawnRPC", m_RespawnTownButtons[_button].m_HexLand.GetHexLandID(), CharacterOverworld.ResurrectionType.Town, new ContinueFSM((Action)Close, ContinueFSM.WaitClients.All));
 		}
@@ -617,7 +617,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 
 	public void ClickTownTeleport(uiChooseRewardButton _button)
 	{
-		if ((UnityEngine.Object)m_RespawnTownButtons[_button] != (UnityEngine.Object)null)
+		if (m_RespawnTownButtons[_button] != null)
 		{
 			_currentCow.RPCAllSelf("TownTeleport", m_RespawnTownButtons[_button].m_HexLand.GetHexLandID());
 			ClickFinished();
@@ -638,7 +638,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 
 	public void ClickAlluringPool(uiChooseRewardButton _button)
 	{
-		if ((UnityEngine.Object)m_AlluringPoolButtons[_button] != (UnityEngine.Object)null)
+		if (m_AlluringPoolButtons[_button] != null)
 		{
 			m_AlluringPoolButtons[_button].GoToThisPool(_currentCow);
 		}
@@ -664,7 +664,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 		CharacterOverworld selectedCow = m_CowSelectButtons[_button];
 		ClickFinished();
 		Close();
-		if ((UnityEngine.Object)selectedCow != (UnityEngine.Object)_currentCow)
+		if (selectedCow != _currentCow)
 		{
 			// The event is set now, and the flow resumes only when OnReviveComplete runs after all
 			// clients finish the respawn.
@@ -703,7 +703,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 		CharacterDummy characterDummy = m_DummySelectButtons[_button];
 		ClickFinished();
 		Close();
-		if (!(bool)(UnityEngine.Object)characterDummy)
+		if (!characterDummy)
 		{
 			FTKUI.Instance.EnableBattleStanceButtons();
 		}
@@ -740,7 +740,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	{
 		if (_button.m_Info.m_RewardType == RewardType.TownRespawn)
 		{
-			if ((UnityEngine.Object)m_RespawnTownButtons[_button] == (UnityEngine.Object)null)
+			if (m_RespawnTownButtons[_button] == null)
 			{
 				_currentCow.SetCameraTarget(true);
 			}
@@ -751,7 +751,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 		}
 		else if (_button.m_Info.m_RewardType == RewardType.AlluringPool)
 		{
-			if ((UnityEngine.Object)m_AlluringPoolButtons[_button] == (UnityEngine.Object)null)
+			if (m_AlluringPoolButtons[_button] == null)
 			{
 				_currentCow.SetCameraTarget(true);
 			}
@@ -769,7 +769,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 				FTKUI.Instance.m_ItemCardDisplay.CloseImmediately(false);
 				return;
 			}
-			FTKUI.Instance.m_ItemCardDisplay.Show(item, ((Component)this).transform, _currentCow, uiItemDetail.Mode.Shop, (Texture)null, true, 0, (uiLoreCard)null, true, false);
+			FTKUI.Instance.m_ItemCardDisplay.Show(item, this.transform, _currentCow, uiItemDetail.Mode.Shop, (Texture)null, true, 0, (uiLoreCard)null, true, false);
 		}
 	}
 
