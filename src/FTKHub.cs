@@ -184,7 +184,7 @@ public class FTKHub : MonoBehaviour
 		{
 			// Lazily found on first access and cached; if no FTKHub is in the scene this returns
 			// null and searches again on every call.
-			if ((UnityEngine.Object)gInstance == (UnityEngine.Object)null)
+			if (gInstance == null)
 			{
 				gInstance = (UnityEngine.Object.FindObjectOfType(typeof(FTKHub)) as FTKHub);
 			}
