@@ -155,7 +155,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 			position = m_LeftPos.localPosition;
 		}
 		m_DisplayRoot.localPosition = position;
-		((Component)m_DisplayRoot).gameObject.SetActive(true);
+		m_DisplayRoot.gameObject.SetActive(true);
 		FTKInput.Instance.SetFocus(m_InputFocus, m_InputFocus.m_FirstSelected, false, null, false);
 	}
 
@@ -442,7 +442,7 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 			m_ContinueFSM = null;
 		}
 		OverworldCamera.Instance.m_RtsCamera.m_TargetShift = 0f;
-		((Component)m_DisplayRoot).gameObject.SetActive(false);
+		m_DisplayRoot.gameObject.SetActive(false);
 		FTKInput.Instance.Close(m_InputFocus);
 	}
 
@@ -450,12 +450,12 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	{
 		uiChooseRewardButton rewardButton = UnityEngine.Object.Instantiate<uiChooseRewardButton>(FTKUI.Instance.m_ChooseRewardButton);
 		rewardButton.m_InputFocus = m_InputFocus;
-		rewardButton.m_UnitySelectable = ((Component)rewardButton).GetComponent<Button>();
-		((Component)rewardButton).transform.SetParent((Transform)m_DisplayRoot);
-		((Component)rewardButton).transform.localScale = Vector3.one;
+		rewardButton.m_UnitySelectable = rewardButton.GetComponent<Button>();
+		rewardButton.transform.SetParent(m_DisplayRoot);
+		rewardButton.transform.localScale = Vector3.one;
 		m_AllButtons.Add(rewardButton);
 		rewardButton.InitializeButton(_rbi, _owner);
-		m_InputFocus.AddSelectables(((Component)rewardButton).GetComponent<uiFTKButton>());
+		m_InputFocus.AddSelectables(rewardButton.GetComponent<uiFTKButton>());
 		return rewardButton;
 	}
 
@@ -782,6 +782,6 @@ public class uiChooseRewardMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoo
 	/// </summary>
 	private void Start()
 	{
-		((Component)m_DisplayRoot).gameObject.SetActive(false);
+		m_DisplayRoot.gameObject.SetActive(false);
 	}
 }
