@@ -494,14 +494,14 @@ public class MiniHexAirShip : MiniHexInfo
 		// First finds the nearest hex within 25 that holds players, starting from the attempted
 		// hex if none is set, then finds a valid rescue hex near that; falls back to the current
 		// hex when no player is found.
-		HexLand.Locator locator = new HexLand.Locator((!(this.m_HexLand != null)) ? this._attemptedHexLand : this.m_HexLand, new Func<HexLand, HexLand.Locator, bool>(this._hasPlayer), 25);
+		HexLand.Locator locator = new HexLand.Locator(this.m_HexLand == null ? this._attemptedHexLand : this.m_HexLand, this._hasPlayer, 25);
 		locator.Locate(true);
 		HexLand hexLand = locator.GetValid();
 		if (hexLand == null)
 		{
 			hexLand = this.m_HexLand;
 		}
-		HexLand.Locator locator2 = new HexLand.Locator(hexLand, new Func<HexLand, HexLand.Locator, bool>(this._validateHexRescueTarget), 25);
+		HexLand.Locator locator2 = new HexLand.Locator(hexLand, this._validateHexRescueTarget, 25);
 		locator2.Locate(true);
 		return locator2.GetValid();
 	}
