@@ -119,9 +119,7 @@ namespace IO.WebServer.API
                 }
                 catch (TargetInvocationException e)
                 {
-                    ServiceException se = e.InnerException as ServiceException;
-                    r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
-                    r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
+                    _setInvocationError(r, e);
                 }
                 catch (Exception e)
                 {
@@ -144,9 +142,7 @@ namespace IO.WebServer.API
                 }
                 catch (TargetInvocationException e)
                 {
-                    ServiceException se = e.InnerException as ServiceException;
-                    r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
-                    r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
+                    _setInvocationError(r, e);
                 }
                 catch (Exception e)
                 {
@@ -172,9 +168,7 @@ namespace IO.WebServer.API
                 r.message = e.Message;
             }catch (TargetInvocationException e)
             {
-                ServiceException se = e.InnerException as ServiceException;
-                r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
-                r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
+                _setInvocationError(r, e);
             }
             catch (Exception e)
             {
@@ -182,6 +176,17 @@ namespace IO.WebServer.API
                 r.message = e.Message;
             }
             return r;
+        }
+
+        /// <summary>
+        /// A ServiceException thrown by the routed method keeps its own code and message; any other
+        /// gives 500.
+        /// </summary>
+        private static void _setInvocationError(Response r, TargetInvocationException e)
+        {
+            ServiceException se = e.InnerException as ServiceException;
+            r.code = se != null ? se.Code : HttpStatusCode.InternalServerError;
+            r.message = se != null ? se.Message : "Could not execute post method: " + e.InnerException.Message;
         }
 
         /// <summary>
