@@ -2220,7 +2220,8 @@ public class CharacterDummy : FTKNetworkNonMC
                 }
                 else
                 {
-                    if(m_CharacterOverworld)
+                    // A shielded main victim has already spent this extra victim's point.
+                    if(m_CharacterOverworld && EncounterSession.Instance.GetDummyByFID(m_AttackByDummy.m_AttackInfo.m_VictimID).m_DamageInfo.m_AttackResponse != AttackResponse.Shield)
                     {
                             EncounterSession.Instance.DecrementPlayerShieldStrength();
                     }

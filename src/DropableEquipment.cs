@@ -164,10 +164,10 @@ public class DropableEquipment                              /// <summary>A "drop
             m_PrevPos = m_Rigidbody.transform.position;
             m_Rigidbody.transform.parent = null;
             m_Rigidbody.isKinematic = false;
-            // Randomness is clamped to 0..1, giving a scale of 0..2: 0 gives no force, 0.5 gives
-            // the base force and 1 doubles it.
-            Vector3 _force = pBaseForce * (1f + (Mathf.Clamp01(pRandomness) - 0.5f) * 2);
-            Vector3 _torque = pBaseTorque * (1f + (Mathf.Clamp01(pRandomness) - 0.5f) * 2);
+            // Randomness is clamped to 0..1 and varies the scale around 1 by up to that much: 0
+            // gives the base force, 1 anything from none to double.
+            Vector3 _force = pBaseForce * (1f + Random.Range(-1f, 1f) * Mathf.Clamp01(pRandomness));
+            Vector3 _torque = pBaseTorque * (1f + Random.Range(-1f, 1f) * Mathf.Clamp01(pRandomness));
             // VelocityChange ignores mass, and relative forces act in the rigidbody's local axes.
             m_Rigidbody.AddRelativeForce(_force, ForceMode.VelocityChange);
             m_Rigidbody.AddRelativeTorque(_torque, ForceMode.VelocityChange);

@@ -900,8 +900,8 @@ public class FTKHex : FullInspector.BaseBehavior
     public void CreatePortsMC()
     {
         List<Google2u.BoatDockNames.rowIds> allBoatDockNames = new List<Google2u.BoatDockNames.rowIds>();
-        // 29 dock names are drawn; nameIndex is never wrapped, so more than 29 candidate spots
-        // across all shore lines would index past the list.
+        // 29 dock names are drawn; past 29 candidate spots across all shore lines they are used
+        // again from the first.
         for (int i = 0; i < 29; ++i)
         {
             allBoatDockNames.Add((Google2u.BoatDockNames.rowIds)i);
@@ -934,7 +934,7 @@ public class FTKHex : FullInspector.BaseBehavior
                     // body is larger than 3. The name index still advances when no dock spawns.
                     if (shoreLine[shoreIndex].GetRealmProperties().m_HasPorts && shoreLine[shoreIndex].GetNearestWaterBodySize() > 3)
                     {
-                        GameFlowMC.Instance.RPC("SpawnBoatDockHex", shoreLine[shoreIndex].m_ParentIndex, shoreLine[shoreIndex].m_Index, allBoatDockNames[nameIndex].ToString());
+                        GameFlowMC.Instance.RPC("SpawnBoatDockHex", shoreLine[shoreIndex].m_ParentIndex, shoreLine[shoreIndex].m_Index, allBoatDockNames[nameIndex % allBoatDockNames.Count].ToString());
                     }
                     // Next candidate is 12 hexes further along, which keeps ports on one shore
                     // spread apart.

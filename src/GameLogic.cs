@@ -3537,8 +3537,8 @@ public class GameLogic : FTKNetworkMC
     {
         m_DeserializeFinalAction = _onFinished;
 
-        // Resets the shared ready-sync tag before clients report back through DeserializeFinalRPC.
-        ClientsReadyReset(DeserializeFinalSync);
+        // The finish callback runs once every client has reported back through DeserializeFinalRPC.
+        WaitForClientReady(DeserializeFinalSync, m_DeserializeFinalAction);
         // For now everyone needs to receive the serialize state data.
         // Note: The SerlizeGO class can handle the case when the master client doesn't create the mini
         // hexes and provide the intiantiationData so it is not needed in the DeserializeFinal call.
@@ -3555,11 +3555,8 @@ public class GameLogic : FTKNetworkMC
 
         string _finalStatesSerialized = JsonConvert.SerializeObject(_finalStates, _settings);
         byte[] _serializedCompressed = GameSerialize.Compress(_finalStatesSerialized);
-        // Sent to all clients including this one. The finish callback below runs right after
-        // sending and does not wait for the sync.
+        // Sent to all clients including this one.
         RPCAllSelf("ClientDeserializeFinalRPC", _serializedCompressed);
-
-        m_DeserializeFinalAction();
     }
 
     /// <summary>

@@ -185,11 +185,11 @@ public class HexLand : MonoBehaviour {
 		}
 
     	/// <summary>
-    	/// The id is formed from the parent index and the index as a decimal number. For example,
-    	/// parent 3 and index 12 give 3.12.
+    	/// The id is the parent index times 1000 plus the index. For example, parent 3 and index 12
+    	/// give 3012.
     	/// </summary>
     	float _getId(HexLand pHexLand){
-			return float.Parse(pHexLand.m_ParentIndex + "." + pHexLand.m_Index);
+			return pHexLand.m_ParentIndex * 1000f + pHexLand.m_Index;
 		}
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using ServicesApi;
 using Steamworks;
@@ -45,9 +44,6 @@ public abstract class GameTests : IDisposable
 		typeof(MigrationAssistant).GetProperty("CheckComplete").SetValue(null, false);
 		uiStartGame.m_CloudCallbackResponse = null;
 		uiStartGame.gIsFirstTime = true;
-		FieldInfo web = typeof(IO.WebServer.MonoWebServer).GetField("_listener", flags);
-		if (web.GetValue(null) is HttpListener { IsListening: false })
-			web.SetValue(null, null);
 		PhotonNetwork.offlineMode = false;
 		foreach (Type cache in new[] { typeof(GameCache.Cache), typeof(GameCache.Cache.Items) })
 			cache.GetField("_isInitialized", flags).SetValue(null, false);

@@ -101,7 +101,10 @@ public class SaveLoadTests : GameTests
 		Boot();
 		MainScreen main = Title();
 		Assert.True(main.m_ResumeButton.gameObject.activeSelf);
+		// A slow load spreads over frames; the game is entered once every place is restored.
+		SerializeGO.Instance.m_YieldTime = -1;
 		CharacterOverworld cow = Resume(main.OnResume);
+		Assert.Equal(1, GameLogic.Instance.m_ClientsReady["DeserializeFinalSync"]);
 		Assert.Equal(hero.m_CharacterStats.m_CharacterName, cow.m_CharacterStats.m_CharacterName);
 		Assert.Equal("LoadManualSaved", cow.m_TurnEngage.Fsm.SentEvents.Last());
 		Assert.Equal(state, GameState());

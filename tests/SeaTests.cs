@@ -115,6 +115,18 @@ public class SeaTests : GameTests
 		Assert.Equal(new[] { "OnLoadParty", "OnLoadPartyAndLaunch", "OnLaunch", "OnLeaveOrEndTurn" }, Entries().Select(e => e.m_MethodInfo.Name));
 	}
 
+	// The rescue search steps out over the map ring by ring and checks each hex once: the tenth
+	// hex of a place is not taken for the first.
+	[Fact]
+	public void TheRescueSearchTellsTheHexesOfAPlaceApart()
+	{
+		StartNewGame();
+		HexLand ten = FTKHex.Instance.m_HexInfos.SelectMany(i => i.m_HexLands).First(h => h.m_Index == 10);
+		HexLand.Locator locator = new HexLand.Locator(FTKHex.Instance.GetHexLand(ten.m_ParentIndex, 1), (h, l) => h == ten, 25);
+		locator.Locate(true);
+		Assert.Same(ten, locator.GetValid());
+	}
+
 	// A hero attacks a foe on the water from its boat and the fight is fought on that boat; when
 	// the fight sinks it, the crew is washed up on a free shore and the boat is gone.
 	[Fact]

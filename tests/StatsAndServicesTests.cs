@@ -170,6 +170,13 @@ public class StatsAndServicesTests : GameTests
 		Assert.False(NewLore());
 		Stats.TryPlayerStatisticAddValue(FTK_statistic.ID.STAT_LU_STONE_HERO_TRIBUTES, 1);
 		Assert.True(NewLore());
+		// A statistic stored with no value counts from 0.
+		sPlayerStatistic purchases = Stats.GetPlayerStatistic(FTK_statistic.ID.STAT_NIGHT_MARKET_PURCHASES);
+		purchases.Value = null;
+		DML.Update(DML.DBID.USER_PLAYER, new List<sObject> { purchases });
+		PlayerPrefs.SetInt(StartGameFE.MainScreen.NEW_LORE, 0);
+		Stats.TryPlayerStatisticSetValue(FTK_statistic.ID.STAT_NIGHT_MARKET_PURCHASES, 1);
+		Assert.True(NewLore());
 	}
 
 	[Fact]
@@ -261,6 +268,11 @@ public class StatsAndServicesTests : GameTests
 		Assert.Equal(200, (int)run["code"]);
 		Assert.Equal("DungeonCrawl", (string)run["data"]["Adventure"]);
 		Assert.Equal(GameFlow.Instance.m_RoundCount, (int)run["data"]["Round"]);
+		// Quit and launched again, the game serves its page again.
+		Application.Quit();
+		Engine.Step();
+		Restart();
+		Assert.Equal(HttpStatusCode.OK, Get("/").status);
 	}
 
 	[Fact]

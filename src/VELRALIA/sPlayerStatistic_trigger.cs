@@ -264,7 +264,7 @@ namespace VELRALIA
 						{
 							int sId = (int)newMap[stat.RevealStat].Id;
 							int newStatVal = (int)Converters.ConvertToInt(newMap[stat.RevealStat].Get("Value"));
-							int oldStatVal = (int)Converters.ConvertToInt(OldMap[sId].Get("Value"));
+							int oldStatVal = Converters.ConvertToInt(OldMap[sId].Get("Value")) ?? 0;
 							if(stat.StatValue != null && newStatVal >= stat.StatValue)
 							{
 								if(stat.StatValue != null && oldStatVal < stat.StatValue)

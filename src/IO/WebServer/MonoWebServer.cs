@@ -169,7 +169,7 @@ namespace IO.WebServer
                 {
                     // If a later line throws, the input stream is left unclosed, since Close is
                     // not in a finally.
-                    Stream input = new FileStream(absPath, FileMode.Open);
+                    Stream input = new FileStream(absPath, FileMode.Open, FileAccess.Read);
                     context.Response.ContentType = HTTP.GetMimeType(Path.GetExtension(absPath));
                     context.Response.ContentLength64 = input.Length;
                     context.Response.AddHeader("Last-Modified", System.IO.File.GetLastWriteTime(absPath).ToString("r"));
@@ -272,6 +272,7 @@ namespace IO.WebServer
             try
             {
                 _listener.Close();
+                _listener = null;
             }
             catch(Exception)
             {
